@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MySourceModel : MonoBehaviour {
+	
+	void Start () 
+	{
+		
+	}
+	
+	void Update () 
+	{
+		
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ReadAndCodePrepare : MonoBehaviour
+{
+	float m_fTime = 0;
+	
+	void Start ()
+	{
+	}
+		
+	void FixedUpdate ()
+	{
+		float deltaTime = Time.deltaTime;
+		// FixedUpdate runs at the fixed step, so deltaTime here reads as the fixed step.
+		m_fTime += deltaTime;
+	}
+		
+	
+	void Update ()
+	{
+	}
+}

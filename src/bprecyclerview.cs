@@ -1,0 +1,122 @@
+using UnityEngine;
+using UnityEngine.UI;
+public abstract class bprecyclerview :MonoBehaviour {
+
+	public GameObject contents;
+
+	public GameObject childprefab;
+
+	public float childheight;
+
+	protected bprecyclerview(){}
+
+
+	public abstract void updatedata (int index ,GameObject instance);
+	public abstract int getsize();
+
+
+
+	void instanceachild(int i){
+		var prefab = Instantiate (childprefab) as GameObject;
+		prefab.SetActive (true);
+		prefab.name = "" + i;
+		prefab.transform.SetParent (contents.transform,false);
+
+		RectTransform r2 = prefab.GetComponent<RectTransform> ();
+		r2.localPosition = new Vector2(r2.sizeDelta.x/2 , -childheight/2 - i * childheight); 
+		r2.sizeDelta = new Vector2 (r2.sizeDelta.x,childheight);
+
+		updatedata (i , prefab);
+	}
+
+
+	int minindex;
+	int maxindex;
+	// Use this for initialization
+	public void init () {
+		float windowheight =transform.GetChild(0).gameObject.GetComponent<RectTransform>().rect.height + (childheight*2);
+		float startwindowheight = 0;
+		for(int index = 0 ; index < getsize() ; index++){
+
+
+
+			if (index < minindex) {
+				minindex = index;
+			}
+			if (index > maxindex) {
+				maxindex = index;
+			}
+
+			instanceachild (index);
+			startwindowheight +=  childheight;
+
+
+			if (startwindowheight > windowheight) {
+				break;
+			}
+
+		}
+
+
+		RectTransform rt = contents.GetComponent<RectTransform> ();
+		rt.sizeDelta = new Vector2 (rt.sizeDelta.x, childheight * (getsize()));
+
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		RectTransform rt = contents.GetComponent<RectTransform> ();
+
+		float topy = (int)rt.offsetMax.y;
+		int minitemindex = (int)(topy / childheight);
+		int maxitemindex = minitemindex + (int)((transform.GetChild(0).gameObject.GetComponent<RectTransform>().rect.height + (childheight*2)) / childheight);
+
+		Transform rgap = contents.transform;
+
+		if (maxitemindex > getsize()-1) {
+			maxitemindex = getsize()-1;
+		}
+
+		for(int i=0 ; i < rgap.childCount ; i++)
+		{
+			GameObject c = rgap.GetChild (i).gameObject;
+
+			int index = int.Parse (c.name);
+			if (index < minitemindex || index > maxitemindex) {
+				Destroy (c);
+			}
+		}
+
+		for (int i = minitemindex; i <= maxitemindex; i++) {
+
+			if(find(i) == 0){
+				instanceachild (i);
+			}
+		}
+
+		minindex = minitemindex ;
+			maxindex = maxitemindex;
+
+
+				
+	}
+
+
+
+	int find(int index){
+		Transform rgap = contents.transform;
+
+		for(int i=0 ; i < rgap.childCount ; i++)
+		{
+			GameObject c = rgap.GetChild (i).gameObject;
+
+			int nindex = int.Parse (c.name);
+			if (nindex == index) {
+				return 1;
+			}
+		}
+
+		return 0;
+	}
+}

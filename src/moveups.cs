@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class moveups : MonoBehaviour {
+
+	public bool isdown=false;
+
+	// Use this for initialization
+	void Start () {
+		// A pivot of 20 shifts the rect down by 19.5 of its own heights.
+		GetComponent<RectTransform> ().pivot = new Vector2 (0.5f, 20f);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if(isdown){
+			float c=0.1f;
+
+			float p=GetComponent<RectTransform>().pivot.y;
+
+
+			// Moves the pivot 10% toward 0.5 each frame; isdown is never cleared.
+			p=p*(1-c)+0.5f*c;
+
+
+			GetComponent<RectTransform>().pivot=new Vector2(0.5f,p);
+
+		}
+	}
+}

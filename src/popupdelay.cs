@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Collections;
+
+public class popupdelay : MonoBehaviour {
+    public GameObject tohide;
+    public float intime = 1.5f;
+	// Use this for initialization
+	void Start () {
+        // Hidden at start and shown after intime seconds.
+        tohide.SetActive(false);
+        StartCoroutine(Example());
+	}
+
+    IEnumerator Example()
+    {
+        
+        yield return new WaitForSeconds(intime);
+        tohide.SetActive(true);
+    }
+}

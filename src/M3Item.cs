@@ -129,7 +129,7 @@ public class M3Item : M3ItemBase
     /// Destroys and rebuilds the sprite object from the type and upgrade level, parented under the
     /// table object.
     /// </summary>
-    protected virtual void OnTypeChange(int nType)
+    protected override void OnTypeChange(int nType)
     {
         if (m_pGO != null)
             Object.Destroy(m_pGO);

@@ -234,7 +234,7 @@ public class SceneShopping : MonoBehaviour
         {
             myitems[i] = member_content_myorder.transform.GetChild(i);
         }
-        new SConnect(new RQProductList(UserSaveGameData.Config.Token), OnConnectionSuccessResult: delegate (ZSResponse pResponse)
+        new SConnect(new RQProductList(UserSaveGameData.Config.Token), pEventSuccess: delegate (ZSResponse pResponse)
         {
             if (pResponse.data != null)
             {
@@ -296,7 +296,7 @@ public class SceneShopping : MonoBehaviour
                 StopCoroutine(animstate);
             }
             animstate = StartCoroutine(UpdateState(State.MYORDER, 0.4f));
-            new SConnect(new RQLoadMyOrder(UserSaveGameData.Config.Token), OnConnectionSuccessResult: delegate (ZSResponse mResponse)
+            new SConnect(new RQLoadMyOrder(UserSaveGameData.Config.Token), pEventSuccess: delegate (ZSResponse mResponse)
             {
 
                    if (mResponse.data != null)
@@ -394,7 +394,7 @@ public class SceneShopping : MonoBehaviour
             new SConnect(new RQOrderItem(UserSaveGameData.Config.Token,
                 product_id, firstname, lastname,
                 email, address, address_country,
-                "_undefined_", phonenumber), OnConnectionSuccessResult: delegate (ZSResponse pResponse)
+                "_undefined_", phonenumber), pEventSuccess: delegate (ZSResponse pResponse)
                 {
                     if (pResponse.data != null)
                     {
@@ -652,7 +652,7 @@ public class SceneShopping : MonoBehaviour
             }
             else
             {
-                new SConnect(new RQProductDetail(UserSaveGameData.Config.Token, product.product_id + ("")), OnConnectionSuccessResult: delegate (ZSResponse pResponse)
+                new SConnect(new RQProductDetail(UserSaveGameData.Config.Token, product.product_id + ("")), pEventSuccess: delegate (ZSResponse pResponse)
                 {
                     if (pResponse.data != null)
                     {

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using System.Collections;
 using I2.Loc;
 
+public delegate void OnAnsBtn(ShowMessageBox pMsg);
+
 /// <summary>
 /// Pop-up box built from a prefab. Buttons appear only for non-null callbacks, and labels go
 /// through I2 terms, falling back to the key itself.

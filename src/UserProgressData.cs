@@ -7,6 +7,11 @@ using System.IO;
 using System.Text;
 using System.Runtime.Serialization.Formatters.Binary;
 
+public delegate void OnSaveSuccess();
+public delegate void OnSaveFailed();
+public delegate void OnLoadSaveSuccess();
+public delegate void OnLoadSaveNotFoudUser();
+
 public static class  scallback
 {
 	public static OnSaveSuccess pSaveSuccess=null;		

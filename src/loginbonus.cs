@@ -159,7 +159,7 @@ public class loginbonus : MonoBehaviour
                     }
                 }
             }
-        }, usemainthread: true, caller: null);
+        });
     }
     /// <summary>
     /// The second marker appears sec + sec2 after start, which is 1.5 s for the values used above.

@@ -110,7 +110,7 @@ public class recyclerformission : bprecyclerview {
                         if(cleared!=null)
                         cleared.SetActive(true);
                     }
-                }, usemainthread: true, caller: null);
+                });
             });
         }
         float percentsized = stripe.rect.width;
@@ -146,7 +146,7 @@ public class recyclerformission : bprecyclerview {
                 init();
             }
 
-        }, usemainthread: true, caller: null);
+        });
         Debug.Log("mee");
         // Needs an active object named "closeoption" with a Button, or Find returns null.
         GameObject.Find("closeoption").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>

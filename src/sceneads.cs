@@ -274,7 +274,7 @@ public class sceneads : MonoBehaviour {
                         }
 
 
-                    }, usemainthread: true, caller: null);
+                    });
                 }
 				
             });

@@ -5,20 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-[System.Serializable]
-public class SaveDataSet {
-	public bool   beModified	= false;
-	public int 	  saveCount 	= 0;
-	public bool   firstTimePlay;
-	public bool soundOpen;
-	public bool musicOpen;
-	public float soundLevel;
-	public float musicLevel;
-	public string language;
-	public string fbID;
-	public string token;
-}
-
 
 public class RequestBase {
 	
@@ -47,6 +33,10 @@ public class RequestBase {
 	
 }
 
+
+public delegate void OnConnectionSuccessResult(ZSResponse pResponse);
+public delegate void OnConnectionFailedResult(ZSResponse pResponse);
+public delegate void OnConnectionError(string strErrorMessage);
 
 public class SConnect
 {

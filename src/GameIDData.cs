@@ -1,0 +1,5 @@
+[System.Serializable]
+public class GameIDData
+{
+	public string UserID = "";
+}

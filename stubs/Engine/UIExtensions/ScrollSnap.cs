@@ -1,0 +1,54 @@
+// Stand-in for the Unity UI Extensions scroll snaps (namespace UnityEngine.UI.Extensions): a
+// scroll view whose pages are the children of its content, the first child of the snap's object
+// (the ScrollRect's content). Nothing is drawn or animated; the current page stays where it is
+// (the first) as no scrolling happens.
+namespace UnityEngine.UI.Extensions
+{
+    public abstract class ScrollSnapBase : MonoBehaviour
+    {
+        protected int currentPage;
+
+        protected Transform Content
+        {
+            get { return transform.childCount > 0 || gameObject.isPlaceholder ? transform.GetChild(0) : transform; }
+        }
+
+        // Adds a page at the end.
+        public void AddChild(GameObject page)
+        {
+            page.transform.SetParent(Content, false);
+        }
+
+        // The index of the page shown.
+        public int CurrentScreen()
+        {
+            return currentPage;
+        }
+    }
+
+    public class HorizontalScrollSnap : ScrollSnapBase
+    {
+        // Removes every page but the first, which the shop reuses as the template of the others.
+        public void ClearChild()
+        {
+            Transform content = Content;
+            for (int i = content.childCount - 1; i >= 1; i--)
+            {
+                Transform page = content.GetChild(i);
+                page.SetParent(null, false);
+                Destroy(page.gameObject);
+            }
+            currentPage = 0;
+        }
+    }
+
+    public class VerticalScrollSnap : ScrollSnapBase
+    {
+    }
+
+    public class HorizontalScrollSnap_new : ScrollSnapBase
+    {
+        // Whether the pages advance on their own; no time-driven scrolling is simulated.
+        public bool autoScroll = true;
+    }
+}

@@ -1,0 +1,309 @@
+// Stand-in for the Unity engine's services: Debug to stdout, Input driven by the host, Screen,
+// SystemInfo, Application (a desktop player), PlayerPrefs and persistentDataPath under
+// UNITY_DATA_PATH, Resources from src/Resources (copied to the output) with placeholders for
+// missing prefabs and blank art, and the inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		static readonly object s_lock = new object();
+		static void Write(string prefix, object message)
+		{
+			lock (s_lock) Console.Out.WriteLine(prefix + (message ?? "Null"));
+		}
+		public static void Log(object message) { Write("", message); }
+		public static void Log(object message, Object context) { Write("", message); }
+		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+		public static void LogWarning(object message) { Write("Warning: ", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
+		public static void LogException(Exception exception) { Write("Exception: ", exception); }
+		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
+		public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
+		public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static bool isDebugBuild { get { return true; } }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		Mouse0 = 323, Mouse1, Mouse2
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+		public int tapCount { get; set; }
+	}
+
+	// The player's input as the host gives it: the mouse (also the first touch on a touch screen is
+	// not simulated: the desktop player has no touches) and keys.
+	public static class Input
+	{
+		static Vector2 s_pos, s_lastPos, s_nextPos;
+		static bool s_down, s_nextDown, s_pressed, s_released;
+		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_nextKeys = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
+
+		internal static void Reset()
+		{
+			s_pos = s_lastPos = s_nextPos = Vector2.zero;
+			s_down = s_nextDown = s_pressed = s_released = false;
+			s_keys.Clear(); s_keysDown.Clear(); s_nextKeys.Clear(); s_keysUp.Clear();
+		}
+
+		// The host sets the state that the next frame sees.
+		public static void SetMouse(Vector2 position, bool down) { s_nextPos = position; s_nextDown = down; }
+		public static void PressKey(KeyCode key) { s_nextKeys.Add(key); }
+
+		internal static void BeginFrame()
+		{
+			s_lastPos = s_pos;
+			s_pos = s_nextPos;
+			s_pressed = s_nextDown && !s_down;
+			s_released = !s_nextDown && s_down;
+			s_down = s_nextDown;
+			s_keysUp.Clear();
+			s_keysUp.UnionWith(s_keys);
+			s_keysDown.Clear();
+			s_keysDown.UnionWith(s_nextKeys.Except(s_keys));
+			s_keys.Clear();
+			s_keys.UnionWith(s_nextKeys);
+			s_keysUp.ExceptWith(s_keys);
+			s_nextKeys.Clear();
+		}
+
+		public static Vector3 mousePosition { get { return new Vector3(s_pos.x, s_pos.y, 0); } }
+		public static bool GetMouseButton(int button) { return button == 0 && s_down; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_pressed; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_released; }
+		public static bool GetKey(KeyCode key) { return s_keys.Contains(key) || (key == KeyCode.Mouse0 && s_down); }
+		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key) || (key == KeyCode.Mouse0 && s_pressed); }
+		public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key) || (key == KeyCode.Mouse0 && s_released); }
+		public static bool GetKey(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKey(k); }
+		public static bool GetKeyDown(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k); }
+		public static bool GetButtonDown(string name) { return false; }
+		public static float GetAxis(string name)
+		{
+			if (name == "Mouse X") return (s_pos.x - s_lastPos.x) * 0.1f;
+			if (name == "Mouse Y") return (s_pos.y - s_lastPos.y) * 0.1f;
+			return 0f;
+		}
+		public static bool anyKey { get { return s_keys.Count > 0 || s_down; } }
+		public static bool anyKeyDown { get { return s_keysDown.Count > 0 || s_pressed; } }
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static bool touchSupported { get { return false; } }
+		public static bool multiTouchEnabled { get; set; }
+	}
+
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+	}
+
+	public static class Screen
+	{
+		static ScreenOrientation s_orientation = ScreenOrientation.Portrait;
+		static int s_short = 720, s_long = 1280;
+		static bool Landscape { get { return s_orientation == ScreenOrientation.LandscapeLeft || s_orientation == ScreenOrientation.LandscapeRight; } }
+		public static int width { get { return Landscape ? s_long : s_short; } }
+		public static int height { get { return Landscape ? s_short : s_long; } }
+		public static float dpi { get { return 320f; } }
+		public static ScreenOrientation orientation { get { return s_orientation; } set { s_orientation = value; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static bool fullScreen { get; set; } = true;
+		public static int sleepTimeout { get; set; }
+		public static bool autorotateToPortrait { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; }
+		public static bool autorotateToLandscapeRight { get; set; }
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static void SetResolution(int w, int h, bool full) { s_short = Math.Min(w, h); s_long = Math.Max(w, h); }
+	}
+
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier {
+			get {
+				string file = Path.Combine(Application.persistentDataPath, "device-id");
+				if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+				return File.ReadAllText(file).Trim();
+			}
+		}
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static string deviceModel { get { return "Desktop Player"; } }
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static string graphicsDeviceVendor { get { return "None"; } }
+		public static string graphicsDeviceName { get { return "Null Device"; } }
+		public static int systemMemorySize { get { return 4096; } }
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+	}
+
+	public enum SystemLanguage { English = 10, Thai = 36, Unknown = 42 }
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		static string s_data;
+		internal static string DataRoot {
+			get {
+				if (s_data != null && Environment.GetEnvironmentVariable("UNITY_DATA_PATH") == s_dataEnv) return s_data;
+				s_dataEnv = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+				s_data = string.IsNullOrEmpty(s_dataEnv)
+					? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "match3-game")
+					: s_dataEnv;
+				Directory.CreateDirectory(s_data);
+				return s_data;
+			}
+		}
+		static string s_dataEnv;
+
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static string persistentDataPath { get { return DataRoot; } }
+		public static string temporaryCachePath { get { string p = Path.Combine(DataRoot, "cache"); Directory.CreateDirectory(p); return p; } }
+		public static string dataPath { get { string p = Path.Combine(DataRoot, "Data"); Directory.CreateDirectory(p); return p; } }
+		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isMobilePlatform { get { return false; } }
+		public static string version { get { return "1.0"; } }
+		public static string identifier { get { return "com.example.match3"; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static void Quit() { Debug.Log("[Player] Application.Quit"); EngineHost.QuitRequested = true; }
+		public static void OpenURL(string url) { Debug.Log("[Player] OpenURL " + url); }
+	}
+
+	public static class PlayerPrefs
+	{
+		internal static Dictionary<string, object> s_values;
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+		static Dictionary<string, object> Values {
+			get {
+				if (s_values == null) {
+					s_values = File.Exists(FilePath)
+						? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, object>();
+				}
+				return s_values;
+			}
+		}
+		static void Set(string key, object v) { Values[key] = v; Save(); }
+		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); }
+		public static void SetInt(string key, int value) { Set(key, value); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
+		public static void SetString(string key, string value) { Set(key, value); }
+		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) ? Convert.ToInt32(v) : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) ? Convert.ToSingle(v) : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) ? Convert.ToString(v) : defaultValue; }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly string m_text;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { m_text = text; }
+		public string text { get { return m_text; } }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_text); } }
+		public override string ToString() { return m_text; }
+	}
+
+	public static class Resources
+	{
+		static string Find(string path)
+		{
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources");
+			string full = Path.Combine(dir, path);
+			string folder = Path.GetDirectoryName(full);
+			if (!Directory.Exists(folder)) return null;
+			return Directory.GetFiles(folder, Path.GetFileName(full) + ".*").FirstOrDefault();
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string file = Find(path);
+			if (file != null) {
+				if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
+				if (systemTypeInstance == typeof(Texture2D) || systemTypeInstance == typeof(Sprite)) {
+					var tex = new Texture2D(2, 2);
+					tex.LoadImage(File.ReadAllBytes(file));
+					if (systemTypeInstance == typeof(Texture2D)) return tex;
+					return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+				}
+			}
+			// Missing art and sound are blank; a missing prefab is a placeholder object.
+			if (systemTypeInstance == typeof(Sprite)) return Sprite.CreateBlank();
+			if (systemTypeInstance == typeof(Texture2D) || systemTypeInstance == typeof(Texture)) return Sprite.CreateBlank().texture;
+			if (systemTypeInstance == typeof(AudioClip)) return AudioClip.CreateSilent();
+			if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object)) {
+				GameObject go = GameObject.Placeholder(Path.GetFileName(path), null);
+				go.m_isAsset = true;
+				return go;
+			}
+			return null;
+		}
+		public static T[] LoadAll<T>(string path) where T : Object { T one = Load<T>(path); return one == null ? new T[0] : new[] { one }; }
+		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.Find(type, true); }
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])Object.Find(typeof(T), true); }
+		public static void UnloadUnusedAssets() { }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+}

@@ -47,7 +47,7 @@ namespace BestHTTP
 
         public HTTPRequest Send()
         {
-            HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), Web.Redirect(uri.ToString()));
+            HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), Web.Redirect(uri.AbsoluteUri));
             if (RawData != null)
                 message.Content = new ByteArrayContent(RawData);
             TimeSpan timeout = Timeout;

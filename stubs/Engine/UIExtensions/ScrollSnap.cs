@@ -7,10 +7,17 @@ namespace UnityEngine.UI.Extensions
     public abstract class ScrollSnapBase : MonoBehaviour
     {
         protected int currentPage;
+        private Transform content;
 
+        // The first child (created blank on a placeholder); the object itself when it has no child.
         protected Transform Content
         {
-            get { return transform.childCount > 0 || gameObject.isPlaceholder ? transform.GetChild(0) : transform; }
+            get
+            {
+                if (content == null)
+                    content = transform.childCount > 0 || gameObject.isPlaceholder ? transform.GetChild(0) : transform;
+                return content;
+            }
         }
 
         // Adds a page at the end.

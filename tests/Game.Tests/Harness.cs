@@ -1,0 +1,74 @@
+// Runs the game in tests as the Player does: the server stand-in on a free loopback port, a temp
+// data folder, the Player's scene table, frames and input through the Player's own calls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Harness
+{
+	static GameServer.Server s_server;
+	static readonly Dictionary<FieldInfo, object> s_statics = new Dictionary<FieldInfo, object>();
+	static readonly HttpClient s_http = new HttpClient();
+	public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	public static string ServerUrl { get { return s_server.Url; } }
+
+	// A fresh game on the shared server: clean engine, data folder and static state; then the scene.
+	public static void Start(string scene = "SceneInit")
+	{
+		if (s_server == null) {
+			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
+			s_server = UseServer(GameServer.Server.Start(0));
+			Scenes.Register();
+			foreach (Type t in typeof(SceneInit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsLiteral) s_statics[f] = f.GetValue(null);
+		}
+		else UseServer(s_server);
+		EngineHost.Reset();
+		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
+		Directory.CreateDirectory(DataPath);
+		foreach (var s in s_statics) s.Key.SetValue(null, s.Value);
+		ST<UserSaveGameData>.Reset(null);
+		ST<UserProgressData>.Reset(null);
+		ST<GameIDData>.Reset(null);
+		EngineHost.LoadScene(scene);
+	}
+
+	// Keeps the engine state (saved files, statics) and starts again at a scene: a restart.
+	public static void Restart(string scene = "SceneInit")
+	{
+		EngineHost.Reset();
+		foreach (var s in s_statics) s.Key.SetValue(null, s.Value);
+		ST<UserSaveGameData>.Reset(null);
+		ST<UserProgressData>.Reset(null);
+		ST<GameIDData>.Reset(null);
+		EngineHost.LoadScene(scene);
+	}
+
+	public static GameServer.Server UseServer(GameServer.Server server)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		return server;
+	}
+
+	public static bool Until(Func<bool> condition, float seconds = 30f) { return EngineHost.RunUntil(condition, seconds); }
+	public static bool Scene(string name, float seconds = 30f) { return Until(() => EngineHost.ActiveScene == name, seconds); }
+	public static void Input(string line) { Player.Execute(line); }
+	public static GameObject Find(string path) { return Player.Resolve(path); }
+
+	// A request to the server stand-in as the game makes it: form field data holding JSON.
+	public static JObject Post(string cmd, object data)
+	{
+		var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["data"] = JObject.FromObject(data).ToString() });
+		string text = s_http.PostAsync(ServerUrl + "services_v1/?cmd=" + cmd, form).Result.Content.ReadAsStringAsync().Result;
+		return JObject.Parse(text);
+	}
+}

@@ -32,6 +32,7 @@ public static class Harness
 					if (!f.IsInitOnly && !f.IsLiteral) s_statics[f] = f.GetValue(null);
 		}
 		else UseServer(s_server);
+		Facebook.Unity.FB.LogOut();
 		EngineHost.Reset();
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
 		Directory.CreateDirectory(DataPath);

@@ -71,7 +71,8 @@ namespace BestHTTP
                 {
                     message.Dispose();
                 }
-                EngineHost.RunOnMainThread(() => { Web.End(); callback?.Invoke(this, response); });
+                Web.End();
+                EngineHost.RunOnMainThread(() => callback?.Invoke(this, response));
             });
             return this;
         }

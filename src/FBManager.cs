@@ -45,7 +45,7 @@ public class FBManager : MonoBehaviour
     {
         if (!bCallInit)
         {
-                bCallInit = false;
+                bCallInit = true;
                 FB.Init(SetInit, OnHideUnity);
             Debug.Log("dota2 : fbinit");
         }

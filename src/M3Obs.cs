@@ -226,7 +226,5 @@ public class M3Obs
                 }
             }
         }
-
-        oldtime = m_fTime;
     }
 }

@@ -1593,6 +1593,14 @@ public class M3Table
         }
     }
 
+    // A run that reaches a cell of another group takes that whole group into its own.
+    private static void JoinGroup(int[] arGroupAll, int nOldGroup, int nGroup)
+    {
+        if (nOldGroup < 0 || nOldGroup == nGroup) return;
+        for (int i = 0; i < arGroupAll.Length; ++i)
+            if (arGroupAll[i] == nOldGroup) arGroupAll[i] = nGroup;
+    }
+
     public bool CalculationMatch3(List<M3ItemBase> pList, out int[] arGroupReturn, out Dictionary<int, int> mapGroupNum, bool bAssignDirection = false)
     {
         int[] arGroupAll = new int[width * height];
@@ -1606,8 +1614,8 @@ public class M3Table
                 M3ItemBase pTempItem = M3Util.GetItemAt(pList, x, y, width, height);
 				if ( pTempItem == null ) continue;
 				
-				// The group id is the flat index of the first cell in a run. Cells already in a
-				// group keep their id, so crossing horizontal and vertical runs share one id.
+				// The group id is the flat index of the first cell in a run. A run that crosses
+				// cells already in a group joins that group, so crossing runs share one id.
 				int nCurrentGroup = y * width + x;
 				
                 int nTypeCenter = pTempItem.Type;
@@ -1626,6 +1634,7 @@ public class M3Table
                     // covered. Off-board types must not equal an item type for the loop to stop.
                     for (int xx = x; M3Util.GetTypeAt(pList, xx, y, width, height) == nTypeCenter; ++xx)
                     {
+                        JoinGroup(arGroupAll, arGroupAll[xx + y * width], nCurrentGroup);
                         arGroupAll[xx + y * width] = nCurrentGroup;
                         if (bAssignDirection)
                         {
@@ -1648,6 +1657,7 @@ public class M3Table
                     bSuccess = true;
                     for (int yy = y; M3Util.GetTypeAt(pList, x, yy, width, height) == nTypeCenter; ++yy)
                     {
+                        JoinGroup(arGroupAll, arGroupAll[x + yy * width], nCurrentGroup);
                         arGroupAll[x + yy * width] = nCurrentGroup;
                         if (bAssignDirection)
                         {

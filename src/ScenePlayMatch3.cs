@@ -546,12 +546,13 @@ public class ScenePlayMatch3 : MonoBehaviour
         }
 
         bool has_to_break = false;
+        ShowMessageBox pMsgBox = null;
         member_blockinput.SetActive(true);
         Debug.Log("Done Play have item1 " + User.Obj().item1);
         Debug.Log("Showing Message Use item for more time");
         if (IsUseItem1 < 2)
         {
-            var pMsgBox = ShowMessageBox.ShowMessage((IsUseItem1 == 0 ? "use_item_to_extend_time" : "use_item_to_extend_time2"), null, (pMsg) =>
+            pMsgBox = ShowMessageBox.ShowMessage((IsUseItem1 == 0 ? "use_item_to_extend_time" : "use_item_to_extend_time2"), null, (pMsg) =>
             {
                 SoundManage.PlaySoundByName("SOUND/TICK");
                 useItem1 = false;
@@ -567,6 +568,7 @@ public class ScenePlayMatch3 : MonoBehaviour
         if (M3Table.sAutoPlay)
         {
             yield return new WaitForSeconds(2f);
+            if (pMsgBox != null) pMsgBox.Close();
             if (m_pTable.m_nScore < M3Table.nTargetScoreAutoPlay)
             {
                 member_blockinput.SetActive(false);

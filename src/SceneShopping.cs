@@ -393,8 +393,8 @@ public class SceneShopping : MonoBehaviour
 
             new SConnect(new RQOrderItem(UserSaveGameData.Config.Token,
                 product_id, firstname, lastname,
-                email, address, address_country,
-                "_undefined_", phonenumber), pEventSuccess: delegate (ZSResponse pResponse)
+                email, address, is_thaiid,
+                thaiid, phonenumber), pEventSuccess: delegate (ZSResponse pResponse)
                 {
                     if (pResponse.data != null)
                     {

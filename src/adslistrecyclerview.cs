@@ -171,8 +171,8 @@ public class adslistrecyclerview : bprecyclerview
                 
             }
             
-            // The balance is set even when the response has no ads list.
-            totaldiamondgain.GetComponent<Text>().text = User.Obj().diamond + "";
+            // The total gained from ads is set even when the response has no ads list.
+            totaldiamondgain.GetComponent<Text>().text = totaldiamondgain_;
         }), true);
     }
 

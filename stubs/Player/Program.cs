@@ -51,7 +51,8 @@ public static class Player
 	public static GameObject Resolve(string path)
 	{
 		string[] parts = path.Split('/');
-		GameObject go = EngineHost.Roots.FirstOrDefault(r => r.name == parts[0] && r.activeInHierarchy) ?? GameObject.Find(parts[0]);
+		// The newest root of that name is the one on top (message boxes stack).
+		GameObject go = EngineHost.Roots.LastOrDefault(r => r.name == parts[0] && r.activeInHierarchy) ?? GameObject.Find(parts[0]);
 		Transform t = go.transform;
 		foreach (string p in parts.Skip(1))
 			t = int.TryParse(p, out int i) ? t.GetChild(i) : t.Find(p) ?? throw new ArgumentException("no " + p + " under " + t.name);
@@ -103,7 +104,7 @@ public static class Player
 		if (!go.activeInHierarchy) { Console.WriteLine("[Player] " + go.name + " is not active"); return; }
 		Toggle toggle = go.GetComponents<Toggle>().FirstOrDefault();
 		if (toggle != null) { toggle.isOn = !toggle.isOn; return; }
-		foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>())
+		foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>().Where(h => !(h is Button))) // a Button is pressed below, once
 			h.OnPointerClick(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
 		Button button = go.GetComponent<Button>();
 		if (button != null && button.interactable) button.onClick.Invoke();

@@ -7,9 +7,13 @@ using UnityEngine;
 
 public static class Scenes
 {
-	static void Add(string name, params Type[] scripts)
+	static void Add(string name, params Type[] scripts) { Add(name, null, scripts); }
+
+	// content: scene objects besides the root (a camera), made before the scripts.
+	static void Add(string name, Action content, params Type[] scripts)
 	{
 		EngineHost.RegisterScene(name, root => {
+			content?.Invoke();
 			foreach (Type t in scripts) Wire(root, root.AddComponent(t));
 			root.AddComponent<SceneManage>();
 		});
@@ -28,26 +32,79 @@ public static class Scenes
 				else if (ft == typeof(Sprite)) f.SetValue(script, Resources.Load<Sprite>(f.Name));
 			}
 		}
+		// A recycler list's inspector values: 200 px rows (the list divides by it) hanging down from the
+		// top edge of its contents (pivot at the top, as rows are placed at -height/2 - i * height).
+		if (script is bprecyclerview list && list.childheight == 0f) {
+			list.childheight = 200f;
+			list.contents.GetComponent<RectTransform>().pivot = new Vector2(0.5f, 1f);
+		}
+	}
+
+	// The scene's camera, tagged MainCamera: orthographic, 10 units up from the centre, so the 8-wide
+	// board (scale 1.325 on a 720x1280 screen) fits across; at z -10 looking along +z.
+	static void MainCamera(float size)
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		cam.AddComponent<Camera>().orthographicSize = size;
+	}
+
+	// A list the scene lays out: count rows under the object at path (named name + index if named).
+	static void Rows(string path, int count, string name = null)
+	{
+		Transform list = Player.Resolve(path).transform;
+		for (int i = 0; i < count; i++) { if (name == null) list.GetChild(i); else list.Find(name + i); }
+	}
+
+	// ScenePlay's canvas starts with the move blocker (child 6, shown at the end of a stage; the
+	// item buttons work only while it is hidden) and the boss panel (1/4, shown on boss stages) hidden.
+	static void PlayCanvas()
+	{
+		Transform canvas = GameObject.Find("Canvas").transform;
+		canvas.GetChild(6).gameObject.SetActive(false);
+		canvas.GetChild(1).GetChild(4).gameObject.SetActive(false);
 	}
 
 	public static void Register()
 	{
 		Add("SceneInit", typeof(SceneInit));
-		Add("SceneTitle", typeof(SceneTitleMatch3));
+		// The title's email, register and FB register dialogs (Canvas 2-4) and the guest name bar (9) start hidden.
+		Add("SceneTitle", () => { Transform c = GameObject.Find("Canvas").transform; foreach (int i in new[] { 2, 3, 4, 9 }) c.GetChild(i).gameObject.SetActive(false); c.gameObject.AddComponent<TitlePanelClips>(); }, typeof(SceneTitleMatch3));
 		Add("SceneMenu", typeof(SceneMenuMatch3), typeof(ProfilePanel), typeof(loginbonus), typeof(createbannerlist));
 		Add("SceneMap", typeof(scenemap), typeof(ProfilePanel));
 		Add("SceneStoryStart", typeof(SceneStoryStart));
-		Add("ScenePlay", typeof(ScenePlayMatch3));
+		Add("ScenePlay", () => { MainCamera(10f); PlayCanvas(); }, typeof(ScenePlayMatch3));
 		Add("SceneRanking", typeof(SceneRankingM3));
-		Add("SceneShopHeart", typeof(SceneShopHeart), typeof(freedaimond), typeof(ProfilePanel));
-		Add("SceneShopItem", typeof(SceneShopItem));
-		Add("SceneShopping", typeof(SceneShopping));
-		Add("SceneShopDiamond", typeof(SceneShopDiamond));
+		Add("SceneShopHeart", () => Rows("Canvas/2", 4), typeof(SceneShopHeart), typeof(freedaimond), typeof(ProfilePanel));
+		Add("SceneShopItem", () => Rows("Canvas/2", 4), typeof(SceneShopItem));
+		// The goods list and my orders (rows named "my...") are recycled rows.
+		Add("SceneShopping", () => { Rows("Canvas/0/1/0/0", 6); Rows("Canvas/1/1/0/0", 6, "myorder"); }, typeof(SceneShopping));
+		Add("SceneShopDiamond", () => Rows("Canvas/2", 4), typeof(SceneShopDiamond));
 		Add("SceneRewards", typeof(SceneRewards));
 		Add("scenemission", typeof(recyclerformission));
-		Add("sceneselectads", typeof(sceneselectads));
+		// The hub's five buttons sit each in a panel with its counters (the code reads parent children 1 and 2).
+		Add("sceneselectads", () => { foreach (string b in new[] { "myads", "vdoads", "sharefb", "shareline", "followfb" }) GameObject.Find(b + "panel/" + b); }, typeof(sceneselectads));
 		Add("sceneadslist", typeof(adslistrecyclerview));
 		Add("SceneADS", typeof(sceneads));
 		Add("SceneVDO", typeof(advertisepage));
+	}
+}
+
+// The title Canvas's animation clips, as far as they switch panels: each state shows one of the Canvas
+// children 1-4 (login choice, email login, register, FB register) and hides the other three;
+// connecting_idle leaves them as the code set them.
+public class TitlePanelClips : MonoBehaviour
+{
+	string played;
+
+	void Update()
+	{
+		Animator anim = GetComponent<Animator>();
+		if (anim.currentStateName == played) return;
+		played = anim.currentStateName;
+		int panel = played == "login_panel_start" || played == "login_email_out" || played == "register_out" ? 1
+			: played == "login_panel_out" ? 2 : played == "register_start" ? (anim.GetBool("isfbreg") ? 4 : 3) : 0;
+		for (int i = 1; i <= 4 && panel > 0; i++) transform.GetChild(i).gameObject.SetActive(i == panel);
 	}
 }

@@ -21,7 +21,7 @@ public static class Harness
 	public static string ServerUrl { get { return s_server.Url; } }
 
 	// A fresh game on the shared server: clean engine, data folder and static state; then the scene.
-	public static void Start(string scene = "SceneInit")
+	public static void Start(string scene = "SceneInit", GameServer.Server server = null)
 	{
 		if (s_server == null) {
 			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
@@ -31,7 +31,7 @@ public static class Harness
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsInitOnly && !f.IsLiteral) s_statics[f] = f.GetValue(null);
 		}
-		else UseServer(s_server);
+		UseServer(server ?? s_server);
 		Facebook.Unity.FB.LogOut();
 		EngineHost.Reset();
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
@@ -54,6 +54,18 @@ public static class Harness
 		EngineHost.LoadScene(scene);
 	}
 
+	// Another server stand-in whose catalogue is the shipped one changed by the given edit.
+	public static GameServer.Server ServerWith(Action<JObject> edit)
+	{
+		string shipped = Path.Combine(AppContext.BaseDirectory, "catalogue.json"), file = Path.GetTempFileName();
+		JObject cat = JObject.Parse(File.ReadAllText(shipped));
+		edit(cat);
+		File.WriteAllText(file, cat.ToString());
+		Environment.SetEnvironmentVariable("GAME_SERVER_CATALOGUE", file);
+		try { return GameServer.Server.Start(0); }
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER_CATALOGUE", null); }
+	}
+
 	public static GameServer.Server UseServer(GameServer.Server server)
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
@@ -64,6 +76,13 @@ public static class Harness
 	public static bool Scene(string name, float seconds = 30f) { return Until(() => EngineHost.ActiveScene == name, seconds); }
 	public static void Input(string line) { Player.Execute(line); }
 	public static GameObject Find(string path) { return Player.Resolve(path); }
+
+	// The texts of the message boxes on screen (ShowMessageBox: the panel's child 1).
+	public static List<string> Messages()
+	{
+		return EngineHost.Roots.Where(r => r.activeInHierarchy && r.GetComponents<ShowMessageBox>().Length > 0 && r.transform.childCount > 1)
+			.Select(r => r.transform.GetChild(1).GetChild(1).GetComponent<UnityEngine.UI.Text>().text).ToList();
+	}
 
 	// A request to the server stand-in as the game makes it: form field data holding JSON.
 	public static JObject Post(string cmd, object data)

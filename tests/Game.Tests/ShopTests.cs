@@ -1,0 +1,139 @@
+using System;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+public class ShopTests
+{
+	// A registered player (20 diamonds, 100 coins) whose saved token the game boots with into SceneMenu.
+	static string LogInToMenu()
+	{
+		string email = Guid.NewGuid().ToString("N") + "@shop.test";
+		Harness.Start();
+		Harness.Post("Registerg", new { username = "Shopper", email, password = "secret1", token = "xx" });
+		string token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
+		UserSaveGameData.Config.Token = token;
+		Assert.True(Harness.Scene("SceneMenu"));
+		return token;
+	}
+
+	static JToken User(string token) { return Harness.Post("ValidateToken2", new { token })["data"]["user"]; }
+	static string Text(string path) { return Harness.Find(path).GetComponent<Text>().text; }
+	static bool Box(string message) { return Harness.Until(() => Text("ShowMessageBox/1/1") == message, 5f); }
+	static void Wait(float s) { Harness.Input("wait " + s); }
+
+	[Fact]
+	public void HeartPackTakesDiamondsAndGivesHearts_TooFewOffersDiamondShop()
+	{
+		string token = LogInToMenu();
+		Harness.Input("click CanvasProfile/0/4/1");
+		Assert.True(Harness.Scene("SceneShopHeart"));
+		Assert.True(Harness.Until(() => Text("Canvas/2/1/2/0") == "12", 5f));
+		Assert.Equal("15 + 3 ", Text("Canvas/2/1/1/0"));
+
+		Harness.Input("click Canvas/2/1/2");
+		Assert.True(Box("DO you want to buy Heart?"));
+		Harness.Input("click ShowMessageBox/1/2");
+		Assert.True(Harness.Until(() => Text("CanvasProfile/0/5/0") == "8", 5f));
+		Assert.Equal("23", Text("CanvasProfile/0/4/0"));
+		Assert.Equal(23, (int)User(token)["energy"]);
+
+		Wait(1);
+		Harness.Input("click Canvas/2/1/2");
+		Assert.True(Box("outofdiamond"));
+		Harness.Input("click ShowMessageBox/1/4");
+		Assert.True(Harness.Scene("SceneShopDiamond"));
+		Assert.Equal(8, (int)User(token)["diamond"]);
+	}
+
+	// The goods shop as far as the order form for the mug (50 coins).
+	static void OpenMugOrderForm()
+	{
+		Harness.Input("click Canvas/1/3");
+		Assert.True(Harness.Scene("SceneShopping"));
+		Assert.True(Harness.Until(() => Text("Canvas/0/1/0/0/1/2/0") == "80", 5f));
+		Harness.Input("click Canvas/0/1/0/0/1");
+		Wait(1);
+		Harness.Input("click Canvas/5/4");
+		Wait(1);
+	}
+
+	[Fact]
+	public void OrderWithAnEmptyFieldIsRefused()
+	{
+		string token = LogInToMenu();
+		OpenMugOrderForm();
+		Harness.Input("type Canvas/4/9 Somchai");
+		Harness.Input("type Canvas/4/10 Dee");
+		Harness.Input("type Canvas/4/11 1 Road, Bangkok");
+		Harness.Input("type Canvas/4/14 s@x.com");
+		Harness.Input("click Canvas/5/5");
+		Assert.True(Box("requied_f_blank"));
+		Wait(1);
+		Assert.Equal(100, (int)User(token)["coin"]);
+		Assert.Empty((JArray)Harness.Post("LoadMyOrder", new { token })["data"]["order_list"]);
+	}
+
+	[Fact]
+	public void OrderTakesCoinsAndCarriesTheIdNumber()
+	{
+		string token = LogInToMenu();
+		OpenMugOrderForm();
+		Harness.Input("toggle Canvas/4/12/0 on");
+		Harness.Input("type Canvas/4/9 Somchai");
+		Harness.Input("type Canvas/4/10 Dee");
+		Harness.Input("type Canvas/4/11 1 Road, Bangkok");
+		Harness.Input("type Canvas/4/13 1234567890123");
+		Harness.Input("type Canvas/4/14 s@x.com");
+		Harness.Input("type Canvas/4/15 0812345678");
+		Harness.Input("click Canvas/5/5");
+		Assert.True(Harness.Until(() => Text("Canvas/5/2") == "50", 5f));
+
+		JToken user = User(token);
+		Assert.Equal(50, (int)user["coin"]);
+		Assert.Equal("1234567890123", (string)user["r_thaiid"]);
+		Assert.Equal("1 Road, Bangkok", (string)user["r_address"]);
+
+		// My orders lists it; back walks the states to the menu.
+		Wait(1);
+		Harness.Input("click Canvas/5/3");
+		Assert.True(Harness.Until(() => Text("Canvas/1/1/0/0/myorder0/1") == "แก้วไดโน", 5f));
+		Assert.False(Harness.Find("Canvas/1/1/0/0/myorder1").activeSelf);
+		for (int i = 0; i < 2 && EngineHost.ActiveScene == "SceneShopping"; i++) { Wait(1); Harness.Input("click Canvas/6"); }
+		Assert.True(Harness.Scene("SceneMenu", 5f));
+	}
+
+	[Fact]
+	public void DiamondPurchaseIsRefusedByTheStore_APaidOneIsGranted()
+	{
+		string token = LogInToMenu();
+		Harness.Input("click CanvasProfile/0/5/1");
+		Assert.True(Harness.Scene("SceneShopDiamond"));
+		Assert.True(Harness.Until(() => Text("Canvas/2/1/2/0") == "4.99", 5f));
+		Assert.Equal("60", Text("Canvas/2/1/1"));
+		Assert.False(Harness.Find("Canvas/2/2").activeSelf);
+
+		Harness.Input("click Canvas/2/1/2");
+		Assert.True(Box("DO you want to buy Diamond?"));
+		Harness.Input("click ShowMessageBox/1/2");
+		Assert.True(Box("purchase_failed"));
+		Assert.Equal(20, (int)User(token)["diamond"]);
+		Harness.Input("click ShowMessageBox/1/4");
+
+		StoreStandIn.SetPaid(true);
+		try {
+			Wait(1);
+			Harness.Input("click Canvas/2/1/2");
+			Assert.True(Box("DO you want to buy Diamond?"));
+			Harness.Input("click ShowMessageBox/1/2");
+			Assert.True(Harness.Until(() => (int)User(token)["diamond"] == 80, 5f));
+		}
+		finally { StoreStandIn.SetPaid(false); }
+
+		Wait(1);
+		Harness.Input("click Canvas/4");
+		Assert.True(Harness.Scene("SceneMenu", 5f));
+	}
+}

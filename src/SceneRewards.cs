@@ -18,7 +18,7 @@ public class SceneRewards : MonoBehaviour {
 		
 	/// <summary>
 	/// Each row is content_height tall; list_lower_offset is extra space below the last row.
-	/// Example: 5 rewards give shop_amt 4 and height 350*4+230 = 1630.
+	/// Example: 5 rewards give shop_amt 5 and height 350*5+230 = 1980.
 	/// </summary>
 	private const float list_lower_offset = 230; //(pos 0 = sale bnr) Lower value = lower list pos
 	private const float content_height = 350; //pop have 350 height
@@ -63,7 +63,7 @@ public class SceneRewards : MonoBehaviour {
 					if (pResponse.data.rewards_list != null)
 						{
 						products = pResponse.data.rewards_list;
-						shop_amt = products.Length-1;
+						shop_amt = products.Length;
 						// order_rect is assigned later in Start, so this depends on the response
 						// arriving after Start has finished.
 						order_rect.sizeDelta = new Vector2 (0f, content_height * shop_amt + list_lower_offset);

@@ -80,7 +80,9 @@ public class TextBox : MonoBehaviour
 		
 		else
 		{
+			var temp = m_strCurrentSelect;
 			m_strCurrentSelect = GUI.TextField( new  Rect(m_rec.x, m_rec.y, m_rec.width-30, m_rec.height), m_strCurrentSelect, 32);
+			if (string.Compare(temp, m_strCurrentSelect) != 0) m_bIsChange = true;
 		}
 		
 		// Gives the y for the next row, e.g. y 0 and height 20 give 30.

@@ -56,6 +56,7 @@ public class freedaimond : MonoBehaviour
                 string url_link = ads.GetField("url_link").str;
                 string url_image = ads.GetField("url_image").str;
                 string url_video = ads.GetField("url_video").str;
+                advertisepage.adsvertisement = Newtonsoft.Json.JsonConvert.DeserializeObject<AdsList>(ads.ToString());
 
                 if (ads_type == 1)
                 {

@@ -112,7 +112,7 @@ namespace GameServer
             return OkUser(u, r, new JObject { ["isfinal"] = isfinal, ["advertised"] = AdJson(a) });
         }
 
-        /// <summary>freedaimond.cs: the next ad the player can still be paid for, fields as strings.</summary>
+        /// <summary>freedaimond.cs: the next ad the player can still be paid for, its fields as strings (the game parses them).</summary>
         Reply FreeDiamond(Req r)
         {
             var u = Auth(r);
@@ -120,7 +120,7 @@ namespace GameServer
             if (a == null)
                 throw new Fail(21, "tryanother_exceed", "No more free diamonds today", "วันนี้รับเพชรฟรีครบแล้ว");
             var ads = new JObject();
-            foreach (var k in new[] { "ads_type", "advertise_id", "url_link", "url_image", "url_video", "name" }) ads[k] = Str(a, k);
+            foreach (var p in ((JObject)a).Properties()) ads[p.Name] = p.Value.ToString();
             return OkUser(u, r, new JObject { ["ads"] = ads });
         }
 

@@ -71,16 +71,17 @@ namespace GameServer
             return OkUser(u, r, new JObject { ["rewards_list"] = list });
         }
 
-        /// <summary>RQacceptmission: pays the mission's reward once per player.</summary>
+        /// <summary>RQacceptmission: pays a cleared mission's reward once per player.</summary>
         Reply AcceptMission(Req r)
         {
             var u = Auth(r);
             var m = CatItem("missions", "mission_id", r.I("mission_id"));
             if (m == null) throw new Fail(30, "no_mission", "This mission does not exist", "ไม่มีภารกิจนี้");
+            var p = MissionProgress(u);
+            if (p[N(m, "mission_id")] < 100) throw new Fail(32, "mission_not_cleared", "This mission is not cleared yet", "ภารกิจนี้ยังไม่สำเร็จ");
             if (!u.acceptedMissions.Add(N(m, "mission_id")))
                 throw new Fail(31, "mission_accepted", "You have already accepted this mission", "คุณรับภารกิจนี้แล้ว");
             Pay(u, m);
-            var p = MissionProgress(u);
             return OkUser(u, r, new JObject { ["clr_missions"] = new JArray(MissionJson(m, u, p)) });
         }
 

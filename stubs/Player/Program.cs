@@ -67,6 +67,11 @@ public static class Player
 		switch (w[0]) {
 			case "click": Click(Resolve(w[1])); break;
 			case "type": {
+				if (w.Length > 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float tx) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float ty)) {
+					// type X Y TEXT: into the IMGUI text field at that screen point (GUI y runs down from the top).
+					GUI.QueueText(new Vector2(tx, Screen.height - ty), string.Join(" ", w.Skip(3))); EngineHost.Frame();
+					break;
+				}
 				InputField field = Resolve(w[1]).GetComponent<InputField>();
 				field.text = string.Join(" ", w.Skip(2));
 				field.onEndEdit.Invoke(field.text);
@@ -75,7 +80,8 @@ public static class Player
 			case "toggle": Resolve(w[1]).GetComponent<Toggle>().isOn = w[2] == "on"; break;
 			case "tap": {
 				Vector2 at = w.Length > 2 ? new Vector2(F(w[1]), F(w[2])) : (Vector2)Input.mousePosition;
-				Input.SetMouse(at, true); EngineHost.Frame();
+				GUI.QueueClick(new Vector2(at.x, Screen.height - at.y)); // and a click for IMGUI buttons there
+				for (int i = 0; i < 3; i++) { Input.SetMouse(at, true); EngineHost.Frame(); } // a finger rests about 50 ms, past a fixed step
 				Input.SetMouse(at, false); EngineHost.Frame();
 				break;
 			}

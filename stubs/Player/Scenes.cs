@@ -15,8 +15,28 @@ public static class Scenes
 		EngineHost.RegisterScene(name, root => {
 			content?.Invoke();
 			foreach (Type t in scripts) Wire(root, root.AddComponent(t));
-			root.AddComponent<SceneManage>();
+			root.AddComponent<SceneManage>().sceneMusicName = MusicOf(name);
 		});
+	}
+
+	// Each scene's music (its SceneManage inspector value): the title's, the menus' and shops', the game's.
+	static string MusicOf(string scene)
+	{
+		return scene == "SceneInit" ? "" : scene == "SceneTitle" ? "MUSIC/TITLE" : scene == "SceneStoryStart" || scene == "ScenePlay" ? "MUSIC/PLAY" : "MUSIC/MENU";
+	}
+
+	// The picture chooser prefab (getpicturecontoller.cs): child 0 the file browser, shown by the gallery
+	// button, with its list at 0/0 and the up button at 1; child 1 back; child 2 the source menu (camera,
+	// gallery); child 3 the camera panel. The browser's rows are copies of the item prefab.
+	static void FileChooser(GameObject root)
+	{
+		root.AddComponent<getpicturecontoller>();
+		GameObject browser = root.transform.GetChild(0).gameObject;
+		browser.SetActive(false);
+		root.transform.GetChild(3).gameObject.SetActive(false);
+		filesbrowers files = browser.AddComponent<filesbrowers>();
+		files.itemprefab = Resources.Load<GameObject>("filechooser_item");
+		files.loading = Resources.Load<Sprite>("loading");
 	}
 
 	// The references a scene sets in the inspector: each empty one gets a placeholder under the
@@ -57,6 +77,15 @@ public static class Scenes
 		for (int i = 0; i < count; i++) { if (name == null) list.GetChild(i); else list.Find(name + i); }
 	}
 
+	// The rewards list: a pool of six rows, each at its list index (350 px apart, localPosition.z holds
+	// the index), in contents that hang from the top edge of the view (pivot at the top).
+	static void RewardRows()
+	{
+		RectTransform contents = Player.Resolve("Canvas/0/1/0/0").AddComponent<RectTransform>();
+		contents.pivot = new Vector2(0.5f, 1f);
+		for (int i = 0; i < 6; i++) contents.GetChild(i).localPosition = new Vector3(0f, -350f * i, i);
+	}
+
 	// ScenePlay's canvas starts with the move blocker (child 6, shown at the end of a stage; the
 	// item buttons work only while it is hidden) and the boss panel (1/4, shown on boss stages) hidden.
 	static void PlayCanvas()
@@ -68,6 +97,7 @@ public static class Scenes
 
 	public static void Register()
 	{
+		EngineHost.RegisterPrefab("filechosser", FileChooser);
 		Add("SceneInit", typeof(SceneInit));
 		// The title's email, register and FB register dialogs (Canvas 2-4) and the guest name bar (9) start hidden.
 		Add("SceneTitle", () => { Transform c = GameObject.Find("Canvas").transform; foreach (int i in new[] { 2, 3, 4, 9 }) c.GetChild(i).gameObject.SetActive(false); c.gameObject.AddComponent<TitlePanelClips>(); }, typeof(SceneTitleMatch3));
@@ -81,7 +111,7 @@ public static class Scenes
 		// The goods list and my orders (rows named "my...") are recycled rows.
 		Add("SceneShopping", () => { Rows("Canvas/0/1/0/0", 6); Rows("Canvas/1/1/0/0", 6, "myorder"); }, typeof(SceneShopping));
 		Add("SceneShopDiamond", () => Rows("Canvas/2", 4), typeof(SceneShopDiamond));
-		Add("SceneRewards", typeof(SceneRewards));
+		Add("SceneRewards", RewardRows, typeof(SceneRewards));
 		Add("scenemission", typeof(recyclerformission));
 		// The hub's five buttons sit each in a panel with its counters (the code reads parent children 1 and 2).
 		Add("sceneselectads", () => { foreach (string b in new[] { "myads", "vdoads", "sharefb", "shareline", "followfb" }) GameObject.Find(b + "panel/" + b); }, typeof(sceneselectads));

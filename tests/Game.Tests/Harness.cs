@@ -36,18 +36,29 @@ public static class Harness
 		EngineHost.Reset();
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
 		Directory.CreateDirectory(DataPath);
-		foreach (var s in s_statics) s.Key.SetValue(null, s.Value);
+		ResetStatics();
 		ST<UserSaveGameData>.Reset(null);
 		ST<UserProgressData>.Reset(null);
 		ST<GameIDData>.Reset(null);
 		EngineHost.LoadScene(scene);
 	}
 
+	// The game's statics as a new process has them: first values back, and the collections they held
+	// (empty when captured; PrefabLoader's cache would keep prefabs that EngineHost.Reset destroyed) emptied.
+	static void ResetStatics()
+	{
+		foreach (var s in s_statics) {
+			s.Key.SetValue(null, s.Value);
+			if (s.Value is System.Collections.IDictionary d) d.Clear();
+			else if (s.Value is System.Collections.IList l && !l.IsFixedSize) l.Clear();
+		}
+	}
+
 	// Keeps the engine state (saved files, statics) and starts again at a scene: a restart.
 	public static void Restart(string scene = "SceneInit")
 	{
 		EngineHost.Reset();
-		foreach (var s in s_statics) s.Key.SetValue(null, s.Value);
+		ResetStatics();
 		ST<UserSaveGameData>.Reset(null);
 		ST<UserProgressData>.Reset(null);
 		ST<GameIDData>.Reset(null);

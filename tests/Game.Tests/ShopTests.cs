@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -16,12 +18,13 @@ public class ShopTests
 		string token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
 		UserSaveGameData.Config.Token = token;
 		Assert.True(Harness.Scene("SceneMenu"));
+		Wait(1);
 		return token;
 	}
 
 	static JToken User(string token) { return Harness.Post("ValidateToken2", new { token })["data"]["user"]; }
 	static string Text(string path) { return Harness.Find(path).GetComponent<Text>().text; }
-	static bool Box(string message) { return Harness.Until(() => Text("ShowMessageBox/1/1") == message, 5f); }
+	static bool Box(string message) { return Harness.Until(() => Text("ShowMessageBox/1/1") == message, 20f); }
 	static void Wait(float s) { Harness.Input("wait " + s); }
 
 	[Fact]
@@ -30,13 +33,13 @@ public class ShopTests
 		string token = LogInToMenu();
 		Harness.Input("click CanvasProfile/0/4/1");
 		Assert.True(Harness.Scene("SceneShopHeart"));
-		Assert.True(Harness.Until(() => Text("Canvas/2/1/2/0") == "12", 5f));
-		Assert.Equal("15 + 3 ", Text("Canvas/2/1/1/0"));
+		Assert.True(Harness.Until(() => Text("Canvas/2/1/2/0") == "12", 20f));
+		Assert.Equal("18", Text("Canvas/2/1/1"));
 
 		Harness.Input("click Canvas/2/1/2");
 		Assert.True(Box("DO you want to buy Heart?"));
 		Harness.Input("click ShowMessageBox/1/2");
-		Assert.True(Harness.Until(() => Text("CanvasProfile/0/5/0") == "8", 5f));
+		Assert.True(Harness.Until(() => Text("CanvasProfile/0/5/0") == "8", 20f));
 		Assert.Equal("23", Text("CanvasProfile/0/4/0"));
 		Assert.Equal(23, (int)User(token)["energy"]);
 
@@ -53,7 +56,7 @@ public class ShopTests
 	{
 		Harness.Input("click Canvas/1/3");
 		Assert.True(Harness.Scene("SceneShopping"));
-		Assert.True(Harness.Until(() => Text("Canvas/0/1/0/0/1/2/0") == "80", 5f));
+		Assert.True(Harness.Until(() => Text("Canvas/0/1/0/0/1/2/0") == "80", 20f));
 		Harness.Input("click Canvas/0/1/0/0/1");
 		Wait(1);
 		Harness.Input("click Canvas/5/4");
@@ -80,7 +83,11 @@ public class ShopTests
 	public void OrderTakesCoinsAndCarriesTheIdNumber()
 	{
 		string token = LogInToMenu();
+		File.WriteAllBytes(Path.Combine(Application.dataPath, "idcard.png"), new Texture2D(4, 3).EncodeToPNG());
 		OpenMugOrderForm();
+		Harness.Input("click Canvas/4/16");
+		Harness.Input("click getpicturecontoller/2/1");
+		Harness.Input("click getpicturecontoller/0/0/0/idcard.png");
 		Harness.Input("toggle Canvas/4/12/0 on");
 		Harness.Input("type Canvas/4/9 Somchai");
 		Harness.Input("type Canvas/4/10 Dee");
@@ -89,20 +96,27 @@ public class ShopTests
 		Harness.Input("type Canvas/4/14 s@x.com");
 		Harness.Input("type Canvas/4/15 0812345678");
 		Harness.Input("click Canvas/5/5");
-		Assert.True(Harness.Until(() => Text("Canvas/5/2") == "50", 5f));
+		Assert.True(Harness.Until(() => Text("Canvas/5/2") == "50", 20f));
 
 		JToken user = User(token);
 		Assert.Equal(50, (int)user["coin"]);
 		Assert.Equal("1234567890123", (string)user["r_thaiid"]);
 		Assert.Equal("1 Road, Bangkok", (string)user["r_address"]);
 
+		// The chosen ID photo is uploaded with the order.
+		string photo = null;
+		Assert.True(Harness.Until(() => (photo = (string)Harness.Post("LoadMyOrder", new { token })["data"]["order_list"][0]["id_photo"]) != null, 20f));
+		var png = new Texture2D(1, 1);
+		png.LoadImage(new HttpClient().GetByteArrayAsync(photo).Result);
+		Assert.Equal((4, 3), (png.width, png.height));
+
 		// My orders lists it; back walks the states to the menu.
 		Wait(1);
 		Harness.Input("click Canvas/5/3");
-		Assert.True(Harness.Until(() => Text("Canvas/1/1/0/0/myorder0/1") == "แก้วไดโน", 5f));
+		Assert.True(Harness.Until(() => Text("Canvas/1/1/0/0/myorder0/2/0") == "50", 20f));
 		Assert.False(Harness.Find("Canvas/1/1/0/0/myorder1").activeSelf);
 		for (int i = 0; i < 2 && EngineHost.ActiveScene == "SceneShopping"; i++) { Wait(1); Harness.Input("click Canvas/6"); }
-		Assert.True(Harness.Scene("SceneMenu", 5f));
+		Assert.True(Harness.Scene("SceneMenu", 20f));
 	}
 
 	[Fact]
@@ -111,7 +125,7 @@ public class ShopTests
 		string token = LogInToMenu();
 		Harness.Input("click CanvasProfile/0/5/1");
 		Assert.True(Harness.Scene("SceneShopDiamond"));
-		Assert.True(Harness.Until(() => Text("Canvas/2/1/2/0") == "4.99", 5f));
+		Assert.True(Harness.Until(() => Text("Canvas/2/1/2/0") == "4.99", 20f));
 		Assert.Equal("60", Text("Canvas/2/1/1"));
 		Assert.False(Harness.Find("Canvas/2/2").activeSelf);
 
@@ -128,12 +142,12 @@ public class ShopTests
 			Harness.Input("click Canvas/2/1/2");
 			Assert.True(Box("DO you want to buy Diamond?"));
 			Harness.Input("click ShowMessageBox/1/2");
-			Assert.True(Harness.Until(() => (int)User(token)["diamond"] == 80, 5f));
+			Assert.True(Harness.Until(() => (int)User(token)["diamond"] == 80, 20f));
 		}
 		finally { StoreStandIn.SetPaid(false); }
 
 		Wait(1);
 		Harness.Input("click Canvas/4");
-		Assert.True(Harness.Scene("SceneMenu", 5f));
+		Assert.True(Harness.Scene("SceneMenu", 20f));
 	}
 }

@@ -118,6 +118,10 @@ namespace UnityEngine
 		public static event Action<string> SceneLoaded;
 
 		public static void RegisterScene(string name, Action<GameObject> build) { s_scenes[name] = build; }
+		// A prefab that is not shipped: build adds its scripts to the placeholder asset Resources.Load makes.
+		static readonly Dictionary<string, Action<GameObject>> s_prefabs = new Dictionary<string, Action<GameObject>>();
+		public static void RegisterPrefab(string path, Action<GameObject> build) { s_prefabs[path] = build; }
+		internal static void BuildPrefab(string path, GameObject asset) { if (s_prefabs.TryGetValue(path, out Action<GameObject> build)) build(asset); }
 		public static bool HasScene(string name) { return s_scenes.ContainsKey(name); }
 		public static void RunOnMainThread(Action action) { s_mainThread.Enqueue(action); }
 		public static IEnumerable<GameObject> Roots { get { return GameObject.Roots(); } }

@@ -277,6 +277,7 @@ namespace UnityEngine
 			if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object)) {
 				GameObject go = GameObject.Placeholder(Path.GetFileName(path), null);
 				go.m_isAsset = true;
+				EngineHost.BuildPrefab(path, go);
 				return go;
 			}
 			return null;

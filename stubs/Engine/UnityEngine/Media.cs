@@ -432,12 +432,14 @@ namespace UnityEngine
 
     // IMGUI with no drawing. GUI.Button returns true when the host has queued a click (GUI.QueueClick)
     // inside its rect; a queued click is taken by the first button that contains it and expires after the next frame.
+    // GUI.TextField returns the text the host has typed (GUI.QueueText) at a point inside its rect, the same way.
     public class GUI
     {
         public delegate void WindowFunction(int id);
 
         private struct Click { public Vector2 pos; public int frame; }
         private static readonly List<Click> s_Clicks = new List<Click>();
+        private static readonly List<(Click at, string text)> s_Typed = new List<(Click, string)>();
         private static readonly Stack<Vector2> s_Offsets = new Stack<Vector2>();
         private static GUISkin s_Skin;
 
@@ -451,6 +453,23 @@ namespace UnityEngine
 
         // position in GUI coordinates: pixels from the screen's top-left corner, y down.
         public static void QueueClick(Vector2 position) { lock (s_Clicks) s_Clicks.Add(new Click { pos = position, frame = Time.frameCount }); }
+        public static void QueueText(Vector2 position, string text) { lock (s_Typed) s_Typed.Add((new Click { pos = position, frame = Time.frameCount }, text)); }
+
+        private static string TakeText(Rect r, string text, int maxLength)
+        {
+            Vector2 o = Offset;
+            var abs = new Rect(r.x + o.x, r.y + o.y, r.width, r.height);
+            lock (s_Typed)
+            {
+                s_Typed.RemoveAll(t => Time.frameCount > t.at.frame + 1);
+                int i = enabled ? s_Typed.FindIndex(t => abs.Contains(t.at.pos)) : -1;
+                if (i < 0) return text ?? string.Empty;
+                string typed = s_Typed[i].text ?? string.Empty;
+                s_Typed.RemoveAt(i);
+                changed = true;
+                return maxLength > 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
+            }
+        }
 
         private static Vector2 Offset { get { return s_Offsets.Count > 0 ? s_Offsets.Peek() : Vector2.zero; } }
 
@@ -491,10 +510,10 @@ namespace UnityEngine
 
         public static bool Toggle(Rect position, bool value, string text) { return TakeClick(position) ? !value : value; }
 
-        public static string TextField(Rect position, string text) { return text ?? string.Empty; }
-        public static string TextField(Rect position, string text, int maxLength) { return text ?? string.Empty; }
-        public static string TextField(Rect position, string text, GUIStyle style) { return text ?? string.Empty; }
-        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return text ?? string.Empty; }
+        public static string TextField(Rect position, string text) { return TakeText(position, text, -1); }
+        public static string TextField(Rect position, string text, int maxLength) { return TakeText(position, text, maxLength); }
+        public static string TextField(Rect position, string text, GUIStyle style) { return TakeText(position, text, -1); }
+        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return TakeText(position, text, maxLength); }
         public static string PasswordField(Rect position, string password, char maskChar) { return password ?? string.Empty; }
         public static string TextArea(Rect position, string text) { return text ?? string.Empty; }
 

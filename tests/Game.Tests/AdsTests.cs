@@ -1,0 +1,109 @@
+// Ads and free diamonds (JOBS 29-32): the ads hub, the ads list and an ad's page, the watch page,
+// the free diamond button; then the rules they rest on (a view paid once, the list's total).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AdsTests
+{
+	// A registered player whose saved token the title takes to the menu; returns the token.
+	static string Login()
+	{
+		string email = Guid.NewGuid().ToString("N") + "@ads.test";
+		Harness.Start("SceneTitle");
+		Harness.Post("Registerg", new { username = "Ada", email, password = "secret1", token = "xx" });
+		UserSaveGameData.Config.Token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
+		Assert.True(Harness.Scene("SceneMenu"));
+		Harness.Until(() => false, 1f);
+		return UserSaveGameData.Config.Token;
+	}
+
+	static int Diamond(string token) => (int)Harness.Post("ValidateToken2", new { token })["data"]["user"]["diamond"];
+	static string Text(string path) => Harness.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+	static bool Shows(string path, string text) => Harness.Until(() => Text(path) == text, 20f);
+
+	static void OpenList()
+	{
+		Harness.Input("click adsbutton");
+		Assert.True(Harness.Scene("sceneselectads", 20f));
+		Harness.Until(() => false, 1f);
+		Harness.Input("click myads");
+		Assert.True(Harness.Scene("sceneadslist", 20f));
+		bool ok = Harness.Until(() => Harness.Find("sceneadslist/contents").transform.childCount == 3, 20f);
+		Assert.True(ok, string.Join(",", Harness.Find("sceneadslist/contents").transform.Cast<Transform>().Select(t => t.name + ":" + t.GetComponent<RectTransform>()?.localPosition)) + " off " + Harness.Find("sceneadslist/contents").GetComponent<RectTransform>().offsetMax);
+	}
+
+	[Fact]
+	public void HubShowsItsCountersTheVideoCannotLoadAndFollowAddsItsReward()
+	{
+		string token = Login();
+		int before = Diamond(token);
+		Harness.Input("click adsbutton");
+		Assert.True(Harness.Scene("sceneselectads", 20f));
+		Assert.True(Shows("myadspanel/2/1", "3") && Shows("vdoadspanel/2/1", "5") && Shows("followfbpanel/1/1", "0"));
+		Harness.Input("click vdoads");
+		Assert.True(Harness.Until(() => GameObject.Find("vedocantload").activeSelf, 2f));
+		Harness.Input("click followfb");
+		Assert.True(Shows("followfbpanel/1/1", "1"));
+		Assert.Equal(before + 2, Diamond(token));
+	}
+
+	[Fact]
+	public void ListShowsTheSponsoredAdsAndTheDiamondsGainedFromAds()
+	{
+		string token = Login();
+		foreach (int id in new[] { 11, 13 }) Assert.Equal(1, (int)Harness.Post("AdsReport", new { token, advertise_id = id })["status"]);
+		Assert.NotEqual(3, Diamond(token));
+		OpenList();
+		Assert.True(Shows("totaldimon", "3"));
+		Assert.Equal(new[] { "time 00.10 mins", "time 00.30 mins", "time 00.05 mins" },
+			Enumerable.Range(0, 3).Select(i => Text("sceneadslist/contents/" + i + "/1/2")));
+		Harness.Until(() => false, 1f);
+		Assert.Equal(3, Harness.Find("sceneadslist/contents").transform.childCount); // rows stay; the ad-network ad (type 0) is left out
+	}
+
+	[Fact]
+	public void AShareOnAnAdsPageIsCountedAndALinkAdsPlayIsReportedAndPaid()
+	{
+		string token = Login();
+		OpenList();
+		Harness.Input("click sceneadslist/contents/0/2");
+		Assert.True(Harness.Scene("SceneADS", 20f));
+		Assert.Equal("2 Diamond", Text("rewardtext"));
+		int lines = int.Parse(Text("SceneADS/0/3/3/0"));
+		Harness.Input("click SceneADS/0/3/3");
+		Assert.True(Shows("SceneADS/0/3/3/0", (lines + 1).ToString()));
+		JToken ad = Harness.Post("LoadAds", new { token })["data"]["ads_list"].First(a => (int)a["advertise_id"] == 11);
+		Assert.Equal(lines + 1, (int)ad["share_line"]);
+		int before = Diamond(token);
+		Harness.Input("click SceneADS/1");
+		Assert.True(Harness.Scene("sceneadslist", 20f));
+		Assert.True(Harness.Until(() => Harness.Find("sceneadslist/contents").transform.childCount == 3, 20f));
+		Harness.Input("click sceneadslist/contents/2/2");
+		Assert.True(Harness.Scene("SceneADS", 20f));
+		Harness.Input("click SceneADS/0/0/2");
+		Assert.True(Harness.Until(() => Diamond(token) == before + 1, 20f));
+	}
+
+	[Fact]
+	public void FreeDiamondImageAdCountsDownThenIsReportedAndPaidOnce()
+	{
+		string token = Login();
+		int before = Diamond(token);
+		Harness.Input("click CanvasProfile/0/4/1");
+		Assert.True(Harness.Scene("SceneShopHeart", 20f));
+		Harness.Until(() => false, 1f);
+		Harness.Input("click SceneShopHeart");
+		Assert.True(Harness.Scene("SceneVDO", 20f));
+		Harness.Until(() => false, 5f);
+		Assert.StartsWith("skip in ", Text("SceneVDO/3"));
+		Assert.Equal(before, Diamond(token));
+		Assert.True(Harness.Scene("SceneShopHeart", 20f));
+		Assert.Equal(before + 2, Diamond(token));
+		JObject again = Harness.Post("AdsReport", new { token, advertise_id = 11 });
+		Assert.Equal("tryanother_exceed", (string)again["error_name"]);
+		Assert.Equal(before + 2, Diamond(token));
+	}
+}

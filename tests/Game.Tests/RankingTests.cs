@@ -1,0 +1,168 @@
+// Ranking, rewards, missions, the login bonus and the news pop-up (JOBS 19-23).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RankingTests
+{
+	static readonly HttpClient s_http = new HttpClient();
+
+	// A request to the given server stand-in (the shared one when none is given).
+	static JObject Post(string cmd, object data, GameServer.Server server = null)
+	{
+		if (server == null) return Harness.Post(cmd, data);
+		var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["data"] = JObject.FromObject(data).ToString() });
+		return JObject.Parse(s_http.PostAsync(server.Url + "services_v1/?cmd=" + cmd, form).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	static string NewPlayer(string name, GameServer.Server server = null)
+	{
+		string email = Guid.NewGuid().ToString("N") + "@rank.test";
+		Post("Registerg", new { username = name, email, password = "secret1", token = "xx" }, server);
+		return (string)Post("LoginWithEmail2", new { email, password = "secret1" }, server)["data"]["token"];
+	}
+
+	// A finished game recorded the way ScenePlay ends one (GameStart, then GameEndS with its signature).
+	static void Play(string token, int score)
+	{
+		string id = (string)Harness.Post("GameStart", new { token, stage = 1 })["data"]["game"]["gameID"];
+		int raw = 2 * (score + 108);
+		string sig = SceneShopDiamond.Md5Sum(score + "x0x0x0x" + raw + "0000000000");
+		Assert.Equal(1, (int)Harness.Post("GameEndS", new { token, game_id = id, score, raw_x = raw, sig, isclear = 0 })["status"]);
+	}
+
+	static int Coin(string token) => (int)Harness.Post("ValidateToken2", new { token })["data"]["user"]["coin"];
+
+	// The scene with the player logged in (the token saved as the title leaves it).
+	static void StartAt(string scene, string token, GameServer.Server server = null)
+	{
+		Harness.Start(scene, server);
+		UserSaveGameData.Config.Token = token;
+	}
+
+	static string[] Rows() => Enumerable.Range(4, 9).Select(i => Harness.Find("Canvas/2/" + i)).Where(r => r.activeSelf)
+		.Select(r => r.transform.Find("rank_index_text").GetComponent<Text>().text + " " + r.transform.Find("rank_name_text").GetComponent<Text>().text
+			+ " " + r.transform.Find("rank_score_text").GetComponent<Text>().text).ToArray();
+
+	[Fact]
+	public void RankingAfterAGameOrdersBestScoresAndKeepsMyRowOutsideTheTopNine()
+	{
+		// Nine players above me; the first's later, lower game does not replace his best.
+		for (int i = 1; i <= 9; i++) {
+			string t = NewPlayer("P" + i);
+			Play(t, 9_100_000 - i * 1000);
+			if (i == 1) Play(t, 5);
+		}
+		string me = NewPlayer("Me");
+		Play(me, 9_000_000);
+
+		StartAt("SceneRanking", me);
+		SceneRankingM3.showads = true; // as ScenePlay leaves it after a game
+		Harness.Until(() => false, 1.2f); // the scene's wait before it asks
+		Assert.False(Harness.Find("Canvas/2").activeSelf);
+		Assert.True(Harness.Until(() => Harness.Find("Canvas/2").activeSelf, 30f));
+		// The interstitial had no fill: the block is gone and the ad is not asked again.
+		Assert.DoesNotContain(EngineHost.Roots, r => r.name == "loadingblock" && r.activeSelf);
+		Assert.False(SceneRankingM3.showads);
+		Harness.Until(() => Harness.Find("Canvas/2/12").activeSelf, 2f); // my row blinks
+		var want = Enumerable.Range(1, 8).Select(i => i + " P" + i + " " + (9_100_000 - i * 1000)).Append("10 Me 9000000").ToArray();
+		Assert.Equal(want, Rows());
+
+		Harness.Input("click Canvas/2/3/1"); // weekly: the same games
+		Harness.Until(() => Harness.Find("Canvas/2/12").activeSelf, 2f);
+		Assert.Equal(want, Rows());
+		Assert.False(Harness.Find("Canvas/2/3/1").GetComponent<Button>().interactable);
+		Harness.Input("click Canvas/2/3/5"); // yesterday: nothing recorded
+		Assert.Empty(Rows());
+		Assert.True(Harness.Find("Canvas/2/0").activeSelf);
+		Harness.Input("click Canvas/4");
+		Assert.True(Harness.Scene("SceneMenu", 5f));
+	}
+
+	[Fact]
+	public void RewardsListFillsFromTheReplyAndScrollsToTheLastOne()
+	{
+		var server = Harness.ServerWith(cat => {
+			var first = cat["rewards"][0];
+			cat["rewards"] = new JArray(Enumerable.Range(1, 9).Select(i => {
+				var r = (JObject)first.DeepClone();
+				r["reward_id"] = i; r["title_en"] = r["title_th"] = "Reward " + i; r["desc_en"] = r["desc_th"] = "Text " + i;
+				return r;
+			}));
+		});
+		try {
+			StartAt("SceneRewards", NewPlayer("Ann", server), server);
+			Transform row0 = Harness.Find("Canvas/0/1/0/0/0").transform;
+			Assert.True(Harness.Until(() => row0.GetChild(1).GetComponent<Text>().text == "Reward 1", 30f));
+			Assert.True(Harness.Until(() => !row0.GetChild(0).GetChild(0).gameObject.activeSelf, 30f)); // the picture came
+			Assert.Equal("Text 1", row0.GetChild(2).GetComponent<Text>().text);
+			Assert.NotNull(row0.GetChild(0).GetComponent<Image>().sprite); // the picture
+
+			// Scroll to the end as the scroll view moves its content: one row at a time.
+			RectTransform content = Harness.Find("Canvas/0/1/0/0").GetComponent<RectTransform>();
+			for (int k = 1; k <= 5; k++) { content.anchoredPosition = new Vector2(0f, 350f * k); Harness.Until(() => false, 0.2f); }
+			string[] shown = content.Cast<Transform>().Where(r => r.gameObject.activeSelf).OrderBy(r => r.localPosition.z)
+				.Select(r => r.GetChild(1).GetComponent<Text>().text).ToArray();
+			Assert.Equal(new[] { "Reward 5", "Reward 6", "Reward 7", "Reward 8", "Reward 9" }, shown);
+		}
+		finally { server.Stop(); }
+	}
+
+	[Fact]
+	public void AcceptingAClearedMissionPaysOnce()
+	{
+		string token = NewPlayer("Mia");
+		Play(token, 10); // clears "play your first game" only
+		int coin = Coin(token);
+		StartAt("scenemission", token);
+		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents").transform.childCount == 3, 30f));
+		Assert.Equal(new[] { "x20 100%", "x3 0%", "x2 0%" }, Enumerable.Range(0, 3).Select(i => Harness.Find("scenemission/contents/" + i).transform)
+			.Select(r => r.GetChild(0).GetChild(1).GetComponent<Text>().text + " " + r.GetChild(5).GetComponent<Text>().text));
+
+		Harness.Input("click scenemission/contents/0/2/1");
+		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents/0/2/2").activeSelf, 30f));
+		Assert.False(Harness.Find("scenemission/contents/0/2/1").activeSelf);
+		Assert.Equal(coin + 20, Coin(token));
+		Assert.Equal("mission_accepted", (string)Harness.Post("acceptmission", new { token, mission_id = 1 })["error_name"]);
+
+		Harness.Input("click scenemission/contents/1/2/1"); // not cleared yet: the server's message, nothing paid
+		string refusal = UserSaveGameData.Config.Language == "Thai" ? "ภารกิจนี้ยังไม่สำเร็จ" : "This mission is not cleared yet";
+		Assert.True(Harness.Until(() => Harness.Messages().SequenceEqual(new[] { refusal }), 30f), string.Join(" | ", Harness.Messages()));
+		Assert.Equal(coin + 20, Coin(token));
+		Assert.False(Harness.Find("scenemission/contents/1/2/2").activeSelf);
+	}
+
+	[Fact]
+	public void MenuNewsPagesAndOpensTheLinkWhileTheLoginBonusStaysOff()
+	{
+		string token = NewPlayer("Ned");
+		int coin = Coin(token);
+		StartAt("SceneMenu", token);
+		Transform root = Harness.Find("SceneMenu").transform;
+		Transform[] pages() => root.Cast<Transform>().Where(t => t.name == "to_gen(Clone)").ToArray();
+		Assert.True(Harness.Until(() => pages().Length == 2, 30f));
+		ScrollRect sc = root.GetComponent<createbannerlist>().mySc;
+		Assert.True(Harness.Until(() => sc.horizontalNormalizedPosition > 0.99f, 5f)); // the second page after 3 s
+		Assert.True(Harness.Until(() => sc.horizontalNormalizedPosition < 0.01f, 5f)); // then back to the first
+
+		var log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(log);
+		try { Player.Click(pages()[1].gameObject); Player.Click(pages()[0].gameObject); }
+		finally { Console.SetOut(stdout); }
+		Assert.Equal(new[] { "[Player] OpenURL https://news.example/dino-event" }, log.ToString().Split('\n').Where(l => l.Contains("OpenURL")).Select(l => l.Trim()));
+		Harness.Input("click SceneMenu/okbutton");
+		Assert.False(Harness.Find("SceneMenu/canvas").activeSelf);
+
+		// The daily bonus is switched off by its own flag: no panel, nothing paid.
+		Assert.False(loginbonus.isshowed);
+		Assert.False(root.GetComponent<movedown>().isdown);
+		Assert.Equal(coin, Coin(token));
+	}
+}

@@ -43,7 +43,7 @@ public static class Player
 		float end = Time.realtimeSinceStartup + seconds;
 		while (Time.realtimeSinceStartup < end && !EngineHost.QuitRequested) {
 			EngineHost.Frame();
-			if (Web.Pending > 0) System.Threading.Thread.Sleep(2);
+			EngineHost.WaitForWeb();
 		}
 	}
 

@@ -89,14 +89,14 @@ public class ComponentTests
 		GameObject view = Harness.Find("SceneMenu/mySc");
 		Assert.NotNull(view.GetComponent<scrolldrager>()); // SceneManage gives every scroll view one
 		// A row of the list (made by code, as the game makes its rows) with a label over its button.
-		GameObject button = new GameObject("row"), row = new GameObject("label");
-		button.transform.SetParent(Harness.Find("SceneMenu/mySc/0").transform, false);
-		row.transform.SetParent(button.transform, false);
+		GameObject row = new GameObject("row"), label = new GameObject("label");
+		row.transform.SetParent(Harness.Find("SceneMenu/mySc/0").transform, false);
+		label.transform.SetParent(row.transform, false);
 		int pressed = 0;
-		button.AddComponent<Button>().onClick.AddListener(() => pressed++);
+		row.AddComponent<Button>().onClick.AddListener(() => pressed++);
 		void Drag(float dx)
 		{
-			var data = new PointerEventData(EventSystem.current) { position = new Vector2(300, 600), pointerPressRaycast = new RaycastResult { gameObject = row } };
+			var data = new PointerEventData(EventSystem.current) { position = new Vector2(300, 600), pointerPressRaycast = new RaycastResult { gameObject = label } };
 			ExecuteEvents.Execute(view, data, ExecuteEvents.beginDragHandler);
 			data.position += new Vector2(dx, 0);
 			ExecuteEvents.Execute(view, data, ExecuteEvents.endDragHandler);

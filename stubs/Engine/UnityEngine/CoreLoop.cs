@@ -248,7 +248,7 @@ namespace UnityEngine
 		public static void RunSeconds(float seconds)
 		{
 			float end = Time.s_unscaled + seconds;
-			while (Time.s_unscaled < end && !QuitRequested) Frame();
+			while (Time.s_unscaled < end && !QuitRequested) { Frame(); WaitForWeb(); }
 		}
 		// Runs frames until the condition holds (true) or the simulated time runs out (false).
 		public static bool RunUntil(Func<bool> condition, float maxSeconds)
@@ -257,11 +257,14 @@ namespace UnityEngine
 			while (!condition()) {
 				if (Time.s_unscaled >= end || QuitRequested) return false;
 				Frame();
-				// Replies from the network arrive on other threads: give them a moment of real time.
-				if (Web.Pending > 0) System.Threading.Thread.Sleep(1);
+				WaitForWeb();
 			}
 			return true;
 		}
+
+		// Replies from the network arrive on other threads in real time: while one is on its way,
+		// simulated time runs no faster than real time.
+		public static void WaitForWeb() { if (Web.Pending > 0) System.Threading.Thread.Sleep((int)(FrameSeconds * 1000)); }
 
 		public static void Pause(bool paused) { foreach (MonoBehaviour b in Live()) b.CallMethod("OnApplicationPause", paused); }
 	}

@@ -131,7 +131,8 @@ namespace UnityEngine
             if (postData != null && !h.ContainsKey("Content-Type")) h["Content-Type"] = "application/x-www-form-urlencoded";
             byte[] body = postData == null ? null : (byte[])postData.Clone();
             Web.Begin();
-            Task.Run(() => Run(url, body, h));
+            // Its own thread, as Run blocks while waiting: blocked pool threads would starve the replies.
+            new System.Threading.Thread(() => Run(url, body, h)) { IsBackground = true }.Start();
         }
 
         public string url { get { return m_Url; } }

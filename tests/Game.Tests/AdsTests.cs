@@ -31,8 +31,7 @@ public class AdsTests
 		Harness.Until(() => false, 1f);
 		Harness.Input("click myads");
 		Assert.True(Harness.Scene("sceneadslist", 20f));
-		bool ok = Harness.Until(() => Harness.Find("sceneadslist/contents").transform.childCount == 3, 20f);
-		Assert.True(ok, string.Join(",", Harness.Find("sceneadslist/contents").transform.Cast<Transform>().Select(t => t.name + ":" + t.GetComponent<RectTransform>()?.localPosition)) + " off " + Harness.Find("sceneadslist/contents").GetComponent<RectTransform>().offsetMax);
+		Assert.True(Harness.Until(() => Harness.Find("sceneadslist/contents").transform.childCount == 3, 20f));
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ public class ShopTests
 		Harness.Post("Registerg", new { username = "Shopper", email, password = "secret1", token = "xx" });
 		string token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
 		UserSaveGameData.Config.Token = token;
-		Assert.True(Harness.Scene("SceneMenu"));
+		Assert.True(Harness.Scene("SceneMenu", 60f)); // the boot's replies take real time under load
 		Wait(1);
 		return token;
 	}

@@ -19,7 +19,7 @@ namespace GameServer
             // ScreenCapture.cs (all_config.player_char_upload): multipart field "file".
             paths["/source_code/cloudinary/samples/basic/PlayerCharacter.php"] = CaptureUpload;
             // The address the game shares on Facebook and Line.
-            paths["/services_v1/sharelink.php"] = r => Text("<html><body><h1>Dino Monster</h1><p>Play the game and earn real items.</p></body></html>", "text/html; charset=utf-8");
+            paths["/services_v1/sharelink.php"] = r => Text("<html><body><h1>Match-3</h1><p>Play the game and earn real items.</p></body></html>", "text/html; charset=utf-8");
         }
 
         /// <summary>Keeps the push registration per device; the caller only logs the text.</summary>

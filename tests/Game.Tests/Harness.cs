@@ -34,6 +34,7 @@ public static class Harness
 		UseServer(server ?? s_server);
 		Facebook.Unity.FB.LogOut();
 		EngineHost.Reset();
+		UnityEngine.Random.InitState(1);
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
 		Directory.CreateDirectory(DataPath);
 		ResetStatics();

@@ -37,10 +37,16 @@ public class PlayTests
 		Assert.True(Harness.Until(() => Has("CanvasTutorial(Clone)"), 5f));
 		Harness.Input("click CanvasTutorial(Clone)");
 		var t = (M3Table)typeof(ScenePlayMatch3).GetField("m_pTable", Priv).GetValue(Harness.Find("ScenePlay").GetComponent<ScenePlayMatch3>());
-		Assert.True(Harness.Until(t.IsWaitforUserMove, 10f));
+		Assert.True(Harness.Until(() => Still(t), 10f));
 		Harness.Until(() => false, 0.1f);
 		return t;
 	}
+
+	// Waiting for the player with nothing left to happen: no broken stone or chest still to vanish
+	// (it frees its cell 2 s after the match, and the refill can score again) and no open cell empty.
+	static bool Still(M3Table t) => t.IsWaitforUserMove() && Enumerable.Range(0, t.Width * t.Height).All(i => {
+		int x = i % t.Width, y = i / t.Width; M3Obs o = t.GetObs(x, y);
+		return o != null ? o.m_nAttack < 3 : t.GetBoard(x, y) != 0 || t.GetItem(x, y) != null; });
 
 	// Presses button 2 (left) or 3 (right) of the message box once it shows.
 	static void Answer(int button)
@@ -115,8 +121,8 @@ public class PlayTests
 		Assert.Equal(score, t.m_nScore);
 		var guide = ((List<M3Index>)typeof(M3Table).GetField("m_Guide", Priv).GetValue(t)).Last();
 		Drag(t, guide.nX, guide.nY, guide.nDir);
-		Assert.True(Harness.Until(() => t.m_nScore > score && t.IsWaitforUserMove(), 10f));
-		Harness.Until(() => false, 2f);
+		Assert.True(Harness.Until(() => t.m_nScore > score && Still(t), 10f));
+		Harness.Until(() => Text("Canvas/1/1/0") == "" + t.m_nScore, 3f); // the shown score eases up to it
 		Assert.Equal("" + t.m_nScore, Text("Canvas/1/1/0"));
 	}
 
@@ -128,7 +134,7 @@ public class PlayTests
 		Harness.Input("click Canvas/2/0");
 		Assert.Equal(1, global::User.Obj().item2);
 		Assert.True(t.m_arListCountType.Sum() >= 40);
-		Assert.True(Harness.Until(t.IsWaitforUserMove, 10f));
+		Assert.True(Harness.Until(() => Still(t), 10f)); // item buttons work only while the table waits
 		Harness.Until(() => false, 0.1f);
 		Harness.Input("click Canvas/2/1");
 		Assert.Equal(1, global::User.Obj().item3);

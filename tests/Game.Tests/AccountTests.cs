@@ -30,11 +30,7 @@ public class AccountTests
 		Assert.True(Harness.Until(() => Harness.Messages().Count == 0, 5f));
 	}
 
-	static string Token(string email)
-	{
-		Harness.Post("Registerg", new { username = "Bo", email, password = "secret1", token = "xx" });
-		return (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
-	}
+	static string Token(string email) => Harness.NewPlayer("Bo", email);
 
 	[Fact]
 	public void RegisterChecksStopBeforeSendingAndAGoodFormLogsIn()

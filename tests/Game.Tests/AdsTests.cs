@@ -8,19 +8,8 @@ using Xunit;
 
 public class AdsTests
 {
-	// A registered player whose saved token the title takes to the menu; returns the token.
-	static string Login()
-	{
-		string email = Guid.NewGuid().ToString("N") + "@ads.test";
-		Harness.Start("SceneTitle");
-		Harness.Post("Registerg", new { username = "Ada", email, password = "secret1", token = "xx" });
-		UserSaveGameData.Config.Token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
-		Assert.True(Harness.Scene("SceneMenu"));
-		Harness.Until(() => false, 1f);
-		return UserSaveGameData.Config.Token;
-	}
-
-	static int Diamond(string token) => (int)Harness.Post("ValidateToken2", new { token })["data"]["user"]["diamond"];
+	static string Login() => Harness.LogInToMenu("Ada");
+	static int Diamond(string token) => (int)Harness.ServerUser(token)["diamond"];
 	static string Text(string path) => Harness.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 	static bool Shows(string path, string text) => Harness.Until(() => Text(path) == text, 20f);
 

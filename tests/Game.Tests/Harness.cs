@@ -96,11 +96,42 @@ public static class Harness
 			.Select(r => r.transform.GetChild(1).GetChild(1).GetComponent<UnityEngine.UI.Text>().text).ToList();
 	}
 
-	// A request to the server stand-in as the game makes it: form field data holding JSON.
-	public static JObject Post(string cmd, object data)
+	// A request to the server stand-in (the shared one unless another is given) as the game makes it:
+	// form field data holding JSON.
+	public static JObject Post(string cmd, object data, GameServer.Server server = null)
 	{
 		var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["data"] = JObject.FromObject(data).ToString() });
-		string text = s_http.PostAsync(ServerUrl + "services_v1/?cmd=" + cmd, form).Result.Content.ReadAsStringAsync().Result;
+		string text = s_http.PostAsync((server?.Url ?? ServerUrl) + "services_v1/?cmd=" + cmd, form).Result.Content.ReadAsStringAsync().Result;
 		return JObject.Parse(text);
+	}
+
+	// The user the server keeps for a token.
+	public static JToken ServerUser(string token) { return Post("ValidateToken2", new { token })["data"]["user"]; }
+
+	// A player registered with email and logged in on the server: its token.
+	public static string NewPlayer(string name, string email = null, GameServer.Server server = null)
+	{
+		email = email ?? Guid.NewGuid().ToString("N") + "@player.test";
+		Post("Registerg", new { username = name, email, password = "secret1", token = "xx" }, server);
+		return (string)Post("LoginWithEmail2", new { email, password = "secret1" }, server)["data"]["token"];
+	}
+
+	// A new player whose saved token the game (started at the scene) takes into SceneMenu: its token.
+	public static string LogInToMenu(string name, string scene = "SceneTitle", float seconds = 30f, Action<string> before = null)
+	{
+		Start(scene);
+		UserSaveGameData.Config.Token = NewPlayer(name);
+		before?.Invoke(UserSaveGameData.Config.Token);
+		Xunit.Assert.True(Scene("SceneMenu", seconds));
+		Until(() => false, 1f);
+		return UserSaveGameData.Config.Token;
+	}
+
+	// A game ended as ScenePlay ends one: GameEndS with its signature (no items used, no dinos).
+	public static JObject EndGame(string token, string gameId, int score, int clear)
+	{
+		int raw = 2 * (score + 108);
+		string sig = SceneShopDiamond.Md5Sum(score + "x0x0x0x" + raw + "0000000000");
+		return Post("GameEndS", new { token, game_id = gameId, score, raw_x = raw, sig, isclear = clear });
 	}
 }

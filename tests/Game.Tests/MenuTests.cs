@@ -14,23 +14,17 @@ public class MenuTests
 	// boots and plays as guest through the title's guest button and name bar.
 	static string Login(string guest = null)
 	{
-		string email = Guid.NewGuid().ToString("N") + "@menu.test";
-		Harness.Start(guest == null ? "SceneTitle" : "SceneInit");
-		if (guest != null) {
-			Assert.True(Harness.Scene("SceneTitle"));
-			Harness.Until(() => false, 2f);
-			foreach (string line in new[] { "click Canvas/8", "click ShowMessageBox/1/2", "type Canvas/9/0/3 " + guest, "click Canvas/9/1" }) Harness.Input(line);
-		}
-		else {
-			Harness.Post("Registerg", new { username = "Mia", email, password = "secret1", token = "xx" });
-			UserSaveGameData.Config.Token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
-		}
+		if (guest == null) return Harness.LogInToMenu("Mia");
+		Harness.Start("SceneInit");
+		Assert.True(Harness.Scene("SceneTitle"));
+		Harness.Until(() => false, 2f);
+		foreach (string line in new[] { "click Canvas/8", "click ShowMessageBox/1/2", "type Canvas/9/0/3 " + guest, "click Canvas/9/1" }) Harness.Input(line);
 		Assert.True(Harness.Scene("SceneMenu"));
 		Harness.Until(() => false, 1f);
 		return UserSaveGameData.Config.Token;
 	}
 
-	static JToken ServerUser(string token) => Harness.Post("ValidateToken2", new { token })["data"]["user"];
+	static JToken ServerUser(string token) => Harness.ServerUser(token);
 	static string Text(string path) => Harness.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 	static GameObject Root(string name) => EngineHost.Roots.LastOrDefault(r => r.name == name);
 

@@ -13,17 +13,7 @@ public class PlayTests
 	const BindingFlags Priv = BindingFlags.NonPublic | BindingFlags.Instance;
 
 	// A registered player whose saved token the title takes to the menu; returns the token.
-	static string Login(Action<string> before = null)
-	{
-		string email = Guid.NewGuid().ToString("N") + "@play.test";
-		Harness.Start("SceneTitle");
-		Harness.Post("Registerg", new { username = "Tester", email, password = "secret1", token = "xx" });
-		UserSaveGameData.Config.Token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
-		before?.Invoke(UserSaveGameData.Config.Token);
-		Assert.True(Harness.Scene("SceneMenu"));
-		Harness.Until(() => false, 1f);
-		return UserSaveGameData.Config.Token;
-	}
+	static string Login(Action<string> before = null) => Harness.LogInToMenu("Tester", before: before);
 
 	static bool Has(string root) => EngineHost.Roots.Any(r => r.name == root && r.activeInHierarchy);
 
@@ -84,12 +74,7 @@ public class PlayTests
 		Assert.Equal(2, ScenePlayMatch3.m_stage.stage_no);
 	}
 
-	static JObject End(string token, string id, int score, int clear)
-	{
-		int raw = 2 * (score + 108);
-		string sig = SceneShopDiamond.Md5Sum(score + "x0x0x0x" + raw + "0000000000");
-		return Harness.Post("GameEndS", new { token, game_id = id, score, raw_x = raw, sig, isclear = clear });
-	}
+	static JObject End(string token, string id, int score, int clear) => Harness.EndGame(token, id, score, clear);
 
 	[Fact]
 	public void RouletteStopsOnTheServersHeroAfterATap()

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,33 +10,16 @@ using Xunit;
 
 public class RankingTests
 {
-	static readonly HttpClient s_http = new HttpClient();
-
-	// A request to the given server stand-in (the shared one when none is given).
-	static JObject Post(string cmd, object data, GameServer.Server server = null)
-	{
-		if (server == null) return Harness.Post(cmd, data);
-		var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["data"] = JObject.FromObject(data).ToString() });
-		return JObject.Parse(s_http.PostAsync(server.Url + "services_v1/?cmd=" + cmd, form).Result.Content.ReadAsStringAsync().Result);
-	}
-
-	static string NewPlayer(string name, GameServer.Server server = null)
-	{
-		string email = Guid.NewGuid().ToString("N") + "@rank.test";
-		Post("Registerg", new { username = name, email, password = "secret1", token = "xx" }, server);
-		return (string)Post("LoginWithEmail2", new { email, password = "secret1" }, server)["data"]["token"];
-	}
+	static string NewPlayer(string name, GameServer.Server server = null) => Harness.NewPlayer(name, null, server);
 
 	// A finished game recorded the way ScenePlay ends one (GameStart, then GameEndS with its signature).
 	static void Play(string token, int score)
 	{
 		string id = (string)Harness.Post("GameStart", new { token, stage = 1 })["data"]["game"]["gameID"];
-		int raw = 2 * (score + 108);
-		string sig = SceneShopDiamond.Md5Sum(score + "x0x0x0x" + raw + "0000000000");
-		Assert.Equal(1, (int)Harness.Post("GameEndS", new { token, game_id = id, score, raw_x = raw, sig, isclear = 0 })["status"]);
+		Assert.Equal(1, (int)Harness.EndGame(token, id, score, 0)["status"]);
 	}
 
-	static int Coin(string token) => (int)Harness.Post("ValidateToken2", new { token })["data"]["user"]["coin"];
+	static int Coin(string token) => (int)Harness.ServerUser(token)["coin"];
 
 	// The scene with the player logged in (the token saved as the title leaves it).
 	static void StartAt(string scene, string token, GameServer.Server server = null)

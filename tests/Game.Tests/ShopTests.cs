@@ -10,19 +10,9 @@ using Xunit;
 public class ShopTests
 {
 	// A registered player (20 diamonds, 100 coins) whose saved token the game boots with into SceneMenu.
-	static string LogInToMenu()
-	{
-		string email = Guid.NewGuid().ToString("N") + "@shop.test";
-		Harness.Start();
-		Harness.Post("Registerg", new { username = "Shopper", email, password = "secret1", token = "xx" });
-		string token = (string)Harness.Post("LoginWithEmail2", new { email, password = "secret1" })["data"]["token"];
-		UserSaveGameData.Config.Token = token;
-		Assert.True(Harness.Scene("SceneMenu", 60f)); // the boot's replies take real time under load
-		Wait(1);
-		return token;
-	}
+	static string LogInToMenu() { return Harness.LogInToMenu("Shopper", "SceneInit", 60f); } // the boot's replies take real time under load
 
-	static JToken User(string token) { return Harness.Post("ValidateToken2", new { token })["data"]["user"]; }
+	static JToken User(string token) { return Harness.ServerUser(token); }
 	static string Text(string path) { return Harness.Find(path).GetComponent<Text>().text; }
 	static bool Box(string message) { return Harness.Until(() => Text("ShowMessageBox/1/1") == message, 20f); }
 	static void Wait(float s) { Harness.Input("wait " + s); }

@@ -231,11 +231,7 @@ namespace UnityEngine
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             if (colors == null) throw new ArgumentNullException("colors");
-            CheckBlock(x, y, blockWidth, blockHeight);
-            if (colors.Length < blockWidth * blockHeight) throw new ArgumentException("Array size must be at least width*height");
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    m_Pixels[(y + j) * m_Width + x + i] = Fix(colors[j * blockWidth + i]);
+            SetPixels32(x, y, blockWidth, blockHeight, Array.ConvertAll(colors, c => (Color32)c));
         }
 
         public void SetPixels32(Color32[] colors) { SetPixels32(0, 0, m_Width, m_Height, colors); }

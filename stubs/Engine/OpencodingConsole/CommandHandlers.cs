@@ -72,19 +72,6 @@ namespace Opencoding.CommandHandlerSystem
             }
         }
 
-        // The names of the registered commands.
-        public static List<string> CommandNames()
-        {
-            lock (sync)
-            {
-                List<string> names = new List<string>();
-                foreach (Handler h in handlers)
-                    if (!names.Contains(h.Method.Name))
-                        names.Add(h.Method.Name);
-                return names;
-            }
-        }
-
         // Runs a command line "Name arg1 arg2 ..." (arguments may be "quoted"). Returns true when a
         // registered handler took it; false when no handler of that name and argument count exists
         // or an argument does not convert to its parameter's type.

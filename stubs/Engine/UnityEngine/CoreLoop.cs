@@ -115,14 +115,12 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 		public static string ActiveScene { get { return s_activeScene; } }
-		public static event Action<string> SceneLoaded;
 
 		public static void RegisterScene(string name, Action<GameObject> build) { s_scenes[name] = build; }
 		// A prefab that is not shipped: build adds its scripts to the placeholder asset Resources.Load makes.
 		static readonly Dictionary<string, Action<GameObject>> s_prefabs = new Dictionary<string, Action<GameObject>>();
 		public static void RegisterPrefab(string path, Action<GameObject> build) { s_prefabs[path] = build; }
 		internal static void BuildPrefab(string path, GameObject asset) { if (s_prefabs.TryGetValue(path, out Action<GameObject> build)) build(asset); }
-		public static bool HasScene(string name) { return s_scenes.ContainsKey(name); }
 		public static void RunOnMainThread(Action action) { s_mainThread.Enqueue(action); }
 		public static IEnumerable<GameObject> Roots { get { return GameObject.Roots(); } }
 
@@ -159,7 +157,6 @@ namespace UnityEngine
 			var sceneRoot = new GameObject(name, false) { isPlaceholder = true };
 			build(sceneRoot);
 			sceneRoot.Enter();
-			SceneLoaded?.Invoke(name);
 		}
 
 		internal static void QueueDestroy(Object obj, float t) { s_destroy.Add((obj, Time.s_time + t)); }
@@ -244,7 +241,6 @@ namespace UnityEngine
 			if (s_pendingScene != null) LoadScene(s_pendingScene);
 		}
 
-		public static void RunFrames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
 		public static void RunSeconds(float seconds)
 		{
 			float end = Time.s_unscaled + seconds;
@@ -266,6 +262,7 @@ namespace UnityEngine
 		// simulated time runs no faster than real time.
 		public static void WaitForWeb() { if (Web.Pending > 0) System.Threading.Thread.Sleep((int)(FrameSeconds * 1000)); }
 
+		// The host pausing or resuming the application (OnApplicationPause, as DESIGN.md lists it).
 		public static void Pause(bool paused) { foreach (MonoBehaviour b in Live()) b.CallMethod("OnApplicationPause", paused); }
 	}
 

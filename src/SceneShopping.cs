@@ -364,11 +364,11 @@ public class SceneShopping : MonoBehaviour
             int is_thaiid;
             if (member_toggle_idcard.GetComponent<Toggle>().isOn)
             {
-                is_thaiid = 0;
+                is_thaiid = 1;
             }
             else
             {
-                is_thaiid = 1;
+                is_thaiid = 0;
             }
 
             string thaiid = member_idcard_text.GetComponent<InputField>().text;

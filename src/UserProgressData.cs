@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Runtime.Serialization.Formatters.Binary;
+using Newtonsoft.Json;
 
 public delegate void OnSaveSuccess();
 public delegate void OnSaveFailed();
@@ -271,6 +272,7 @@ public class UserProgressData {
 		{//file not found in  device ,try from default int local resource
 			TextAsset asset   = Resources.Load("commonsavegame") as TextAsset;
 			string content_data = asset.text;
+			JsonConvert.PopulateObject(content_data, this);
 		}
 	
 		s_bIn=false;
@@ -360,7 +362,7 @@ public class UserProgressData {
 	{
 		
 
-		return	string.Empty;
+		return	JsonConvert.SerializeObject(this);
 	}
 
 	
@@ -478,9 +480,12 @@ public class UserProgressData {
 		
 		if (response.DataAsText != null && response.DataAsText.CompareTo("null")!=0)
 		{   
-			int server_save_count = ST<UserProgressData>.obj.save_count;
+			s_bIn=true;
+			UserProgressData server_data = JsonConvert.DeserializeObject<UserProgressData>(response.DataAsText);
+			s_bIn=false;
+			int server_save_count = server_data.save_count;
 			bool is_user_goto_prepare = ST<UserProgressData>.obj.is_user_goto_prepare;
-			int local_save_count=0;
+			int local_save_count=ST<UserProgressData>.obj.save_count;
 			bFirstShowOffline=false;
 		
 		
@@ -488,6 +493,15 @@ public class UserProgressData {
 			if(FBManager.IsFBLoggedIn)
 			{
 				Debug.Log("Load player data from server !!!!!!!");
+			}
+			if(server_save_count>local_save_count)
+			{
+				server_data.is_user_goto_prepare=is_user_goto_prepare;
+				ST<UserProgressData>.Reset(server_data);
+			}
+			if(scallback.eventCallSuccess!=null)
+			{
+				scallback.eventCallSuccess();
 			}
 
 

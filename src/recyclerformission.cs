@@ -68,7 +68,7 @@ public class recyclerformission : bprecyclerview {
          instance.transform.GetChild(2).GetChild(0).gameObject.GetComponent<UnityEngine.UI.Text>().text = I2.Loc.LocalizationManager.CurrentLanguage.Equals("English") ? adata.mission_name_en : adata.mission_name_th;
 
 
-         instance.transform.GetChild(5).gameObject.GetComponent<UnityEngine.UI.Text>().text =(int)(percentvalue*100)+"%";
+         instance.transform.GetChild(5).gameObject.GetComponent<UnityEngine.UI.Text>().text =Mathf.RoundToInt(percentvalue*100)+"%";
         /////////////////////////// end display reward
         RectTransform stripe = instance.transform.GetChild(3).gameObject.GetComponent<RectTransform>();
         RectTransform stripes = instance.transform.GetChild(3).GetChild(0).gameObject.GetComponent<RectTransform>();

@@ -185,6 +185,7 @@ public class ComponentTests
 		Fresh();
 		UserProgressData game = UserSaveGameData.Game;
 		game.summary_score = 7;
+		UserProgressData.IncreaseEventLog("Played"); // a first run's log starts from the shipped defaults
 		game.Save();
 		Assert.True(File.Exists(all_config.localSavePath));
 		Harness.Restart("SceneInit"); EngineHost.Reset();
@@ -201,13 +202,13 @@ public class ComponentTests
 			Assert.True(Harness.Until(() => notFound, 10f));
 			UserSaveGameData.Game.Save(() => saved = true);
 			Assert.True(Harness.Until(() => saved, 10f));
-			string kept = new HttpClient().GetStringAsync(Harness.ServerUrl + new Uri(all_config.server_user_savepath).AbsolutePath.TrimStart('/')).Result;
-			Assert.NotEqual("null", kept);
-			notFound = false;
-			UserSaveGameData.Game.LoadFromServer(null, () => notFound = true);
-			Assert.True(Harness.Until(() => Web.Pending == 0, 10f));
-			EngineHost.Frame();
-			Assert.False(notFound);
+			File.Delete(all_config.localSavePath);
+			Harness.Restart("SceneInit"); EngineHost.Reset();
+			Assert.Equal(0, UserSaveGameData.Game.save_count);
+			bool loaded = false;
+			UserSaveGameData.Game.LoadFromServer(() => loaded = true, () => notFound = true);
+			Assert.True(Harness.Until(() => loaded, 10f));
+			Assert.Equal((2, 7, 1), (UserSaveGameData.Game.save_count, UserSaveGameData.Game.summary_score, UserProgressData.GetPlayerEventLog("played")));
 		}
 		finally {
 			Environment.SetEnvironmentVariable("FB_USER_ID", null);

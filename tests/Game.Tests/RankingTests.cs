@@ -100,11 +100,11 @@ public class RankingTests
 	public void AcceptingAClearedMissionPaysOnce()
 	{
 		string token = NewPlayer("Mia");
-		Play(token, 10); // clears "play your first game" only
+		Play(token, 500); // clears "play your first game" only; 5% of the total score
 		int coin = Coin(token);
 		StartAt("scenemission", token);
 		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents").transform.childCount == 3, 30f));
-		Assert.Equal(new[] { "x20 100%", "x3 0%", "x2 0%" }, Enumerable.Range(0, 3).Select(i => Harness.Find("scenemission/contents/" + i).transform)
+		Assert.Equal(new[] { "x20 100%", "x3 0%", "x2 5%" }, Enumerable.Range(0, 3).Select(i => Harness.Find("scenemission/contents/" + i).transform)
 			.Select(r => r.GetChild(0).GetChild(1).GetComponent<Text>().text + " " + r.GetChild(5).GetComponent<Text>().text));
 
 		Harness.Input("click scenemission/contents/0/2/1");

@@ -90,7 +90,7 @@ public class ShopTests
 
 		JToken user = User(token);
 		Assert.Equal(50, (int)user["coin"]);
-		Assert.Equal("1234567890123", (string)user["r_thaiid"]);
+		Assert.Equal(("1234567890123", 1), ((string)user["r_thaiid"], (int)user["r_is_thaiid"])); // an ID card, not a passport
 		Assert.Equal("1 Road, Bangkok", (string)user["r_address"]);
 
 		// The chosen ID photo is uploaded with the order.

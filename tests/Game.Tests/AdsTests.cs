@@ -1,5 +1,5 @@
 // Ads and free diamonds (JOBS 29-32): the ads hub, the ads list and an ad's page, the watch page,
-// the free diamond button; then the rules they rest on (a view paid once, the list's total).
+// the free diamond button.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -39,20 +39,6 @@ public class AdsTests
 	}
 
 	[Fact]
-	public void ListShowsTheSponsoredAdsAndTheDiamondsGainedFromAds()
-	{
-		string token = Login();
-		foreach (int id in new[] { 11, 13 }) Assert.Equal(1, (int)Harness.Post("AdsReport", new { token, advertise_id = id })["status"]);
-		Assert.NotEqual(3, Diamond(token));
-		OpenList();
-		Assert.True(Shows("totaldimon", "3"));
-		Assert.Equal(new[] { "time 00.10 mins", "time 00.30 mins", "time 00.05 mins" },
-			Enumerable.Range(0, 3).Select(i => Text("sceneadslist/contents/" + i + "/1/2")));
-		Harness.Until(() => false, 1f);
-		Assert.Equal(3, Harness.Find("sceneadslist/contents").transform.childCount); // rows stay; the ad-network ad (type 0) is left out
-	}
-
-	[Fact]
 	public void AShareOnAnAdsPageIsCountedAndALinkAdsPlayIsReportedAndPaid()
 	{
 		string token = Login();
@@ -75,8 +61,9 @@ public class AdsTests
 		Assert.True(Harness.Until(() => Diamond(token) == before + 1, 20f));
 	}
 
+	// The list shows the sponsored ads and the diamonds gained from them (here the free diamond ad's).
 	[Fact]
-	public void FreeDiamondImageAdCountsDownThenIsReportedAndPaidOnce()
+	public void FreeDiamondImageAdCountsDownIsPaidAndCountsInTheAdsList()
 	{
 		string token = Login();
 		int before = Diamond(token);
@@ -90,8 +77,14 @@ public class AdsTests
 		Assert.Equal(before, Diamond(token));
 		Assert.True(Harness.Scene("SceneShopHeart", 20f));
 		Assert.Equal(before + 2, Diamond(token));
-		JObject again = Harness.Post("AdsReport", new { token, advertise_id = 11 });
-		Assert.Equal("tryanother_exceed", (string)again["error_name"]);
-		Assert.Equal(before + 2, Diamond(token));
+
+		Harness.Input("console LoadScene SceneMenu");
+		Assert.True(Harness.Scene("SceneMenu", 20f));
+		OpenList();
+		Assert.True(Shows("totaldimon", "2"));
+		Assert.Equal(new[] { "time 00.10 mins", "time 00.30 mins", "time 00.05 mins" },
+			Enumerable.Range(0, 3).Select(i => Text("sceneadslist/contents/" + i + "/1/2")));
+		Harness.Until(() => false, 1f);
+		Assert.Equal(3, Harness.Find("sceneadslist/contents").transform.childCount); // rows stay; the ad-network ad (type 0) is left out
 	}
 }

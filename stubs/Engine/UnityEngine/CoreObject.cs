@@ -520,6 +520,7 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			if (m_destroyed) throw new UnityException("The object of type 'Transform' has been destroyed but you are still trying to access it.");
 			if (gameObject.isPlaceholder) {
 				while (m_children.Count <= index) GameObject.Placeholder("Child" + m_children.Count, this).m_entered = gameObject.m_entered;
 			}

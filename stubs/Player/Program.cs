@@ -1,6 +1,7 @@
 // Stand-in for Unity's player, the host's part: it starts the game server stand-in (unless
 // GAME_SERVER_URL names a server), loads scene SceneInit and runs frames, and reads the player's
-// touches and typing from stdin: click, type, toggle, tap, drag, key, wait, console, tree, quit.
+// touches and typing from stdin: click, type, toggle, tap, drag (screen points, or a UI object by a
+// distance), key, wait, console, tree, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -86,6 +87,7 @@ public static class Player
 				break;
 			}
 			case "drag": {
+				if (w.Length == 4) { Drag(Resolve(w[1]), new Vector2(F(w[2]), F(w[3]))); break; } // drag PATH DX DY
 				Vector2 a = new Vector2(F(w[1]), F(w[2])), b = new Vector2(F(w[3]), F(w[4]));
 				for (int i = 0; i <= 10; i++) { Input.SetMouse(Vector2.Lerp(a, b, i / 10f), true); EngineHost.Frame(); }
 				Input.SetMouse(b, false); EngineHost.Frame();
@@ -116,7 +118,23 @@ public static class Player
 		if (button != null && button.interactable) button.onClick.Invoke();
 	}
 
-	// The active objects under a root (all roots when none is given) with their texts.
+	// Presses the UI object and drags it by delta over ten frames, as Unity's input module does: the begin-drag,
+	// drag and end-drag events each go to the nearest object from it upwards that handles them, the press on it.
+	public static void Drag(GameObject go, Vector2 delta)
+	{
+		Vector2 at = Input.mousePosition;
+		var data = new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = at } };
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
+		for (int i = 1; i <= 10; i++) {
+			data.delta = delta / 10f;
+			data.position = at + delta * (i / 10f);
+			ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
+			EngineHost.Frame();
+		}
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
+	}
+
+	// The active objects under a root (all roots when none is given, then the IMGUI labels) with their texts.
 	public static string Tree(Transform root)
 	{
 		var sb = new StringBuilder();
@@ -134,6 +152,7 @@ public static class Player
 		}
 		foreach (GameObject r in root != null ? new[] { root.gameObject } : EngineHost.Roots.ToArray())
 			Walk(r.transform, r.name, 0);
+		if (root == null) foreach (string label in GUI.Labels) sb.Append("GUI.Label  \"").Append(label).Append("\"\n"); // IMGUI labels of the last frame
 		return sb.ToString();
 	}
 }

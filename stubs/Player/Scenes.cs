@@ -95,12 +95,24 @@ public static class Scenes
 		canvas.GetChild(1).GetChild(4).gameObject.SetActive(false);
 	}
 
+	// The register forms' date lists (day, month, year from 1970) in Canvas/3/0/15 and the FB one's in
+	// Canvas/4/0/9: vertical scroll snaps with a page a value.
+	static void DateLists()
+	{
+		foreach (string dates in new[] { "Canvas/3/0/15/", "Canvas/4/0/9/" })
+			for (int i = 0; i < 3; i++) {
+				Player.Resolve(dates + i).AddComponent<UnityEngine.UI.Extensions.VerticalScrollSnap>();
+				Rows(dates + i + "/0", new[] { 31, 12, 50 }[i]);
+			}
+	}
+
 	public static void Register()
 	{
 		EngineHost.RegisterPrefab("filechosser", FileChooser);
 		Add("SceneInit", typeof(SceneInit));
-		// The title's email, register and FB register dialogs (Canvas 2-4) and the guest name bar (9) start hidden.
-		Add("SceneTitle", () => { Transform c = GameObject.Find("Canvas").transform; foreach (int i in new[] { 2, 3, 4, 9 }) c.GetChild(i).gameObject.SetActive(false); c.gameObject.AddComponent<TitlePanelClips>(); }, typeof(SceneTitleMatch3));
+		// The title's email, register and FB register dialogs (Canvas 2-4) and the guest name bar (9) start hidden;
+		// the register forms have their date lists.
+		Add("SceneTitle", () => { Transform c = GameObject.Find("Canvas").transform; foreach (int i in new[] { 2, 3, 4, 9 }) c.GetChild(i).gameObject.SetActive(false); c.gameObject.AddComponent<TitlePanelClips>(); DateLists(); }, typeof(SceneTitleMatch3));
 		Add("SceneMenu", typeof(SceneMenuMatch3), typeof(ProfilePanel), typeof(loginbonus), typeof(createbannerlist));
 		Add("SceneMap", typeof(scenemap), typeof(ProfilePanel));
 		Add("SceneStoryStart", typeof(SceneStoryStart));

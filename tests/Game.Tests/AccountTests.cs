@@ -57,10 +57,14 @@ public class AccountTests
 
 		Harness.Input("type Canvas/3/0/13 Ann");
 		Harness.Input("toggle Canvas/3/0/14/0 on");
+		// The birthdate picked by dragging the date lists: day 3 (two pages up), month 2 (down stays on the first), 1971.
+		Harness.Input("toggle Canvas/3/0/16 on");
+		foreach (string drag in new[] { "0 0 80", "0 0 80", "1 0 -80", "1 0 80", "2 0 80" }) Harness.Input("drag Canvas/3/0/15/" + drag);
 		Harness.Input("click Canvas/3/1");
 		Assert.True(Harness.Scene("SceneMenu"));
 		var user = Harness.Post("ValidateToken2", new { token = UserSaveGameData.Config.Token })["data"]["user"];
 		Assert.Equal(new object[] { email, "Ann", 1, 0 }, new object[] { (string)user["email"], (string)user["username"], (int)user["gender"], (int)user["is_guest"] });
+		Assert.Equal((new DateTime(1971, 2, 3) - new DateTime(1970, 1, 1)).TotalSeconds, (int)user["birthdate"]);
 	}
 
 	[Fact]

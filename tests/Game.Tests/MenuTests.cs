@@ -96,7 +96,7 @@ public class MenuTests
 		Assert.Equal(other, I2.Loc.LocalizationManager.CurrentLanguage);
 		Assert.Equal("Off", Text("CanvasProfile/1/1/4/1"));
 		Harness.Input("console FPS true");
-		Assert.True(SceneManage.curScene().m_bShowFPS);
+		Assert.Contains("GUI.Label  \"" + SceneManage.curScene().m_FPS + "\"", Player.Tree(null));
 		SceneManage before = SceneManage.curScene();
 		Harness.Input("console LoadScene restart");
 		Assert.True(Harness.Until(() => SceneManage.curScene() != before && SceneManage.curScene() != null, 2f));

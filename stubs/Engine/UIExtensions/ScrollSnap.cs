@@ -1,10 +1,11 @@
 // Stand-in for the Unity UI Extensions scroll snaps (namespace UnityEngine.UI.Extensions): a
 // scroll view whose pages are the children of its content, the first child of the snap's object
-// (the ScrollRect's content). Nothing is drawn or animated; the current page stays where it is
-// (the first) as no scrolling happens.
+// (the ScrollRect's content). Nothing is drawn or animated; a drag ends one page on in its direction.
+using UnityEngine.EventSystems;
+
 namespace UnityEngine.UI.Extensions
 {
-    public abstract class ScrollSnapBase : MonoBehaviour
+    public abstract class ScrollSnapBase : MonoBehaviour, IEndDragHandler
     {
         protected int currentPage;
         private Transform content;
@@ -24,6 +25,15 @@ namespace UnityEngine.UI.Extensions
         public void AddChild(GameObject page)
         {
             page.transform.SetParent(Content, false);
+        }
+
+        // A drag up (vertical snap) or to the left (the others) shows the next page, the other way the
+        // previous one, staying within the pages.
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            Vector2 moved = eventData.position - eventData.pressPosition;
+            int step = System.Math.Sign(this is VerticalScrollSnap ? moved.y : -moved.x);
+            currentPage = Mathf.Max(0, Mathf.Min(currentPage + step, Content.childCount - 1));
         }
 
         // The index of the page shown.

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's media part: Animator, audio, renderers, materials, Camera, the IMGUI
 // GUI class, Handheld, WebCamTexture and the Android Java bridge. Nothing is drawn or heard: each keeps
-// its state on the game's simulated clock (Animator on Time.time, audio on Time.unscaledTime).
+// its state on the game's simulated clock (Animator on Time.time, audio on Time.unscaledTime); GUI keeps
+// the texts of the last frame's labels for the host.
 using System;
 using System.Collections.Generic;
 
@@ -489,7 +490,12 @@ namespace UnityEngine
             return false;
         }
 
-        public static void Label(Rect position, string text) { }
+        // The texts of the labels drawn in the last frame, for the host to show.
+        private static readonly List<string> s_Labels = new List<string>();
+        private static int s_LabelFrame;
+        public static List<string> Labels { get { if (s_LabelFrame != Time.frameCount) s_Labels.Clear(); return s_Labels; } }
+
+        public static void Label(Rect position, string text) { Labels.Add(text); s_LabelFrame = Time.frameCount; }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, GUIContent content) { }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }

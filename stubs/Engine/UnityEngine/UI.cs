@@ -290,7 +290,8 @@ namespace UnityEngine.UI
 
         public void StopMovement() { velocity = Vector2.zero; }
         public virtual void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; }
-        public virtual void OnDrag(PointerEventData eventData) { }
+        // Moves the content by the pointer's motion along the axes that scroll.
+        public virtual void OnDrag(PointerEventData eventData) { if (content != null) content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f); }
         public virtual void OnEndDrag(PointerEventData eventData) { }
         public virtual void OnScroll(PointerEventData eventData) { }
     }

@@ -29,9 +29,18 @@ public class MenuTests
 	static GameObject Root(string name) => EngineHost.Roots.LastOrDefault(r => r.name == name);
 
 	[Fact]
-	public void MenuPlayStartsTheNextStageAndTheOtherButtonsOpenTheirScenes()
+	public void MenuSendsThePushIdPlayStartsTheNextStageAndTheOtherButtonsOpenTheirScenes()
 	{
-		string token = Login();
+		var log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Environment.SetEnvironmentVariable("PUSH_REGISTRATION_ID", "push-mia");
+		Console.SetOut(log);
+		string token;
+		try { token = Harness.LogInToMenu("Mia", "SceneInit"); }
+		finally { Console.SetOut(stdout); Environment.SetEnvironmentVariable("PUSH_REGISTRATION_ID", null); }
+		string reply = log.ToString().Split('\n').First(l => l.Contains("pushset{"));
+		JToken push = JObject.Parse(reply.Substring(reply.IndexOf('{')))["data"]["push"];
+		Assert.Equal(("push-mia", SystemInfo.deviceUniqueIdentifier), ((string)push["pushtoken"], (string)push["deviceid"]));
 		Harness.Input("click Canvas/1/0");
 		Assert.True(Harness.Scene("SceneStoryStart"));
 		Assert.Equal(1, ScenePlayMatch3.m_stage.stage_no);
@@ -52,7 +61,12 @@ public class MenuTests
 		string token = Login();
 		int before = (int)ServerUser(token)["diamond"];
 		Assert.Equal(before.ToString(), Text("CanvasProfile/0/5/0"));
-		Harness.Input("click CanvasProfile/1/1/6");
+		Harness.Input("click CanvasProfile/1/1/6"); // nobody signed in to Facebook: the share is cancelled, nothing paid
+		Harness.Until(() => false, 2f);
+		Assert.Equal(before, (int)ServerUser(token)["diamond"]);
+		Environment.SetEnvironmentVariable("FB_USER_ID", "fb-mia");
+		try { Harness.Input("click CanvasProfile/1/1/6"); }
+		finally { Environment.SetEnvironmentVariable("FB_USER_ID", null); }
 		Assert.True(Harness.Until(() => (int)User.Obj(null).diamond > before, 5f));
 		int reward = (int)ServerUser(token)["diamond"] - before;
 		Assert.True(reward > 0);

@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (namespace Facebook.Unity). No Facebook here: sign-in
 // succeeds only as the user named by the settings FB_USER_ID and FB_USER_NAME (else it is
-// cancelled), the Graph API answers "/me" and "/me/friends" (no friends) from those settings, and
-// a share or an invite calls back as posted. Callbacks run on the engine's main thread, in the
+// cancelled), the Graph API answers "/me" and "/me/friends" (no friends) from those settings, a
+// share calls back as posted by FB_USER_ID (else it is cancelled) and an invite as sent. Callbacks run on the engine's main thread, in the
 // next frame, as the SDK's do after its dialogs.
 using System;
 using System.Collections.Generic;
@@ -155,8 +155,14 @@ namespace Facebook.Unity
         public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "",
             string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
         {
+            if (string.IsNullOrEmpty(UserId))
+            {
+                Debug.Log("FB: share cancelled (FB_USER_ID not set)");
+                Later<IShareResult>(callback, FBResult.Cancel());
+                return;
+            }
             postCount++;
-            string postId = (string.IsNullOrEmpty(UserId) ? "0" : UserId) + "_" + postCount;
+            string postId = UserId + "_" + postCount;
             Debug.Log("FB: shared " + link + " as post " + postId);
             Later<IShareResult>(callback, FBResult.Success(new Dictionary<string, object> { { "postId", postId } }, postId));
         }

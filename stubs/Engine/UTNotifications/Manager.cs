@@ -1,6 +1,8 @@
 // Stand-in for the UTNotifications plug-in: the notifications manager initialises and reports
-// notifications enabled, but no push service exists here, so no registration id (push token)
-// ever arrives and no notification is received or clicked.
+// notifications enabled. No push service exists here: the registration id (push token) that arrives,
+// in the next frame, is the setting PUSH_REGISTRATION_ID (unset: none), and no notification is
+// received or clicked.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,7 +37,11 @@ namespace UTNotifications
         public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
         {
             initialized = true;
-            Debug.Log("UTNotifications: initialised; no push service, so no registration id will arrive");
+            string id = Environment.GetEnvironmentVariable("PUSH_REGISTRATION_ID");
+            if (string.IsNullOrEmpty(id))
+                Debug.Log("UTNotifications: initialised; PUSH_REGISTRATION_ID not set, so no registration id will arrive");
+            else
+                EngineHost.RunOnMainThread(() => OnSendRegistrationId?.Invoke("FCM", id));
             return true;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the game's HTTP server: shops (heart and item packs for diamonds, goods for coins
-// with orders and the ID photo upload, diamond packages and the store purchase record) and item codes.
+// with orders and the ID photo upload, diamond packages and the store purchase record, its start
+// checked by signature) and item codes.
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -141,11 +142,13 @@ namespace GameServer
             return Ok(new JObject { ["order_id"] = o.order_id, ["token"] = r.S("token").Trim() });
         }
 
-        /// <summary>RQstartbuying: records that the player starts buying a diamond package through the store.</summary>
+        /// <summary>RQstartbuying: checks the signature and records that the player starts buying a diamond package through the store.</summary>
         Reply StartBuying(Req r)
         {
             var u = Auth(r);
             string name = r.S("packageid");
+            if (!string.Equals(r.S("sig"), Md5(r.S("token") + name), StringComparison.OrdinalIgnoreCase))
+                throw new Fail(7, "bad_signature", "The purchase could not be verified", "ไม่สามารถยืนยันการซื้อได้");
             if (CatItem("diamond_package", "package_name", name) == null && CatItem("bundles", "package_name", name) == null)
                 throw new Fail(10, "no_package", "This package does not exist", "ไม่มีแพ็กเกจนี้");
             pendingPurchases.Add((u.userID, name));

@@ -4,6 +4,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -86,6 +87,20 @@ public static class Scenes
 		for (int i = 0; i < 6; i++) contents.GetChild(i).localPosition = new Vector3(0f, -350f * i, i);
 	}
 
+	// The stage button prefab (scenemap.cs): child 0 the label, whose "/d" becomes the stage number;
+	// child 1 the star panel with three stars; child 2 with the reward icon (its child 1), hidden.
+	static void StageButton(GameObject button)
+	{
+		button.transform.GetChild(0).gameObject.AddComponent<Text>().text = "/d";
+		for (int i = 0; i < 3; i++) button.transform.GetChild(1).GetChild(i).gameObject.AddComponent<Image>();
+		GameObject reward = button.transform.GetChild(2).GetChild(1).gameObject;
+		reward.AddComponent<Image>();
+		reward.SetActive(false);
+	}
+
+	// The profile's settings panel (CanvasProfile/1) plays its clips.
+	static void SettingsPanel() { Player.Resolve("CanvasProfile/1").AddComponent<SettingsPanelClips>(); }
+
 	// ScenePlay's canvas starts with the move blocker (child 6, shown at the end of a stage; the
 	// item buttons work only while it is hidden) and the boss panel (1/4, shown on boss stages) hidden.
 	static void PlayCanvas()
@@ -93,20 +108,26 @@ public static class Scenes
 		Transform canvas = GameObject.Find("Canvas").transform;
 		canvas.GetChild(6).gameObject.SetActive(false);
 		canvas.GetChild(1).GetChild(4).gameObject.SetActive(false);
+		Rows("Canvas/4/4", 3); // the stage clear panel's three stars
 	}
 
 	public static void Register()
 	{
 		EngineHost.RegisterPrefab("filechosser", FileChooser);
+		EngineHost.RegisterPrefab("stagebutton/stagebutton", StageButton);
+		// The pieces carry their colour's tag, the stones that item 4 breaks the tag Rock.
+		for (int n = 0; n < 6; n++) { string tag = "Dino" + n; EngineHost.RegisterPrefab("GameTable/CHAR/CHAR_0" + n + "_UPGRADE_00", p => p.tag = tag); }
+		foreach (string stone in new[] { "COIN", "EGG", "FOSSIL", "ITEM" }) EngineHost.RegisterPrefab("GameTable/OBS/" + stone + "_STONE", p => p.tag = "Rock");
 		Add("SceneInit", typeof(SceneInit));
 		// The title's email, register and FB register dialogs (Canvas 2-4) and the guest name bar (9) start hidden.
 		Add("SceneTitle", () => { Transform c = GameObject.Find("Canvas").transform; foreach (int i in new[] { 2, 3, 4, 9 }) c.GetChild(i).gameObject.SetActive(false); c.gameObject.AddComponent<TitlePanelClips>(); }, typeof(SceneTitleMatch3));
-		Add("SceneMenu", typeof(SceneMenuMatch3), typeof(ProfilePanel), typeof(loginbonus), typeof(createbannerlist));
-		Add("SceneMap", typeof(scenemap), typeof(ProfilePanel));
+		Add("SceneMenu", SettingsPanel, typeof(SceneMenuMatch3), typeof(ProfilePanel), typeof(loginbonus), typeof(createbannerlist));
+		// The map's list: the shop button, then one slot per stage where the stage buttons go.
+		Add("SceneMap", () => { Rows("SceneMap/0/0/0", 4); SettingsPanel(); }, typeof(scenemap), typeof(ProfilePanel));
 		Add("SceneStoryStart", typeof(SceneStoryStart));
 		Add("ScenePlay", () => { MainCamera(10f); PlayCanvas(); }, typeof(ScenePlayMatch3));
 		Add("SceneRanking", typeof(SceneRankingM3));
-		Add("SceneShopHeart", () => Rows("Canvas/2", 4), typeof(SceneShopHeart), typeof(freedaimond), typeof(ProfilePanel));
+		Add("SceneShopHeart", () => { Rows("Canvas/2", 4); SettingsPanel(); }, typeof(SceneShopHeart), typeof(freedaimond), typeof(ProfilePanel));
 		Add("SceneShopItem", () => Rows("Canvas/2", 4), typeof(SceneShopItem));
 		// The goods list and my orders (rows named "my...") are recycled rows.
 		Add("SceneShopping", () => { Rows("Canvas/0/1/0/0", 6); Rows("Canvas/1/1/0/0", 6, "myorder"); }, typeof(SceneShopping));
@@ -136,5 +157,27 @@ public class TitlePanelClips : MonoBehaviour
 		int panel = played == "login_panel_start" || played == "login_email_out" || played == "register_out" ? 1
 			: played == "login_panel_out" ? 2 : played == "register_start" ? (anim.GetBool("isfbreg") ? 4 : 3) : 0;
 		for (int i = 1; i <= 4 && panel > 0; i++) transform.GetChild(i).gameObject.SetActive(i == panel);
+	}
+}
+
+// The settings panel's clips (StartGame.cs): it rests in free with its block input and window (children 0
+// and 1) hidden; trigger in goes to setting_idle and shows them, trigger out back to free and hides them.
+public class SettingsPanelClips : MonoBehaviour
+{
+	void Awake() { Play("free"); }
+
+	void Update()
+	{
+		Animator anim = GetComponent<Animator>();
+		string trigger = anim.currentStateName == "free" ? "in" : "out";
+		if (!anim.GetBool(trigger)) return;
+		anim.ResetTrigger(trigger);
+		Play(trigger == "in" ? "setting_idle" : "free");
+	}
+
+	void Play(string state)
+	{
+		GetComponent<Animator>().Play(state);
+		for (int i = 0; i < 2; i++) transform.GetChild(i).gameObject.SetActive(state == "setting_idle");
 	}
 }

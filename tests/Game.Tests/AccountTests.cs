@@ -177,6 +177,7 @@ public class AccountTests
 		Assert.True(Harness.Scene("SceneMenu"));
 		Harness.Until(() => false, 1f);
 		Assert.Equal("Thai", UserSaveGameData.Config.Language);
+		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/5");
 		Harness.Input("click CanvasProfile/1/1/4");
 

@@ -52,6 +52,7 @@ public class MenuTests
 		string token = Login();
 		int before = (int)ServerUser(token)["diamond"];
 		Assert.Equal(before.ToString(), Text("CanvasProfile/0/5/0"));
+		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/6");
 		Assert.True(Harness.Until(() => (int)User.Obj(null).diamond > before, 5f));
 		int reward = (int)ServerUser(token)["diamond"] - before;
@@ -68,6 +69,7 @@ public class MenuTests
 		Directory.CreateDirectory(Path.Combine(Application.dataPath, "photos"));
 		var tex = new Texture2D(200, 100);
 		File.WriteAllBytes(Path.Combine(Application.dataPath, "photos", "me.png"), tex.EncodeToPNG());
+		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/2");
 		Harness.Input("click getpicturecontoller/2/1");
 		Harness.Input("click getpicturecontoller/0/0/0/photos");
@@ -111,6 +113,7 @@ public class MenuTests
 	public void LogoutClearsTheSavedTokenAndReturnsToTitle()
 	{
 		Login();
+		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/7");
 		Assert.Contains("wanttologout", Harness.Messages());
 		Harness.Input("click ShowMessageBox/1/2");
@@ -125,6 +128,7 @@ public class MenuTests
 	public void GuestLogoutAsksToRegisterAndOpensTheRegisterForm()
 	{
 		Login("Gus");
+		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/7");
 		Assert.Contains("wanttoregist", Harness.Messages());
 		Harness.Input("click ShowMessageBox/1/2");
@@ -137,10 +141,13 @@ public class MenuTests
 	{
 		Login();
 		string lang = I2.Loc.LocalizationManager.CurrentLanguage;
+		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/4");
 		Harness.Input("click CanvasProfile/1/1/5");
 		Assert.Equal("Off", Text("CanvasProfile/1/1/4/1"));
 		Assert.NotEqual(lang, I2.Loc.LocalizationManager.CurrentLanguage);
+		Harness.Input("click CanvasProfile/1/1/10");
+		Assert.False(Harness.Find("CanvasProfile/1/1").activeSelf);
 		Harness.Restart("SceneTitle");
 		Assert.True(Harness.Scene("SceneMenu"));
 		Harness.Until(() => false, 0.5f);

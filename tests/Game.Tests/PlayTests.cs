@@ -59,15 +59,12 @@ public class PlayTests
 	public void MapShowsStarsAndStartsAStage()
 	{
 		Login(token => Assert.Equal("2", End(token, (string)Harness.Post("GameStart", new { token, stage = 1 })["data"]["game"]["gameID"], 600, 1)["data"]["user"]["max_stage"] + ""));
-		SceneMenuMatch3.is_phase1 = false;
-		var button = PrefabLoader.Load("stagebutton/stagebutton", true) as GameObject; // the slots' prefab: three star images
-		for (int i = 0; i < 3; i++) button.transform.GetChild(1).GetChild(i);
-		Player.Click(Harness.Find("Canvas/1/0"));
+		Harness.Input("console LoadScene SceneMap");
 		Assert.True(Harness.Scene("SceneMap"));
-		for (int i = 1; i <= 3; i++) Harness.Find("SceneMap/0/0/0").transform.GetChild(i); // the map's stage slots
 		Assert.True(Harness.Until(() => !Harness.Find("SceneMap/2").activeSelf));
 		Transform contents = Harness.Find("SceneMap/0/0/0").transform;
 		Assert.Equal(6, contents.childCount); // shop, 3 slots, stages 1 and 2
+		Assert.Equal("2", contents.GetChild(5).GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(new[] { Color.white, Color.black, Color.black }, Enumerable.Range(0, 3).Select(s => contents.GetChild(4).GetChild(1).GetChild(s).GetComponent<UnityEngine.UI.Image>().color));
 		Player.Click(contents.GetChild(5).gameObject);
 		Assert.True(Harness.Scene("SceneStoryStart"));
@@ -116,13 +113,25 @@ public class PlayTests
 	{
 		string token = Login();
 		M3Table t = Play();
+		void Settle() { Assert.True(Harness.Until(() => Still(t), 10f)); Harness.Until(() => false, 0.1f); } // item buttons work only while the table waits
 		Harness.Input("click Canvas/2/0");
 		Assert.Equal(1, global::User.Obj().item2);
 		Assert.True(t.m_arListCountType.Sum() >= 40);
-		Assert.True(Harness.Until(() => Still(t), 10f)); // item buttons work only while the table waits
-		Harness.Until(() => false, 0.1f);
+		Settle();
 		Harness.Input("click Canvas/2/1");
 		Assert.Equal(1, global::User.Obj().item3);
+		Settle();
+		int Stones() => Enumerable.Range(0, 64).Count(i => t.GetObs(i % 8, i / 8) != null);
+		int stones = Stones();
+		Harness.Input("click Canvas/2/2"); // item 4 breaks stones
+		Assert.Equal(1, global::User.Obj().item4);
+		Assert.True(Harness.Until(() => Stones() < stones, 5f));
+		Assert.True(Harness.Until(() => UnityEngine.Object.FindObjectsOfType<M3GameObjectMoveout>().Length == 0, 10f)); // cleared pieces still count till they leave
+		Settle();
+		int[] colours = Enumerable.Range(0, 6).Select(k => Enumerable.Range(0, 64).Count(i => t.GetItem(i % 8, i / 8)?.Type == k)).ToArray();
+		int most = Array.IndexOf(colours, colours.Max());
+		Player.Click(Harness.Find("Canvas/2/3")); // item 5 clears the most common colour
+		Assert.DoesNotContain(Enumerable.Range(0, 64), i => t.GetItem(i % 8, i / 8)?.Type == most);
 		for (int round = 0; round < 2; round++)
 		{
 			t.m_fCountingPlay = t.m_nMaxTimePlay - 0.5f;
@@ -142,11 +151,13 @@ public class PlayTests
 		t.m_arListCountType[0] = 10; t.m_arListCountType[1] = 10;
 		t.m_fCountingPlay = t.m_nMaxTimePlay - 0.5f;
 		Answer(2);
-		for (int i = 0; i < 60 && !Harness.Scene("SceneRanking", 1f); i++) Harness.Input("tap");
-		Assert.Equal("SceneRanking", EngineHost.ActiveScene);
+		for (int i = 0; i < 60 && !Harness.Find("Canvas/4").activeSelf; i++) Harness.Input("tap");
 		var d = User(token);
 		Assert.Equal(2, (int)d["user"]["max_stage"]);
 		Assert.True((int)d["stars"][0]["star"] >= 1);
+		Assert.Equal((int)d["stars"][0]["star"], Harness.Find("Canvas/4/4").transform.Cast<Transform>().Count(s => s.gameObject.activeSelf)); // the clear panel's stars
+		for (int i = 0; i < 60 && !Harness.Scene("SceneRanking", 1f); i++) Harness.Input("tap");
+		Assert.Equal("SceneRanking", EngineHost.ActiveScene);
 	}
 
 	[Fact]

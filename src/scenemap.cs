@@ -192,11 +192,11 @@ public class scenemap : MonoBehaviour {
 		{
 				float deltaTime = Time.deltaTime;
 				m_fTime += deltaTime;
-				// In auto-play, once more than 5 seconds have accumulated, child 0's click runs
-				// exactly once; autoNext blocks repeats.
+				// In auto-play, once more than 5 seconds have accumulated, the newest stage button's
+				// click runs exactly once; autoNext blocks repeats.
 				if (M3Table.sAutoPlay && m_fTime > 5 && !autoNext) {
 						autoNext = true;
-						contents.GetChild (0).gameObject.GetComponent<Button> ().onClick.Invoke ();
+						buttonlist [buttonlist.Count - 1].GetComponent<Button> ().onClick.Invoke ();
 				}
 		}
 

@@ -171,6 +171,9 @@ public class PlayTests
 			if (t.m_fCountingPlay < t.m_nMaxTimePlay - 2) t.m_fCountingPlay = t.m_nMaxTimePlay - 1;
 			return EngineHost.ActiveScene == "SceneRanking"; }, 90f));
 		Assert.True(Harness.Scene("SceneMenu", 20f));
+		Assert.True(Harness.Scene("SceneMap", 10f));
+		Assert.True(Harness.Scene("SceneStoryStart", 10f)); // the map plays the newest stage
+		Assert.Equal(2, ScenePlayMatch3.m_stage.stage_no);
 	}
 
 	// ---------------------------------------------------------------- M3Table's rules

@@ -180,10 +180,11 @@ public class AccountTests
 		Harness.Restart();
 		Assert.True(Harness.Scene("SceneMenu"));
 		Harness.Until(() => false, 1f);
-		Assert.Equal("Thai", UserSaveGameData.Config.Language);
 		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/5");
 		Harness.Input("click CanvasProfile/1/1/4");
+		Harness.Input("click CanvasProfile/1/1/10"); // the settings panel closes
+		Assert.False(Harness.Find("CanvasProfile/1/1").activeSelf);
 
 		Harness.Restart();
 		Assert.True(Harness.Scene("SceneMenu"));

@@ -85,25 +85,18 @@ public class ComponentTests
 	public void ShortDragOnTheScrollViewPressesTheButtonUnderIt()
 	{
 		Harness.Start("SceneMenu");
-		EngineHost.Frame();
-		GameObject view = Harness.Find("SceneMenu/mySc");
-		Assert.NotNull(view.GetComponent<scrolldrager>()); // SceneManage gives every scroll view one
-		// A row of the list (made by code, as the game makes its rows) with a label over its button.
-		GameObject row = new GameObject("row"), label = new GameObject("label");
-		row.transform.SetParent(Harness.Find("SceneMenu/mySc/0").transform, false);
+		// A scroll view made by code (as the game makes its lists) whose row has a label over its button.
+		GameObject view = new GameObject("list"), row = new GameObject("row"), label = new GameObject("label");
+		view.AddComponent<ScrollRect>();
+		row.transform.SetParent(view.transform, false);
 		label.transform.SetParent(row.transform, false);
 		int pressed = 0;
 		row.AddComponent<Button>().onClick.AddListener(() => pressed++);
-		void Drag(float dx)
-		{
-			var data = new PointerEventData(EventSystem.current) { position = new Vector2(300, 600), pointerPressRaycast = new RaycastResult { gameObject = label } };
-			ExecuteEvents.Execute(view, data, ExecuteEvents.beginDragHandler);
-			data.position += new Vector2(dx, 0);
-			ExecuteEvents.Execute(view, data, ExecuteEvents.endDragHandler);
-		}
-		Drag(5f);
+		EngineHost.Frame();
+		Assert.Single(view.GetComponents<scrolldrager>()); // SceneManage gives every scroll view one
+		Harness.Input("drag list/row/label 5 0");
 		Assert.Equal(1, pressed);
-		Drag(40f);
+		Harness.Input("drag list/row/label 40 0");
 		Assert.Equal(1, pressed);
 	}
 

@@ -117,21 +117,55 @@ public static class Harness
 	}
 
 	// A new player whose saved token the game (started at the scene) takes into SceneMenu: its token.
-	public static string LogInToMenu(string name, string scene = "SceneTitle", float seconds = 30f, Action<string> before = null)
+	public static string LogInToMenu(string name, string scene = "SceneTitle", float seconds = 30f)
 	{
 		Start(scene);
 		UserSaveGameData.Config.Token = NewPlayer(name);
-		before?.Invoke(UserSaveGameData.Config.Token);
 		Xunit.Assert.True(Scene("SceneMenu", seconds));
 		Until(() => false, 1f);
 		return UserSaveGameData.Config.Token;
 	}
 
-	// A game ended as ScenePlay ends one: GameEndS with its signature (no items used, no dinos).
-	public static JObject EndGame(string token, string gameId, int score, int clear)
+	// From the menu's play button through the roulette to a table waiting for the player.
+	public static M3Table PlayStage()
 	{
-		int raw = 2 * (score + 108);
-		string sig = SceneShopDiamond.Md5Sum(score + "x0x0x0x" + raw + "0000000000");
-		return Post("GameEndS", new { token, game_id = gameId, score, raw_x = raw, sig, isclear = clear });
+		Input("click Canvas/1/0");
+		Xunit.Assert.True(Scene("SceneStoryStart"));
+		for (int i = 0; i < 10 && !Scene("ScenePlay", 1f); i++) Input("tap");
+		Xunit.Assert.Equal("ScenePlay", EngineHost.ActiveScene);
+		Xunit.Assert.True(Until(() => EngineHost.Roots.Any(r => r.name == "CanvasTutorial(Clone)" && r.activeInHierarchy), 5f));
+		Input("click CanvasTutorial(Clone)");
+		var t = (M3Table)typeof(ScenePlayMatch3).GetField("m_pTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find("ScenePlay").GetComponent<ScenePlayMatch3>());
+		Xunit.Assert.True(Until(() => Still(t), 10f));
+		Until(() => false, 0.1f);
+		return t;
+	}
+
+	// Waiting for the player with nothing left to happen: no broken stone or chest still to vanish
+	// (it frees its cell 2 s after the match, and the refill can score again) and no open cell empty.
+	public static bool Still(M3Table t) => t.IsWaitforUserMove() && Enumerable.Range(0, t.Width * t.Height).All(i => {
+		int x = i % t.Width, y = i / t.Width; M3Obs o = t.GetObs(x, y);
+		return o != null ? o.m_nAttack < 3 : t.GetBoard(x, y) != 0 || t.GetItem(x, y) != null; });
+
+	// Presses button 2 (left) or 3 (right) of the message box once it shows.
+	public static void Answer(int button)
+	{
+		Xunit.Assert.True(Until(ShowMessageBox.HaveShowMessage, 5f));
+		Until(() => false, 0.1f);
+		Input("click ShowMessageBox/1/" + button);
+	}
+
+	// A new player's game, played from the menu and ended by the game as its time runs out with the
+	// score on the table (no more time asked for); then SceneRanking. Returns the player's token.
+	public static string PlayGame(string name, int score)
+	{
+		string token = LogInToMenu(name);
+		M3Table t = PlayStage();
+		t.m_nScore = score;
+		t.m_fCountingPlay = t.m_nMaxTimePlay - 0.5f;
+		Answer(2);
+		for (int i = 0; i < 60 && !Scene("SceneRanking", 1f); i++) Input("tap");
+		Xunit.Assert.Equal("SceneRanking", EngineHost.ActiveScene);
+		return token;
 	}
 }

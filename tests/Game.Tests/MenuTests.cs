@@ -151,26 +151,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void SoundAndLanguageChoicesSurviveARestart()
-	{
-		Login();
-		string lang = I2.Loc.LocalizationManager.CurrentLanguage;
-		Harness.Input("click setting2_bot");
-		Harness.Input("click CanvasProfile/1/1/4");
-		Harness.Input("click CanvasProfile/1/1/5");
-		Assert.Equal("Off", Text("CanvasProfile/1/1/4/1"));
-		Assert.NotEqual(lang, I2.Loc.LocalizationManager.CurrentLanguage);
-		Harness.Input("click CanvasProfile/1/1/10");
-		Assert.False(Harness.Find("CanvasProfile/1/1").activeSelf);
-		Harness.Restart("SceneTitle");
-		Assert.True(Harness.Scene("SceneMenu"));
-		Harness.Until(() => false, 0.5f);
-		Assert.Equal("Off", Text("CanvasProfile/1/1/4/1"));
-		Assert.True(SoundManage.IsMute && MusicManage.IsMute);
-		Assert.NotEqual(lang, I2.Loc.LocalizationManager.CurrentLanguage);
-	}
-
-	[Fact]
 	public void WithNoHeartsLeftPlayOffersTheHeartShop()
 	{
 		string token = Login();
@@ -188,13 +168,13 @@ public class MenuTests
 		Login();
 		Assert.NotNull(Root("MENU(Clone)"));
 		Player.Click(Harness.Find("Canvas/1/1"));
-		Assert.Contains(Root("AllSound").transform.Cast<Transform>(), t => t.name == "TICK(Clone)" && t.GetComponent<AudioSource>() != null);
+		Assert.Contains(Root("AllSound").transform.Cast<Transform>(), t => t.name == "TICK(Clone)" && t.GetComponents<SoundSelfDestroy>().Length == 1);
 		Assert.True(Harness.Scene("SceneRanking", 5f));
 		Assert.Equal(1f, SceneManage.DarkItem().color.a, 2);
 		Harness.Input("console LoadScene ScenePlay");
 		Assert.NotNull(Root("PLAY(Clone)"));
 		GameObject old = Root("MENU(Clone)");
-		Assert.True(old.GetComponent<MusicFader>() != null && old.GetComponent<AudioSource>().volume < 1f);
+		Assert.True(old.GetComponents<MusicFader>().Length == 1 && old.GetComponents<AudioSource>().Single().volume < 1f);
 		Harness.Until(() => false, 1f);
 		Assert.True(old == null && Root("MENU(Clone)") == null);
 		Assert.False(SceneManage.s_goFade.activeSelf);

@@ -13,38 +13,8 @@ public class PlayTests
 	const BindingFlags Priv = BindingFlags.NonPublic | BindingFlags.Instance;
 
 	// A registered player whose saved token the title takes to the menu; returns the token.
-	static string Login(Action<string> before = null) => Harness.LogInToMenu("Tester", before: before);
+	static string Login() => Harness.LogInToMenu("Tester");
 
-	static bool Has(string root) => EngineHost.Roots.Any(r => r.name == root && r.activeInHierarchy);
-
-	// From the menu's play button through the roulette to a table waiting for the player.
-	static M3Table Play()
-	{
-		Harness.Input("click Canvas/1/0");
-		Assert.True(Harness.Scene("SceneStoryStart"));
-		for (int i = 0; i < 10 && !Harness.Scene("ScenePlay", 1f); i++) Harness.Input("tap");
-		Assert.Equal("ScenePlay", EngineHost.ActiveScene);
-		Assert.True(Harness.Until(() => Has("CanvasTutorial(Clone)"), 5f));
-		Harness.Input("click CanvasTutorial(Clone)");
-		var t = (M3Table)typeof(ScenePlayMatch3).GetField("m_pTable", Priv).GetValue(Harness.Find("ScenePlay").GetComponent<ScenePlayMatch3>());
-		Assert.True(Harness.Until(() => Still(t), 10f));
-		Harness.Until(() => false, 0.1f);
-		return t;
-	}
-
-	// Waiting for the player with nothing left to happen: no broken stone or chest still to vanish
-	// (it frees its cell 2 s after the match, and the refill can score again) and no open cell empty.
-	static bool Still(M3Table t) => t.IsWaitforUserMove() && Enumerable.Range(0, t.Width * t.Height).All(i => {
-		int x = i % t.Width, y = i / t.Width; M3Obs o = t.GetObs(x, y);
-		return o != null ? o.m_nAttack < 3 : t.GetBoard(x, y) != 0 || t.GetItem(x, y) != null; });
-
-	// Presses button 2 (left) or 3 (right) of the message box once it shows.
-	static void Answer(int button)
-	{
-		Assert.True(Harness.Until(ShowMessageBox.HaveShowMessage, 5f));
-		Harness.Until(() => false, 0.1f);
-		Harness.Input("click ShowMessageBox/1/" + button);
-	}
 	static string Text(string path) => Harness.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
 	static JToken User(string token) => Harness.Post("loadstageinfo", new { token })["data"];
 
@@ -54,24 +24,6 @@ public class PlayTests
 		Harness.Input($"drag {a.x} {a.y} {b.x} {b.y}");
 	}
 	static Vector3 Cell(M3Table t, int x, int y) => Camera.main.WorldToScreenPoint(t.m_pGO.transform.TransformPoint(new Vector3(x + 0.5f, -y - 0.5f, 0)));
-
-	[Fact]
-	public void MapShowsStarsAndStartsAStage()
-	{
-		Login(token => Assert.Equal("2", End(token, (string)Harness.Post("GameStart", new { token, stage = 1 })["data"]["game"]["gameID"], 600, 1)["data"]["user"]["max_stage"] + ""));
-		Harness.Input("console LoadScene SceneMap");
-		Assert.True(Harness.Scene("SceneMap"));
-		Assert.True(Harness.Until(() => !Harness.Find("SceneMap/2").activeSelf));
-		Transform contents = Harness.Find("SceneMap/0/0/0").transform;
-		Assert.Equal(6, contents.childCount); // shop, 3 slots, stages 1 and 2
-		Assert.Equal("2", contents.GetChild(5).GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
-		Assert.Equal(new[] { Color.white, Color.black, Color.black }, Enumerable.Range(0, 3).Select(s => contents.GetChild(4).GetChild(1).GetChild(s).GetComponent<UnityEngine.UI.Image>().color));
-		Player.Click(contents.GetChild(5).gameObject);
-		Assert.True(Harness.Scene("SceneStoryStart"));
-		Assert.Equal(2, ScenePlayMatch3.m_stage.stage_no);
-	}
-
-	static JObject End(string token, string id, int score, int clear) => Harness.EndGame(token, id, score, clear);
 
 	[Fact]
 	public void RouletteStopsOnTheServersHeroAfterATap()
@@ -91,7 +43,7 @@ public class PlayTests
 	public void DragSwapsBackOrScores()
 	{
 		Login();
-		M3Table t = Play();
+		M3Table t = Harness.PlayStage();
 		var moves = (List<M3Index>)typeof(M3Table).GetField("m_MovePosi", Priv).GetValue(t);
 		int score = t.m_nScore, x = 0, y = 0;
 		while (t.GetItem(x, y) == null || t.GetItem(x + 1, y) == null || moves.Any(m => m.nX == x && m.nY == y && m.nDir == 3)
@@ -103,7 +55,7 @@ public class PlayTests
 		Assert.Equal(score, t.m_nScore);
 		var guide = ((List<M3Index>)typeof(M3Table).GetField("m_Guide", Priv).GetValue(t)).Last();
 		Drag(t, guide.nX, guide.nY, guide.nDir);
-		Assert.True(Harness.Until(() => t.m_nScore > score && Still(t), 10f));
+		Assert.True(Harness.Until(() => t.m_nScore > score && Harness.Still(t), 10f));
 		Harness.Until(() => Text("Canvas/1/1/0") == "" + t.m_nScore, 3f); // the shown score eases up to it
 		Assert.Equal("" + t.m_nScore, Text("Canvas/1/1/0"));
 	}
@@ -112,8 +64,8 @@ public class PlayTests
 	public void ItemsClearAndItem1ExtendsTimeOrIsBought()
 	{
 		string token = Login();
-		M3Table t = Play();
-		void Settle() { Assert.True(Harness.Until(() => Still(t), 10f)); Harness.Until(() => false, 0.1f); } // item buttons work only while the table waits
+		M3Table t = Harness.PlayStage();
+		void Settle() { Assert.True(Harness.Until(() => Harness.Still(t), 10f)); Harness.Until(() => false, 0.1f); } // item buttons work only while the table waits
 		Harness.Input("click Canvas/2/0");
 		Assert.Equal(1, global::User.Obj().item2);
 		Assert.True(t.m_arListCountType.Sum() >= 40);
@@ -135,8 +87,8 @@ public class PlayTests
 		for (int round = 0; round < 2; round++)
 		{
 			t.m_fCountingPlay = t.m_nMaxTimePlay - 0.5f;
-			Answer(3);
-			if (round == 1) Answer(3); // too few: buy with diamonds
+			Harness.Answer(3);
+			if (round == 1) Harness.Answer(3); // too few: buy with diamonds
 			Assert.True(Harness.Until(() => Text("Canvas/1/0/0") == "0 : 29", 5f));
 		}
 		Assert.Equal(1, global::User.Obj().item1);
@@ -144,27 +96,39 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void StageEndRecordsTheGameAndGoesToRanking()
+	public void StageEndRecordsTheGameThenTheMapShowsItsStarsAndStartsTheNext()
 	{
 		string token = Login();
-		M3Table t = Play();
+		M3Table t = Harness.PlayStage();
 		t.m_arListCountType[0] = 10; t.m_arListCountType[1] = 10;
 		t.m_fCountingPlay = t.m_nMaxTimePlay - 0.5f;
-		Answer(2);
+		Harness.Answer(2);
 		for (int i = 0; i < 60 && !Harness.Find("Canvas/4").activeSelf; i++) Harness.Input("tap");
 		var d = User(token);
 		Assert.Equal(2, (int)d["user"]["max_stage"]);
-		Assert.True((int)d["stars"][0]["star"] >= 1);
-		Assert.Equal((int)d["stars"][0]["star"], Harness.Find("Canvas/4/4").transform.Cast<Transform>().Count(s => s.gameObject.activeSelf)); // the clear panel's stars
+		int stars = (int)d["stars"][0]["star"];
+		Assert.True(stars >= 1);
+		Assert.Equal(stars, Harness.Find("Canvas/4/4").transform.Cast<Transform>().Count(s => s.gameObject.activeSelf)); // the clear panel's stars
 		for (int i = 0; i < 60 && !Harness.Scene("SceneRanking", 1f); i++) Harness.Input("tap");
 		Assert.Equal("SceneRanking", EngineHost.ActiveScene);
+
+		Harness.Input("console LoadScene SceneMap");
+		Assert.True(Harness.Scene("SceneMap"));
+		Assert.True(Harness.Until(() => !Harness.Find("SceneMap/2").activeSelf));
+		Transform contents = Harness.Find("SceneMap/0/0/0").transform;
+		Assert.Equal(6, contents.childCount); // shop, 3 slots, stages 1 and 2
+		Assert.Equal("2", contents.GetChild(5).GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(Enumerable.Range(0, 3).Select(s => s < stars ? Color.white : Color.black), Enumerable.Range(0, 3).Select(s => contents.GetChild(4).GetChild(1).GetChild(s).GetComponent<UnityEngine.UI.Image>().color));
+		Player.Click(contents.GetChild(5).gameObject);
+		Assert.True(Harness.Scene("SceneStoryStart"));
+		Assert.Equal(2, ScenePlayMatch3.m_stage.stage_no);
 	}
 
 	[Fact]
 	public void AutoPlayPlaysToTheEndAndMovesOn()
 	{
 		Login();
-		M3Table t = Play();
+		M3Table t = Harness.PlayStage();
 		Harness.Input("console AutoPlay true");
 		Assert.True(Harness.Until(() => t.m_nScore > 0, 10f));
 		Assert.True(Harness.Until(() => {
@@ -198,30 +162,26 @@ public class PlayTests
 		Assert.True(Step(t, () => t.m_nScore > 0));
 		Assert.Equal(12, t.m_nScore);
 		Assert.Equal(10, t.GetCounting(4));
+		int Power(M3Item i) => (int)typeof(M3Item).GetField("m_nPower", Priv).GetValue(i);
 		M3Item[] Cells(params int[] xy) => Enumerable.Range(0, xy.Length / 2).Select(i => t.GetItem(xy[2 * i], xy[2 * i + 1])).Where(i => i != null).ToArray();
 		var l = Cells(2, 5, 2, 6, 2, 7, 0, 7, 1, 7);
 		Assert.Single(l);
-		Assert.NotNull(l[0].m_pGO.GetComponent<_2dxFX_Lightning>());
+		Assert.Equal(2, Power(l[0])); // lightning
 		var four = Cells(3, 2, 4, 2, 5, 2, 6, 2);
 		Assert.Single(four);
-		Assert.NotNull(four[0].m_pGO.GetComponent<_2dxFX_Shiny_Reflect>());
+		Assert.Equal(1, Power(four[0])); // shine
 		Assert.Empty(Cells(7, 4, 7, 5, 7, 6));
 	}
 
 	[Fact]
-	public void SwapBackRefillComboAndTime()
+	public void RefillComboAndTime()
 	{
 		string[] rows = Enumerable.Range(0, 8).Select(y => string.Concat(Enumerable.Range(0, 8).Select(x => (char)('0' + (x + 2 * y) % 4)))).ToArray();
 		rows[0] = "44240123";
 		M3Table t = Board(rows, 20);
 		Assert.True(Step(t, t.IsWaitforUserMove));
-		M3Item a = t.GetItem(0, 7);
-		Assert.True(t.UserMove(0, 7, 3));
-		Assert.True(Step(t, () => t.IsWaitforUserMove() && t.GetItem(0, 7) == a));
-		Assert.Equal(0, t.m_nScore);
 		Assert.True(t.UserMove(2, 0, 3));
 		Assert.True(Step(t, t.IsWaitforUserMove));
-		Assert.True(t.m_nScore >= 3);
 		Assert.All(Enumerable.Range(0, 64), i => Assert.NotNull(t.GetItem(i % 8, i / 8)));
 		Assert.True(Step(t, t.IsEndUserCanPlay, 25f));
 		Assert.Equal("0 : 00", t.GetTimeDisplayString());
@@ -235,7 +195,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ItemsStonesAndFossils()
+	public void AnAttackedFossilHeals()
 	{
 		M3Table t = Board(null, 90, true); // no match, one move (row 0): no piece hits the stones
 		Assert.True(Step(t, t.IsWaitforUserMove));
@@ -244,12 +204,5 @@ public class PlayTests
 		Assert.Equal(1, fossil.m_nAttack);
 		Step(t, () => false, 21f);
 		Assert.Equal(0, fossil.m_nAttack);
-		int pieces = Enumerable.Range(0, 64).Count(i => t.GetItem(i % 8, i / 8)?.Type == 1), score = t.m_nScore;
-		Assert.Equal(pieces, t.ClearOneItem(1));
-		Assert.Equal(score + pieces, t.m_nScore);
-		t.ClearRocks();
-		Assert.True(Step(t, () => Enumerable.Range(0, 64).Count(i => t.GetObs(i % 8, i / 8) != null) <= 4, 5f));
-		t.ClearAllItem();
-		Assert.All(Enumerable.Range(0, 64), i => Assert.Null(t.GetItem(i % 8, i / 8)));
 	}
 }

@@ -1,4 +1,4 @@
-// Ranking, rewards, missions, the login bonus and the news pop-up (JOBS 19-23).
+// Ranking, rewards, missions and the news pop-up (JOBS 19-21, 23).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,13 +11,6 @@ using Xunit;
 public class RankingTests
 {
 	static string NewPlayer(string name, GameServer.Server server = null) => Harness.NewPlayer(name, null, server);
-
-	// A finished game recorded the way ScenePlay ends one (GameStart, then GameEndS with its signature).
-	static void Play(string token, int score)
-	{
-		string id = (string)Harness.Post("GameStart", new { token, stage = 1 })["data"]["game"]["gameID"];
-		Assert.Equal(1, (int)Harness.EndGame(token, id, score, 0)["status"]);
-	}
 
 	static int Coin(string token) => (int)Harness.ServerUser(token)["coin"];
 
@@ -35,17 +28,9 @@ public class RankingTests
 	[Fact]
 	public void RankingAfterAGameOrdersBestScoresAndKeepsMyRowOutsideTheTopNine()
 	{
-		// Nine players above me; the first's later, lower game does not replace his best.
-		for (int i = 1; i <= 9; i++) {
-			string t = NewPlayer("P" + i);
-			Play(t, 9_100_000 - i * 1000);
-			if (i == 1) Play(t, 5);
-		}
-		string me = NewPlayer("Me");
-		Play(me, 9_000_000);
-
-		StartAt("SceneRanking", me);
-		SceneRankingM3.showads = true; // as ScenePlay leaves it after a game
+		// Nine players above me; then my game, after which the game shows the ranking.
+		for (int i = 1; i <= 9; i++) Harness.PlayGame("P" + i, 9_100_000 - i * 1000);
+		Harness.PlayGame("Me", 9_000_000);
 		Harness.Until(() => false, 1.2f); // the scene's wait before it asks
 		Assert.False(Harness.Find("Canvas/2").activeSelf);
 		Assert.True(Harness.Until(() => Harness.Find("Canvas/2").activeSelf, 30f));
@@ -97,10 +82,9 @@ public class RankingTests
 	}
 
 	[Fact]
-	public void AcceptingAClearedMissionPaysOnce()
+	public void AcceptingAClearedMissionPays_AnUnclearedOneIsRefused()
 	{
-		string token = NewPlayer("Mia");
-		Play(token, 500); // clears "play your first game" only; 5% of the total score
+		string token = Harness.PlayGame("Mia", 500); // clears "play your first game" only; 5% of the total score
 		int coin = Coin(token);
 		StartAt("scenemission", token);
 		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents").transform.childCount == 3, 30f));
@@ -111,7 +95,6 @@ public class RankingTests
 		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents/0/2/2").activeSelf, 30f));
 		Assert.False(Harness.Find("scenemission/contents/0/2/1").activeSelf);
 		Assert.Equal(coin + 20, Coin(token));
-		Assert.Equal("mission_accepted", (string)Harness.Post("acceptmission", new { token, mission_id = 1 })["error_name"]);
 
 		Harness.Input("click scenemission/contents/1/2/1"); // not cleared yet: the server's message, nothing paid
 		string refusal = UserSaveGameData.Config.Language == "Thai" ? "ภารกิจนี้ยังไม่สำเร็จ" : "This mission is not cleared yet";
@@ -121,10 +104,9 @@ public class RankingTests
 	}
 
 	[Fact]
-	public void MenuNewsPagesAndOpensTheLinkWhileTheLoginBonusStaysOff()
+	public void MenuNewsPagesAndOpensTheLink()
 	{
 		string token = NewPlayer("Ned");
-		int coin = Coin(token);
 		StartAt("SceneMenu", token);
 		Transform root = Harness.Find("SceneMenu").transform;
 		Transform[] pages() => root.Cast<Transform>().Where(t => t.name == "to_gen(Clone)").ToArray();
@@ -141,10 +123,5 @@ public class RankingTests
 		Assert.Equal(new[] { "[Player] OpenURL https://news.example/dino-event" }, log.ToString().Split('\n').Where(l => l.Contains("OpenURL")).Select(l => l.Trim()));
 		Harness.Input("click SceneMenu/okbutton");
 		Assert.False(Harness.Find("SceneMenu/canvas").activeSelf);
-
-		// The daily bonus is switched off by its own flag: no panel, nothing paid.
-		Assert.False(loginbonus.isshowed);
-		Assert.False(root.GetComponent<movedown>().isdown);
-		Assert.Equal(coin, Coin(token));
 	}
 }

@@ -19,7 +19,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.value; }
         public static ObscuredInt operator ++(ObscuredInt x) { return new ObscuredInt(x.value + 1); }
-        public static ObscuredInt operator --(ObscuredInt x) { return new ObscuredInt(x.value - 1); }
 
         public bool Equals(ObscuredInt other) { return value == other.value; }
         public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }
@@ -39,8 +38,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.value; }
-        public static ObscuredFloat operator ++(ObscuredFloat x) { return new ObscuredFloat(x.value + 1f); }
-        public static ObscuredFloat operator --(ObscuredFloat x) { return new ObscuredFloat(x.value - 1f); }
 
         public bool Equals(ObscuredFloat other) { return value.Equals(other.value); }
         public override bool Equals(object obj) { return obj is ObscuredFloat && Equals((ObscuredFloat)obj); }

@@ -30,7 +30,7 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
@@ -64,7 +64,6 @@ namespace GoogleMobileAds.Api
     {
         private readonly string adUnitId;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 

@@ -23,32 +23,13 @@ namespace UnityEngine
 		internal readonly float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_until;
-		public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-	}
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return !m_predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return m_predicate(); } }
-	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour m_owner;
 		internal readonly IEnumerator m_routine;
-		internal string m_methodName;
 		internal bool m_stopped, m_done;
 		object m_wait;
 		int m_frame;
@@ -93,13 +74,9 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float deltaTime { get { return s_inFixed ? fixedDeltaTime : EngineHost.FrameSeconds * timeScale; } }
-		public static float unscaledDeltaTime { get { return EngineHost.FrameSeconds; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float time { get { return s_inFixed ? s_fixedTime : s_time; } }
-		public static float fixedTime { get { return s_fixedTime; } }
 		public static float unscaledTime { get { return s_unscaled; } }
 		public static float realtimeSinceStartup { get { return s_unscaled; } }
-		public static float timeSinceLevelLoad { get { return s_time - EngineHost.s_levelLoadTime; } }
 		public static int frameCount { get; internal set; }
 	}
 
@@ -110,7 +87,6 @@ namespace UnityEngine
 		static readonly List<(Object obj, float at)> s_destroy = new List<(Object, float)>();
 		static readonly ConcurrentQueue<Action> s_mainThread = new ConcurrentQueue<Action>();
 		static string s_pendingScene;
-		internal static float s_levelLoadTime;
 		internal static string s_activeScene = "";
 
 		public static bool QuitRequested { get; internal set; }
@@ -152,7 +128,6 @@ namespace UnityEngine
 			foreach (GameObject root in GameObject.Roots())
 				if (!root.m_dontDestroy) DestroyNow(root);
 			s_activeScene = name;
-			s_levelLoadTime = Time.s_time;
 			Debug.Log("[Player] scene " + name);
 			var sceneRoot = new GameObject(name, false) { isPlaceholder = true };
 			build(sceneRoot);
@@ -229,7 +204,6 @@ namespace UnityEngine
 				finally { Time.s_inFixed = false; }
 			}
 			foreach (MonoBehaviour b in Live()) if (b.m_started && b.isActiveAndEnabled) b.CallMethod("Update");
-			foreach (MonoBehaviour b in Live()) if (b.m_invokes.Count > 0) b.RunInvokes();
 			Resume("update");
 			foreach (MonoBehaviour b in Live()) if (b.m_started && b.isActiveAndEnabled) b.CallMethod("LateUpdate");
 			Call("OnGUI");
@@ -291,16 +265,11 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return true; } }
-		public int buildIndex { get { return 0; } }
 	}
-
-	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName); }
 		public static Scene GetActiveScene() { return new Scene { name = EngineHost.ActiveScene }; }
 	}
 }

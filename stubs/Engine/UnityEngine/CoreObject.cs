@@ -17,7 +17,6 @@ namespace UnityEngine
 		string m_name = "";
 
 		public virtual string name { get { return m_name; } set { m_name = value; } }
-		public int GetInstanceID() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return o is Object other ? this == other : (o == null && !this); }
 		public override int GetHashCode() { return m_id; }
@@ -32,12 +31,8 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !(o is null) && !o.m_destroyed; }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, position, rotation); }
 		public static Object Instantiate(Object original) { return Clone(original, null, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, position, rotation); }
 
 		static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
 		{
@@ -63,8 +58,6 @@ namespace UnityEngine
 			if (obj == null) return;
 			EngineHost.QueueDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (obj != null) EngineHost.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -104,10 +97,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool enter)
 		{
 			this.name = name;
@@ -136,8 +125,6 @@ namespace UnityEngine
 		public bool activeInHierarchy {
 			get { return m_activeSelf && !m_isAsset && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool isStatic { get; set; }
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -170,10 +157,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
-			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponentStrict(r) == null) AddComponent(r);
-			}
 			if (typeof(Transform).IsAssignableFrom(type)) {
 				if (type.IsInstanceOfType(m_transform)) return m_transform;
 				var t = (Transform)Activator.CreateInstance(type, true);
@@ -206,13 +189,10 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return GetComponentStrict(type) ?? OnDemand(type); }
-		public Component GetComponent(string type) { return m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type); }
 		public T[] GetComponents<T>() { return m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray(); }
-		public Component[] GetComponents(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			Component found = null;
@@ -234,14 +214,6 @@ namespace UnityEngine
 			}
 			return (T)(object)OnDemand(typeof(T));
 		}
-		public T[] GetComponentsInParent<T>() { var l = new List<T>(); for (Transform t = m_transform; t != null; t = t.parent) l.AddRange(t.gameObject.GetComponents<T>()); return l.ToArray(); }
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value)
-		{
-			foreach (var b in Behaviours().ToList()) b.CallMethod(methodName, value == null ? new object[0] : new[] { value });
-		}
-		public void BroadcastMessage(string methodName) { Walk(go => go.SendMessage(methodName), true); }
 
 		internal static IEnumerable<GameObject> Roots()
 		{
@@ -275,7 +247,6 @@ namespace UnityEngine
 			ph.tag = tag;
 			return ph;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return s_all.Where(go => !go.m_destroyed && go.activeInHierarchy && go.tag == tag).ToArray();
@@ -350,20 +321,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public bool CompareTag(string t) { return m_gameObject.tag == t; }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>() { return m_gameObject.GetComponentsInParent<T>(); }
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -386,8 +348,6 @@ namespace UnityEngine
 	{
 		internal bool m_awoken, m_started;
 		internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
-		internal readonly List<(string method, float at, float repeat)> m_invokes = new List<(string, float, float)>();
-		public bool useGUILayout { get; set; } = true;
 
 		static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -399,8 +359,6 @@ namespace UnityEngine
 					.FirstOrDefault(x => x.Name == name && !x.IsGenericMethod);
 			return s_methods[(type, name)] = m;
 		}
-
-		internal bool HasMethod(string name) { return FindMethod(GetType(), name) != null; }
 
 		internal void CallMethod(string name, params object[] args)
 		{
@@ -449,32 +407,9 @@ namespace UnityEngine
 		{
 			MethodInfo m = FindMethod(GetType(), methodName);
 			var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			Coroutine c = StartCoroutine(e);
-			c.m_methodName = methodName;
-			return c;
+			return StartCoroutine(e);
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.m_stopped = true; m_coroutines.Remove(routine); } }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in m_coroutines.Where(c => c.m_routine == routine).ToList()) StopCoroutine(c); }
-		public void StopCoroutine(string methodName) { foreach (var c in m_coroutines.Where(c => c.m_methodName == methodName).ToList()) StopCoroutine(c); }
-		public void StopAllCoroutines() { foreach (var c in m_coroutines.ToList()) StopCoroutine(c); }
-
-		public void Invoke(string methodName, float time) { m_invokes.Add((methodName, Time.time + time, -1f)); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { m_invokes.Add((methodName, Time.time + time, repeatRate)); }
-		public void CancelInvoke() { m_invokes.Clear(); }
-		public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking(string methodName) { return m_invokes.Any(i => i.method == methodName); }
-		public bool IsInvoking() { return m_invokes.Count > 0; }
-
-		internal void RunInvokes()
-		{
-			for (int i = 0; i < m_invokes.Count; i++) {
-				var inv = m_invokes[i];
-				if (Time.time < inv.at) continue;
-				if (inv.repeat >= 0) m_invokes[i] = (inv.method, inv.at + Math.Max(inv.repeat, 0.0001f), inv.repeat);
-				else m_invokes.RemoveAt(i--);
-				CallMethod(inv.method);
-			}
-		}
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -497,7 +432,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_parent) return;
@@ -555,31 +489,15 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
-
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
-		{
-			if (m_parent == null) return;
-			m_parent.m_children.Remove(this);
-			m_parent.m_children.Insert(Math.Max(0, Math.Min(index, m_parent.m_children.Count)), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void DetachChildren() { foreach (Transform c in m_children.ToList()) c.SetParent(null); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
-		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 		public Quaternion rotation {
 			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 position {
 			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
 			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
@@ -592,23 +510,12 @@ namespace UnityEngine
 			return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
-			else rotation = q * rotation;
 		}
 		public void Rotate(Vector3 axis, float angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -617,7 +524,6 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Vector3 worldPosition) { }
 
 		public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
 	}
@@ -632,7 +538,6 @@ namespace UnityEngine
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 		public Vector2 offsetMin {
 			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
 			set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
@@ -642,30 +547,6 @@ namespace UnityEngine
 			set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
 		}
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-		public enum Axis { Horizontal, Vertical }
-		public enum Edge { Left, Right, Top, Bottom }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-		}
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-		}
 	}
 
 	public class UnityException : Exception

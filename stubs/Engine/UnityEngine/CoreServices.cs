@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's services: Debug to stdout, Input driven by the host, Screen,
 // SystemInfo, Application (a desktop player), PlayerPrefs and persistentDataPath under
 // UNITY_DATA_PATH, Resources from src/Resources (copied to the output) with placeholders for
-// missing prefabs and blank art, and the inspector attributes.
+// missing prefabs and blank art, and the SerializeField attribute.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,58 +18,35 @@ namespace UnityEngine
 			lock (s_lock) Console.Out.WriteLine(prefix + (message ?? "Null"));
 		}
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
-		public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
-		public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Mouse0 = 323, Mouse1, Mouse2
+		Escape = 27, F9 = 290, Mouse0 = 323
 	}
-
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	// The player's input as the host gives it: the mouse (also the first touch on a touch screen is
 	// not simulated: the desktop player has no touches) and keys.
 	public static class Input
 	{
-		static Vector2 s_pos, s_lastPos, s_nextPos;
+		static Vector2 s_pos, s_nextPos;
 		static bool s_down, s_nextDown, s_pressed, s_released;
 		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_nextKeys = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
 
 		internal static void Reset()
 		{
-			s_pos = s_lastPos = s_nextPos = Vector2.zero;
+			s_pos = s_nextPos = Vector2.zero;
 			s_down = s_nextDown = s_pressed = s_released = false;
-			s_keys.Clear(); s_keysDown.Clear(); s_nextKeys.Clear(); s_keysUp.Clear();
+			s_keys.Clear(); s_keysDown.Clear(); s_nextKeys.Clear();
 		}
 
 		// The host sets the state that the next frame sees.
@@ -78,18 +55,14 @@ namespace UnityEngine
 
 		internal static void BeginFrame()
 		{
-			s_lastPos = s_pos;
 			s_pos = s_nextPos;
 			s_pressed = s_nextDown && !s_down;
 			s_released = !s_nextDown && s_down;
 			s_down = s_nextDown;
-			s_keysUp.Clear();
-			s_keysUp.UnionWith(s_keys);
 			s_keysDown.Clear();
 			s_keysDown.UnionWith(s_nextKeys.Except(s_keys));
 			s_keys.Clear();
 			s_keys.UnionWith(s_nextKeys);
-			s_keysUp.ExceptWith(s_keys);
 			s_nextKeys.Clear();
 		}
 
@@ -99,25 +72,12 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_released; }
 		public static bool GetKey(KeyCode key) { return s_keys.Contains(key) || (key == KeyCode.Mouse0 && s_down); }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key) || (key == KeyCode.Mouse0 && s_pressed); }
-		public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key) || (key == KeyCode.Mouse0 && s_released); }
-		public static bool GetKey(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKey(k); }
 		public static bool GetKeyDown(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k); }
-		public static bool GetButtonDown(string name) { return false; }
-		public static float GetAxis(string name)
-		{
-			if (name == "Mouse X") return (s_pos.x - s_lastPos.x) * 0.1f;
-			if (name == "Mouse Y") return (s_pos.y - s_lastPos.y) * 0.1f;
-			return 0f;
-		}
-		public static bool anyKey { get { return s_keys.Count > 0 || s_down; } }
-		public static bool anyKeyDown { get { return s_keysDown.Count > 0 || s_pressed; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool touchSupported { get { return false; } }
-		public static bool multiTouchEnabled { get; set; }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Portrait, LandscapeLeft, LandscapeRight, Landscape = LandscapeLeft }
 
 	public struct Resolution
 	{
@@ -133,19 +93,9 @@ namespace UnityEngine
 		static bool Landscape { get { return s_orientation == ScreenOrientation.LandscapeLeft || s_orientation == ScreenOrientation.LandscapeRight; } }
 		public static int width { get { return Landscape ? s_long : s_short; } }
 		public static int height { get { return Landscape ? s_short : s_long; } }
-		public static float dpi { get { return 320f; } }
 		public static ScreenOrientation orientation { get { return s_orientation; } set { s_orientation = value; } }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static void SetResolution(int w, int h, bool full) { s_short = Math.Min(w, h); s_long = Math.Max(w, h); }
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
@@ -158,21 +108,14 @@ namespace UnityEngine
 		}
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "Desktop Player"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string graphicsDeviceVendor { get { return "None"; } }
 		public static string graphicsDeviceName { get { return "Null Device"; } }
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
-
-	public enum SystemLanguage { English = 10, Thai = 36, Unknown = 42 }
-
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -192,18 +135,8 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string persistentDataPath { get { return DataRoot; } }
-		public static string temporaryCachePath { get { string p = Path.Combine(DataRoot, "cache"); Directory.CreateDirectory(p); return p; } }
 		public static string dataPath { get { string p = Path.Combine(DataRoot, "Data"); Directory.CreateDirectory(p); return p; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static string version { get { return "1.0"; } }
-		public static string identifier { get { return "com.example.match3"; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static void Quit() { Debug.Log("[Player] Application.Quit"); EngineHost.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("[Player] OpenURL " + url); }
 	}
@@ -225,14 +158,7 @@ namespace UnityEngine
 		static void Set(string key, object v) { Values[key] = v; Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) ? Convert.ToInt32(v) : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) ? Convert.ToSingle(v) : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) ? Convert.ToString(v) : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public class TextAsset : Object
@@ -241,7 +167,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_text = text; }
 		public string text { get { return m_text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_text); } }
 		public override string ToString() { return m_text; }
 	}
 
@@ -282,29 +207,8 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { T one = Load<T>(path); return one == null ? new T[0] : new[] { one }; }
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.Find(type, true); }
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])Object.Find(typeof(T), true); }
-		public static void UnloadUnusedAssets() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
-	}
 }

@@ -1,20 +1,18 @@
 // Stand-in for the Unity engine's texture part: Texture, Texture2D with a real pixel buffer
-// (PNG/JPG decoding with StbImageSharp, PNG/JPG encoding with StbImageWriteSharp), RenderTexture and Sprite.
+// (PNG/JPG decoding with StbImageSharp, PNG encoding with StbImageWriteSharp), RenderTexture and Sprite.
 // Pixel rows are kept bottom-up like Unity (row 0 is the bottom of the image).
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Bilinear = 1 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat
     {
-        Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12,
-        RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20,
-        ETC_RGB4 = 34, ETC2_RGBA8 = 47, R8 = 63, RG16 = 62
+        RGB24 = 3, RGBA32 = 4, RGB565 = 7, R16 = 9, DXT1 = 10, RHalf = 15, RGHalf = 16, RFloat = 18, RGFloat = 19,
+        ETC_RGB4 = 34, R8 = 63, RG16 = 62
     }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGBFloat = 11 }
 
     public class Texture : Object
     {
@@ -22,8 +20,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public FilterMode filterMode = FilterMode.Bilinear;
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public int anisoLevel = 1;
-        public float mipMapBias;
     }
 
     public class Texture2D : Texture
@@ -31,13 +27,11 @@ namespace UnityEngine
         private Color32[] m_Pixels;
         private int m_Width, m_Height;
         private TextureFormat m_Format;
-        private bool m_MipChain;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
-            m_MipChain = mipChain;
             Init(width, height, textureFormat);
         }
 
@@ -63,12 +57,6 @@ namespace UnityEngine
         public override int width { get { return m_Width; } set { throw new NotSupportedException("Texture2D width is read-only; use Resize"); } }
         public override int height { get { return m_Height; } set { throw new NotSupportedException("Texture2D height is read-only; use Resize"); } }
         public TextureFormat format { get { return m_Format; } }
-        public int mipmapCount { get { return m_MipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(m_Width, m_Height)), 2)) : 1; } }
-        public bool isReadable { get { return true; } }
-
-        private static Texture2D s_White, s_Black;
-        public static Texture2D whiteTexture { get { return s_White ?? (s_White = Filled(4, 4, new Color32(255, 255, 255, 255), "UnityWhite")); } }
-        public static Texture2D blackTexture { get { return s_Black ?? (s_Black = Filled(4, 4, new Color32(0, 0, 0, 0), "UnityBlack")); } }
 
         private static Texture2D Filled(int w, int h, Color32 c, string name)
         {
@@ -131,18 +119,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] EncodeToJPG() { return EncodeToJPG(75); }
-
-        public byte[] EncodeToJPG(int quality)
-        {
-            if (m_Width == 0 || m_Height == 0) return new byte[0];
-            using (var ms = new MemoryStream())
-            {
-                new StbImageWriteSharp.ImageWriter().WriteJpg(TopDownRGBA(), m_Width, m_Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms, Mathf.Clamp(quality, 1, 100));
-                return ms.ToArray();
-            }
-        }
-
         // --- pixel access ---
         private static int Wrap(int v, int size, TextureWrapMode mode)
         {
@@ -171,9 +147,6 @@ namespace UnityEngine
             return Fix(m_Pixels[Wrap(y, m_Height, wrapMode) * m_Width + Wrap(x, m_Width, wrapMode)]);
         }
 
-        public Color GetPixel(int x, int y) { return At(x, y); }
-        public Color GetPixel(int x, int y, int mipLevel) { return At(x, y); }
-
         public Color GetPixelBilinear(float u, float v)
         {
             if (m_Pixels.Length == 0) return new Color(0, 0, 0, 0);
@@ -187,19 +160,6 @@ namespace UnityEngine
         private static Color Lerp(Color a, Color b, float t)
         {
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public Color[] GetPixels() { return GetPixels(0, 0, m_Width, m_Height); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight);
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    r[j * blockWidth + i] = Fix(m_Pixels[(y + j) * m_Width + x + i]);
-            return r;
         }
 
         public Color32[] GetPixels32() { return GetPixels32(0); }
@@ -223,10 +183,7 @@ namespace UnityEngine
             m_Pixels[y * m_Width + x] = Fix(color);
         }
 
-        public void SetPixel(int x, int y, Color color, int mipLevel) { SetPixel(x, y, color); }
-
         public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -235,7 +192,6 @@ namespace UnityEngine
         }
 
         public void SetPixels32(Color32[] colors) { SetPixels32(0, 0, m_Width, m_Height, colors); }
-        public void SetPixels32(Color32[] colors, int miplevel) { SetPixels32(colors); }
 
         public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
         {
@@ -248,14 +204,9 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         // Unity's Resize: new size, contents undefined (here the initial grey).
         public bool Resize(int width, int height) { Init(width, height, m_Format); return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { m_MipChain = hasMipMap; Init(width, height, format); return true; }
-        public bool Reinitialize(int width, int height) { return Resize(width, height); }
-        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap) { return Resize(width, height, format, hasMipMap); }
 
         // Reads from the active render target. Nothing is rendered here, so the frame is a plain grey.
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -276,47 +227,22 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth;
-        public RenderTextureFormat format;
-        public bool antiAliasing;
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            this.width = width; this.height = height; this.depth = depth; this.format = format;
-        }
-        public bool Create() { return true; }
-        public bool IsCreated() { return true; }
-        public void Release() { }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
-
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 
     public sealed class Sprite : Object
     {
         private Texture2D m_Texture;
         private Rect m_Rect;
-        private Vector2 m_Pivot;
-        private float m_PixelsPerUnit;
-        private Vector4 m_Border;
 
         public Sprite() { }
 
         public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
-        // In pixels from the rect's bottom-left, like Unity.
-        public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-        public Vector4 border { get { return m_Border; } }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, new Vector4(0, 0, 0, 0)); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, new Vector4(0, 0, 0, 0)); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, new Vector4(0, 0, 0, 0)); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, new Vector4(0, 0, 0, 0)); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             if (texture == null) { Debug.LogError("Sprite.Create: texture is null"); return null; }
             if (rect.x < 0 || rect.y < 0 || rect.width <= 0 || rect.height <= 0 || rect.x + rect.width > texture.width || rect.y + rect.height > texture.height)
@@ -324,7 +250,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite (" + rect.x + ", " + rect.y + ", " + rect.width + ", " + rect.height + ") from a " + texture.width + "x" + texture.height + " texture.");
                 return null;
             }
-            return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit <= 0 ? 100f : pixelsPerUnit, m_Border = border, name = string.Empty };
+            return new Sprite { m_Texture = texture, m_Rect = rect, name = string.Empty };
         }
 
         // A blank 1x1 sprite for missing art (used by Resources.Load).

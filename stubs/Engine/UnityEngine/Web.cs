@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's web part: WWW and WWWForm (UnityEngine), over one static HttpClient,
-// and UnityWebRequest's URL escaping (UnityEngine.Networking).
+// and UnityWebRequest (UnityEngine.Networking), which the game imports but does not call.
 // Every http(s) URL is sent to the base address in env GAME_SERVER_URL when it is set, keeping path and query.
 // The request runs on a thread-pool task that only sets fields; the game's main thread polls isDone/keepWaiting.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -41,9 +40,6 @@ namespace UnityEngine
         }
 
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
         {
@@ -113,20 +109,16 @@ namespace UnityEngine
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 
-        private readonly string m_Url;
         private volatile bool m_IsDone;
         private byte[] m_Bytes;
         private string m_Error;
         private Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
-        private bool m_Disposed;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            m_Url = url;
             var h = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
             if (postData != null && !h.ContainsKey("Content-Type")) h["Content-Type"] = "application/x-www-form-urlencoded";
             byte[] body = postData == null ? null : (byte[])postData.Clone();
@@ -135,18 +127,12 @@ namespace UnityEngine
             new System.Threading.Thread(() => Run(url, body, h)) { IsBackground = true }.Start();
         }
 
-        public string url { get { return m_Url; } }
         public bool isDone { get { return m_IsDone; } }
         public override bool keepWaiting { get { return !m_IsDone; } }
-        public float progress { get { return m_IsDone ? 1f : 0f; } }
-        public float uploadProgress { get { return m_IsDone ? 1f : 0f; } }
-        public int bytesDownloaded { get { return m_IsDone && m_Bytes != null ? m_Bytes.Length : 0; } }
 
         // null while running and on success.
         public string error { get { return m_IsDone ? m_Error : null; } }
         public byte[] bytes { get { return m_IsDone && m_Bytes != null ? m_Bytes : new byte[0]; } }
-        public int size { get { return bytes.Length; } }
-        public Dictionary<string, string> responseHeaders { get { return m_IsDone ? m_ResponseHeaders : new Dictionary<string, string>(); } }
 
         public string text
         {
@@ -179,15 +165,13 @@ namespace UnityEngine
             }
         }
 
-        public Texture2D textureNonReadable { get { return texture; } }
-
         public void LoadImageIntoTexture(Texture2D texture)
         {
             if (texture == null) throw new ArgumentNullException("texture");
             if (!texture.LoadImage(bytes)) texture.Resize(8, 8);
         }
 
-        public void Dispose() { m_Disposed = true; }
+        public void Dispose() { }
 
         // --- the request, on a worker thread ---
         private void Run(string url, byte[] body, Dictionary<string, string> headers)
@@ -277,16 +261,6 @@ namespace UnityEngine
             if (s == string.Empty) return string.Empty;
             return EscapeBytes(e.GetBytes(s));
         }
-
-        public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-
-        public static string UnEscapeURL(string s, Encoding e)
-        {
-            if (s == null) return null;
-            if (s.IndexOf('%') < 0 && s.IndexOf('+') < 0) return s;
-            byte[] raw = Encoding.UTF8.GetBytes(s);
-            return e.GetString(WebUtility.UrlDecodeToBytes(raw, 0, raw.Length));
-        }
     }
 }
 
@@ -294,9 +268,5 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest
     {
-        public static string EscapeURL(string s) { return WWW.EscapeURL(s); }
-        public static string EscapeURL(string s, System.Text.Encoding e) { return WWW.EscapeURL(s, e); }
-        public static string UnEscapeURL(string s) { return WWW.UnEscapeURL(s); }
-        public static string UnEscapeURL(string s, System.Text.Encoding e) { return WWW.UnEscapeURL(s, e); }
     }
 }

@@ -2,5 +2,5 @@
 // product. The store calls are in Purchasing.cs.
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 }

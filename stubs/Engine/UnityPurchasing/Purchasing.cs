@@ -8,16 +8,15 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { NoProductsAvailable }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
     public interface IExtensionProvider { }
     public interface IPurchasingModule { }
 
     public interface IStoreController
     {
-        ProductCollection products { get; }
         void InitiatePurchase(string productId);
     }
 
@@ -46,7 +45,6 @@ namespace UnityEngine.Purchasing
     {
         readonly List<Product> m_all;
         internal ProductCollection(List<Product> all) { m_all = all; }
-        public Product[] all { get { return m_all.ToArray(); } }
         public Product WithID(string id) { return m_all.FirstOrDefault(p => p.definition.id == id); }
     }
 

@@ -34,7 +34,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; internal set; }
     }
 
     public class Reward : EventArgs
@@ -45,8 +44,6 @@ namespace GoogleMobileAds.Api
 
     internal static class NoFill
     {
-        public const string Message = "No fill";
-
         // Raises the failed-to-load event next frame, to the handlers subscribed by then.
         public static void Report(object sender, Func<EventHandler<AdFailedToLoadEventArgs>> handlers, string what)
         {
@@ -55,7 +52,7 @@ namespace GoogleMobileAds.Api
             {
                 EventHandler<AdFailedToLoadEventArgs> failed = handlers();
                 if (failed != null)
-                    failed(sender, new AdFailedToLoadEventArgs { Message = Message });
+                    failed(sender, new AdFailedToLoadEventArgs());
             });
         }
     }

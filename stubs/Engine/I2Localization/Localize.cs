@@ -8,7 +8,6 @@ namespace I2.Loc
     public class Localize : MonoBehaviour
     {
         public string Term { get; private set; }
-        public string SecondaryTerm { get; private set; }
 
         public void SetTerm(string primary)
         {
@@ -19,8 +18,6 @@ namespace I2.Loc
         {
             if (primary != null)
                 Term = primary;
-            if (secondary != null)
-                SecondaryTerm = secondary;
             Text label = GetComponent<Text>();
             if (label != null && Term != null)
                 label.text = ScriptLocalization.Get(Term);

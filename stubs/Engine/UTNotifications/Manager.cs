@@ -10,7 +10,6 @@ namespace UTNotifications
 {
     public class ReceivedNotification
     {
-        public string title;
         public string text;
     }
 

@@ -206,14 +206,6 @@ namespace UnityEngine
 			Walk(go => list.AddRange(go.GetComponents<T>()), !includeInactive);
 			return list.ToArray();
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.parent) {
-				Component c = t.gameObject.GetComponentStrict(typeof(T));
-				if (c != null) return (T)(object)c;
-			}
-			return (T)(object)OnDemand(typeof(T));
-		}
 
 		internal static IEnumerable<GameObject> Roots()
 		{
@@ -325,7 +317,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
 	}
 
 	public class Behaviour : Component
@@ -532,7 +523,7 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition {
 			get { return new Vector2(localPosition.x, localPosition.y); }

@@ -83,7 +83,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen
@@ -94,7 +93,7 @@ namespace UnityEngine
 		public static int width { get { return Landscape ? s_long : s_short; } }
 		public static int height { get { return Landscape ? s_short : s_long; } }
 		public static ScreenOrientation orientation { get { return s_orientation; } set { s_orientation = value; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 	}
 
 	public static class SystemInfo

@@ -233,12 +233,10 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         private Texture2D m_Texture;
-        private Rect m_Rect;
 
         public Sprite() { }
 
         public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 
@@ -250,7 +248,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite (" + rect.x + ", " + rect.y + ", " + rect.width + ", " + rect.height + ") from a " + texture.width + "x" + texture.height + " texture.");
                 return null;
             }
-            return new Sprite { m_Texture = texture, m_Rect = rect, name = string.Empty };
+            return new Sprite { m_Texture = texture, name = string.Empty };
         }
 
         // A blank 1x1 sprite for missing art (used by Resources.Load).

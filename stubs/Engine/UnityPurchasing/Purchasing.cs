@@ -31,8 +31,7 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public ProductType type { get; private set; }
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; }
     }
 
     public class Product
@@ -50,8 +49,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; private set; }
-        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
+        internal PurchaseEventArgs() { }
     }
 
     public class StandardPurchasingModule : IPurchasingModule
@@ -102,7 +100,7 @@ namespace UnityEngine.Purchasing
             Debug.Log("UnityPurchasing: purchase " + productId + (p == null ? " (unknown product)" : StoreStandIn.s_paid ? " paid" : " unpaid"));
             EngineHost.RunOnMainThread(() => {
                 if (p == null) m_listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable);
-                else if (StoreStandIn.s_paid) m_listener.ProcessPurchase(new PurchaseEventArgs(p));
+                else if (StoreStandIn.s_paid) m_listener.ProcessPurchase(new PurchaseEventArgs());
                 else m_listener.OnPurchaseFailed(p, PurchaseFailureReason.PaymentDeclined);
             });
         }

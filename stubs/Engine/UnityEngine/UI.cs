@@ -127,11 +127,9 @@ namespace UnityEngine.UI
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
         public float scrollSensitivity = 1f;
-        public Vector2 velocity;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         // No layout here: the normalized position is held as set (0..1 each axis) and reported through onValueChanged.
@@ -146,7 +144,7 @@ namespace UnityEngine.UI
             onValueChanged.Invoke(m_Normalized);
         }
 
-        public virtual void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; }
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
         // Moves the content by the pointer's motion along the axes that scroll.
         public virtual void OnDrag(PointerEventData eventData) { if (content != null) content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f); }
         public virtual void OnEndDrag(PointerEventData eventData) { }

@@ -123,10 +123,9 @@ public static class Player
 	public static void Drag(GameObject go, Vector2 delta)
 	{
 		Vector2 at = Input.mousePosition;
-		var data = new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = at } };
+		var data = new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pointerPressRaycast = new RaycastResult { gameObject = go }, delta = delta / 10f };
 		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
 		for (int i = 1; i <= 10; i++) {
-			data.delta = delta / 10f;
 			data.position = at + delta * (i / 10f);
 			ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
 			EngineHost.Frame();

@@ -25,7 +25,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector2 screenPosition;
     }
 
     public class PointerEventData : BaseEventData

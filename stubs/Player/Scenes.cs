@@ -101,6 +101,15 @@ public static class Scenes
 	// The profile's settings panel (CanvasProfile/1) plays its clips.
 	static void SettingsPanel() { Player.Resolve("CanvasProfile/1").AddComponent<SettingsPanelClips>(); }
 
+	// The menu's news pop-up: createbannerlist sits on its scroll view's content (mySc/0), where its pages
+	// go; mySc is the ScrollRect above it. Its other references are the scene's, as for a root script.
+	static void NewsPopup()
+	{
+		GameObject root = Player.Resolve("SceneMenu"), pages = Player.Resolve("SceneMenu/mySc/0");
+		root.transform.Find("mySc").gameObject.AddComponent<ScrollRect>().content = pages.AddComponent<RectTransform>();
+		Wire(root, pages.AddComponent<createbannerlist>());
+	}
+
 	// ScenePlay's canvas starts with the move blocker (child 6, shown at the end of a stage; the
 	// item buttons work only while it is hidden) and the boss panel (1/4, shown on boss stages) hidden.
 	static void PlayCanvas()
@@ -133,7 +142,7 @@ public static class Scenes
 		// The title's email, register and FB register dialogs (Canvas 2-4) and the guest name bar (9) start hidden;
 		// the register forms have their date lists.
 		Add("SceneTitle", () => { Transform c = GameObject.Find("Canvas").transform; foreach (int i in new[] { 2, 3, 4, 9 }) c.GetChild(i).gameObject.SetActive(false); c.gameObject.AddComponent<TitlePanelClips>(); DateLists(); }, typeof(SceneTitleMatch3));
-		Add("SceneMenu", SettingsPanel, typeof(SceneMenuMatch3), typeof(ProfilePanel), typeof(loginbonus), typeof(createbannerlist));
+		Add("SceneMenu", () => { SettingsPanel(); NewsPopup(); }, typeof(SceneMenuMatch3), typeof(ProfilePanel), typeof(loginbonus));
 		// The map's list: the shop button, then one slot per stage where the stage buttons go.
 		Add("SceneMap", () => { Rows("SceneMap/0/0/0", 4); SettingsPanel(); }, typeof(scenemap), typeof(ProfilePanel));
 		Add("SceneStoryStart", typeof(SceneStoryStart));

@@ -81,25 +81,6 @@ public class ComponentTests
 		Assert.True(hidden.activeSelf);
 	}
 
-	[Fact]
-	public void ShortDragOnTheScrollViewPressesTheButtonUnderIt()
-	{
-		Harness.Start("SceneMenu");
-		// A scroll view made by code (as the game makes its lists) whose row has a label over its button.
-		GameObject view = new GameObject("list"), row = new GameObject("row"), label = new GameObject("label");
-		view.AddComponent<ScrollRect>();
-		row.transform.SetParent(view.transform, false);
-		label.transform.SetParent(row.transform, false);
-		int pressed = 0;
-		row.AddComponent<Button>().onClick.AddListener(() => pressed++);
-		EngineHost.Frame();
-		Assert.Single(view.GetComponents<scrolldrager>()); // SceneManage gives every scroll view one
-		Harness.Input("drag list/row/label 5 0");
-		Assert.Equal(1, pressed);
-		Harness.Input("drag list/row/label 40 0");
-		Assert.Equal(1, pressed);
-	}
-
 	// ---------------------------------------------------------------- widgets
 
 	[Fact]

@@ -108,19 +108,23 @@ public class RankingTests
 	{
 		string token = NewPlayer("Ned");
 		StartAt("SceneMenu", token);
-		Transform root = Harness.Find("SceneMenu").transform;
-		Transform[] pages() => root.Cast<Transform>().Where(t => t.name == "to_gen(Clone)").ToArray();
-		Assert.True(Harness.Until(() => pages().Length == 2, 30f));
-		ScrollRect sc = root.GetComponent<createbannerlist>().mySc;
+		Transform content = Harness.Find("SceneMenu/mySc/0").transform;
+		Assert.True(Harness.Until(() => content.Cast<Transform>().Count(t => t.name == "to_gen(Clone)") == 2, 30f));
+		ScrollRect sc = content.GetComponent<createbannerlist>().mySc;
+		Image[] dots = Harness.Find("SceneMenu/circlep").transform.Cast<Transform>().Select(t => t.GetComponent<Image>()).ToArray();
+		Sprite lit = dots[0].sprite;
 		Assert.True(Harness.Until(() => sc.horizontalNormalizedPosition > 0.99f, 5f)); // the second page after 3 s
+		Assert.True(dots[1].sprite == lit && dots[0].sprite != lit); // the dots follow
 		Assert.True(Harness.Until(() => sc.horizontalNormalizedPosition < 0.01f, 5f)); // then back to the first
 
+		// A short drag on a page presses it (scrolldrager on the scroll view); only the linked page opens, a long drag presses nothing.
 		var log = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(log);
-		try { Player.Click(pages()[1].gameObject); Player.Click(pages()[0].gameObject); }
+		try { Harness.Input("drag SceneMenu/mySc/0/1 4 0"); Harness.Input("drag SceneMenu/mySc/0/0 4 0"); Harness.Input("drag SceneMenu/mySc/0/0 40 0"); }
 		finally { Console.SetOut(stdout); }
 		Assert.Equal(new[] { "[Player] OpenURL https://news.example/dino-event" }, log.ToString().Split('\n').Where(l => l.Contains("OpenURL")).Select(l => l.Trim()));
+		Assert.Equal(2, log.ToString().Split('\n').Count(l => l.Contains("dota4: invoke")));
 		Harness.Input("click SceneMenu/okbutton");
 		Assert.False(Harness.Find("SceneMenu/canvas").activeSelf);
 	}

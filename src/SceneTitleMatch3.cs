@@ -482,7 +482,7 @@ public class SceneTitleMatch3 : MonoBehaviour
 
                 if (year.Equals(string.Empty)) year = "1970";
 
-                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(mouth), int.Parse(day)) - new System.DateTime(1970, 1, 1);
+                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(mouth), Mathf.Min(int.Parse(day), System.DateTime.DaysInMonth(int.Parse(year), int.Parse(mouth)))) - new System.DateTime(1970, 1, 1);
 
                 birthdate = (int)t.TotalSeconds;
             }
@@ -577,7 +577,7 @@ public class SceneTitleMatch3 : MonoBehaviour
 
                 if (year.Equals(string.Empty)) year = "1970";
 
-                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(mouth), int.Parse(day)) - new System.DateTime(1970,1,1);
+                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(mouth), Mathf.Min(int.Parse(day), System.DateTime.DaysInMonth(int.Parse(year), int.Parse(mouth)))) - new System.DateTime(1970,1,1);
 
                  birthdate = (int)t.TotalSeconds;
             }

@@ -65,6 +65,15 @@ public class AccountTests
 		var user = Harness.Post("ValidateToken2", new { token = UserSaveGameData.Config.Token })["data"]["user"];
 		Assert.Equal(new object[] { email, "Ann", 1, 0 }, new object[] { (string)user["email"], (string)user["username"], (int)user["gender"], (int)user["is_guest"] });
 		Assert.Equal((new DateTime(1971, 2, 3) - new DateTime(1970, 1, 1)).TotalSeconds, (int)user["birthdate"]);
+
+		// Day 30 in February registers with the month's last day.
+		Title();
+		foreach (string line in new[] { "click Canvas/1/0", "click Canvas/2/3", "type Canvas/3/0/10 " + NewEmail(), "type Canvas/3/0/11 secret1",
+			"type Canvas/3/0/12 secret1", "type Canvas/3/0/13 Ann", "toggle Canvas/3/0/16 on", "drag Canvas/3/0/15/1 0 80" }) Harness.Input(line);
+		for (int i = 0; i < 29; i++) Harness.Input("drag Canvas/3/0/15/0 0 80");
+		Harness.Input("click Canvas/3/1");
+		Assert.True(Harness.Scene("SceneMenu"));
+		Assert.Equal((new DateTime(1970, 2, 28) - new DateTime(1970, 1, 1)).TotalSeconds, (int)Harness.ServerUser(UserSaveGameData.Config.Token)["birthdate"]);
 	}
 
 	[Fact]
@@ -119,8 +128,12 @@ public class AccountTests
 			Harness.Input("click Canvas/1/1");
 			Assert.True(Harness.Until(() => Shown("Canvas/4/1"), 30f));
 			Assert.Equal("Fay", Harness.Find("Canvas/4/0/7").GetComponent<InputField>().text);
+			Harness.Input("toggle Canvas/4/0/10 on"); // day 31 in February: the month's last day
+			Harness.Input("drag Canvas/4/0/9/1 0 80");
+			for (int i = 0; i < 30; i++) Harness.Input("drag Canvas/4/0/9/0 0 80");
 			Harness.Input("click Canvas/4/1");
 			Assert.True(Harness.Scene("SceneMenu"));
+			Assert.Equal((new DateTime(1970, 2, 28) - new DateTime(1970, 1, 1)).TotalSeconds, (int)Harness.ServerUser(UserSaveGameData.Config.Token)["birthdate"]);
 			string userID = User.sUser.userID;
 			Assert.True((bool)Harness.Post("FBIDInSystem", new { fbid = "FB_" + id })["data"]["found"]);
 

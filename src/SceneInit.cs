@@ -219,7 +219,7 @@ public partial class SceneInit : MonoBehaviour
             string Manufacturer = yAJC.GetStatic<string>("MANUFACTURER");
             AndroidJavaClass GLES20 = new AndroidJavaClass("android.opengl.GLES20");
             int GL_RENDERER = GLES20.GetStatic<int>("GL_RENDERER");
-            name = GLES20.CallStatic<string>("glGetString", GL_RENDERER).ToLower();
+            name = GLES20.CallStatic<string>("glGetString", GL_RENDERER)?.ToLower();
             name += Fingerprint + Device + Model + Manufacturer;
             return true;
 

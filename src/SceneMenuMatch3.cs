@@ -274,6 +274,16 @@ public class SceneMenuMatch3 : MonoBehaviour
                         });
                     }
                 }
+                else
+                {
+                    ShowMessageBox.ShowMessage("wrong code", (ShowMessageBox pMsg) =>
+                    {
+                        sub_wait.SetActive(false);
+                        sub_you_got.SetActive(false);
+                        sub_code_input.SetActive(true);
+                        pMsg.Close();
+                    });
+                }
             }, false, (ZSResponse fResponse) =>
             {
                 ShowMessageBox.ShowMessage("wrong code", (ShowMessageBox pMsg) =>
@@ -309,13 +319,13 @@ public class SceneMenuMatch3 : MonoBehaviour
         if (!is_phase1_5)
             new SConnect(new RQLoadAds(UserSaveGameData.Config.Token), (ZSResponse pResponse) =>
             {
-                if (pResponse.data.ads_list != null)
+                if (pResponse.data.ads_list != null && pResponse.data.ads_list.Length > 0)
                 {
                     User.Obj(pResponse.data.user);
                     Transform ads_btn0 = member_horizontalscrollsnap.transform.GetChild(0);
                     HorizontalScrollSnap_new slider = member_horizontalscrollsnap.GetComponent<HorizontalScrollSnap_new>();
-                    // The slider stays hidden until DownloadImageDetail has counted numads
-                    // finished downloads.
+                    // The slider stays hidden until numads ads have their image downloaded, an
+                    // ad with no image counting at once.
                     member_horizontalscrollsnap.SetActive(false);
                     numads = pResponse.data.ads_list.Length;
                     for (int i = 0; i < pResponse.data.ads_list.Length; i++)
@@ -328,8 +338,8 @@ public class SceneMenuMatch3 : MonoBehaviour
                     }
 
                     // A second copy of the first ad is added after the loop, so n ads give n+1
-                    // slider pages (3 ads give 4). This reads ads_list[0], so the list needs at
-                    // least one entry.
+                    // slider pages (3 ads give 4). This reads ads_list[0]; an empty list, like a
+                    // missing one, is passed over above.
                     Transform ads_btn2 = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation) as Transform;
                     ads_btn2.gameObject.SetActive(true);
                     ads_btn2.name = pResponse.data.ads_list[0].name;
@@ -500,6 +510,15 @@ public class SceneMenuMatch3 : MonoBehaviour
         {
             adsBtn.GetChild(0).gameObject.SetActive(false);
             StartCoroutine(DownloadImageDetail(ads.image, adsBtn, numads));
+        }
+        else
+        {
+            fin_download++;
+            if (fin_download >= numads)
+            {
+                fin_download = 0;
+                member_horizontalscrollsnap.SetActive(true);
+            }
         }
         adsBtn.GetComponent<Button>().onClick.AddListener(() =>
         {
@@ -818,7 +837,9 @@ public class SceneMenuMatch3 : MonoBehaviour
         // seconds, and a parent at z 0 or below sets the sprite at once.
         yield return new WaitForSeconds(imageOBJ.parent.position.z / 5);
         // RGB24 has no alpha, so the transparent parts of a downloaded image are not kept.
-        Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, true);
+        Texture2D downloaded = www.texture;
+        Texture2D texture = new Texture2D(downloaded.width, downloaded.height, TextureFormat.RGB24, true);
+        Destroy(downloaded);
         www.LoadImageIntoTexture(texture);
         texture.filterMode = FilterMode.Bilinear;
         Rect rec = new Rect(0, 0, texture.width, texture.height);
@@ -962,6 +983,8 @@ public class SceneMenuMatch3 : MonoBehaviour
             Debug.Log("dota10: ads clicked");
             new SConnect(new RQadmobclicked(UserSaveGameData.Config.Token, "banner"), (ZSResponse pResponse) =>
             {
+                if (pResponse.data == null)
+                    return;
                 User.Obj(pResponse.data.user);
                 if (pResponse.data.stage_reward == null)
                 {

@@ -18,7 +18,7 @@ public static class GameID
 		double totalSeconds = (System.DateTime.UtcNow - epoch).TotalSeconds;
 		string device = SystemInfo.deviceModel + "-" + SystemInfo.deviceName;
 		device = device.Replace(" ", "_");
-		string uid = device + "-" + string.Format("{0:X}", System.Convert.ToInt32(totalSeconds)) + "-" + string.Format("{0:X}", System.Convert.ToInt32(Time.time * 1E+06f)) + "-" + string.Format("{0:X}", random.Next(1000000000)) + "-" + string.Format("{0:X}", random.Next(100000));
+		string uid = device + "-" + string.Format("{0:X}", System.Convert.ToInt32(totalSeconds)) + "-" + string.Format("{0:X}", System.Convert.ToInt64(Time.time * 1E+06f)) + "-" + string.Format("{0:X}", random.Next(1000000000)) + "-" + string.Format("{0:X}", random.Next(100000));
 		Debug.Log("Generated Unique ID: " + uid);
 		return uid;
 	}
@@ -32,7 +32,7 @@ public static class GameID
 		if (System.IO.File.Exists(pathsaveid))
 		{
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter reader = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-			System.IO.FileStream readStream = System.IO.File.Open(pathsaveid, System.IO.FileMode.Open);
+			using System.IO.FileStream readStream = System.IO.File.Open(pathsaveid, System.IO.FileMode.Open);
 			GameIDData reset = (GameIDData)reader.Deserialize(readStream);
 			readStream.Close();
 			ST<GameIDData>.Reset(reset);
@@ -40,7 +40,7 @@ public static class GameID
 		else
 		{
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter writer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-			System.IO.FileStream writeStream = System.IO.File.Create(pathsaveid);
+			using System.IO.FileStream writeStream = System.IO.File.Create(pathsaveid);
 			Stobj.UserID = GenerateUID();
 			writer.Serialize(writeStream, Stobj);
 			writeStream.Close();
@@ -486,7 +486,7 @@ public class ProfilePanel : MonoBehaviour
 				}
 			});
 		});
-		member_fb.GetComponent<Button>().onClick.AddListener(delegate
+		member_fb?.GetComponent<Button>().onClick.AddListener(delegate
 		{
 			Debug.Log("dotashare urlx" + server_config.SURL);
 			FBManager.Obj.FeedShare(SceneMenuMatch3.share_url + "&source=fb", "Dino Monster", "Come get the prices", "Play the game and earn real items.\nPlay Dino Monster.", string.Empty, delegate(IShareResult result)
@@ -507,7 +507,7 @@ public class ProfilePanel : MonoBehaviour
 				}
 			});
 		});
-		member_line.GetComponent<Button>().onClick.AddListener(delegate
+		member_line?.GetComponent<Button>().onClick.AddListener(delegate
 		{
 			Debug.Log("dotashare urlx" + server_config.SURL);
 			string text = "http://line.me/R/msg/text/?" + WWW.EscapeURL(SceneMenuMatch3.share_url + "&source=line");
@@ -558,11 +558,13 @@ public class ProfilePanel : MonoBehaviour
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
 		{
+			Texture2D texture = www.texture;
 			Sprite sprite = new Sprite();
-			sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100f);
+			sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 			fbimg_s = sprite;
 			userimage.sprite = sprite;
 			www.LoadImageIntoTexture(userimage.sprite.texture);
 		}
+		www.Dispose();
 	}
 }

@@ -70,11 +70,11 @@ public class SceneShopHeart : MonoBehaviour
 		if (data.heart_package != null)
 			heart_packs = data.heart_package;
 
-		// With no heart_package in the first response, heart_packs stays null and Length throws
-		// here.
+		// With no heart_package in the first response, heart_packs stays null and every row is
+		// hidden.
 		for (int i = 0; i < items.childCount; i++)
 		{
-			if (i >= heart_packs.Length)
+			if (heart_packs == null || i >= heart_packs.Length)
 			{
 				items.GetChild(i).gameObject.SetActive(false);
 				continue;

@@ -55,14 +55,14 @@ public class SceneShopItem : MonoBehaviour
 
     void UpdatePackage(ResponseData data)
     {
-        // With no item_package in the first response, item_packs stays null and Length throws
-        // below.
+        // With no item_package in the first response, item_packs stays null and every row is
+        // hidden below.
         if (data.item_package != null)
             item_packs = data.item_package;
 
         for (int i = 0; i < items.childCount; i++)
         {
-            if (i >= item_packs.Length)
+            if (item_packs == null || i >= item_packs.Length)
             {
                 items.GetChild(i).gameObject.SetActive(false);
                 continue;

@@ -26,6 +26,7 @@ public class SceneShopping : MonoBehaviour
 
     Coroutine animstate;
     bool busy = false;
+    SConnect ordering;
 
     Transform[] shopitems, myitems;
     public float list_dist;
@@ -179,6 +180,7 @@ public class SceneShopping : MonoBehaviour
         {
             Debug.Log("dotaupload Error during upload: " + upload.error);
         }
+        upload.Dispose();
 
 
     }
@@ -355,6 +357,10 @@ public class SceneShopping : MonoBehaviour
 
         member_confirm_btn.GetComponent<Button>().onClick.AddListener(delegate ()
         {
+            if (busy || (ordering != null && ordering.m_pGO != null))
+            {
+                return;
+            }
             int product_id = sel_product.product_id;
             string firstname = member_name_text.GetComponent<InputField>().text;
             string lastname = member_surname_text.GetComponent<InputField>().text;
@@ -391,7 +397,7 @@ public class SceneShopping : MonoBehaviour
 
 
 
-            new SConnect(new RQOrderItem(UserSaveGameData.Config.Token,
+            ordering = new SConnect(new RQOrderItem(UserSaveGameData.Config.Token,
                 product_id, firstname, lastname,
                 email, address, is_thaiid,
                 thaiid, phonenumber), pEventSuccess: delegate (ZSResponse pResponse)
@@ -706,6 +712,7 @@ public class SceneShopping : MonoBehaviour
         {
             member_horizontalscrollsnap.transform.parent.gameObject.SetActive(true);
             StartCoroutine(DownloadImageDetail(imgs[0], img_t.GetChild(0), imgs.Length));
+            img_t.GetComponent<Button>().onClick.RemoveAllListeners();
             img_t.GetComponent<Button>().onClick.AddListener(delegate ()
             {
                 member_bigimg1.GetComponent<Image>().sprite = img_t.GetChild(0).GetComponent<Image>().sprite;

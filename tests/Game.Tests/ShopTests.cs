@@ -85,7 +85,9 @@ public class ShopTests
 		Harness.Input("type Canvas/4/13 1234567890123");
 		Harness.Input("type Canvas/4/14 s@x.com");
 		Harness.Input("type Canvas/4/15 0812345678");
-		Harness.Input("click Canvas/5/5");
+		Player.Click(Harness.Find("Canvas/5/5"));
+		Harness.Input("click Canvas/5/5"); // tapped again while the order is on its way
+		Harness.Input("click Canvas/5/5"); // and as the form goes: one order all the same
 		Assert.True(Harness.Until(() => Text("Canvas/5/2") == "50", 20f));
 
 		JToken user = User(token);

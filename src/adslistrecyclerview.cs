@@ -85,6 +85,7 @@ public class adslistrecyclerview : bprecyclerview
         if (string.IsNullOrEmpty(www.error))
         {
             Texture2D texs = www.texture;
+            www.Dispose();
 
             if (texs != null)
             {
@@ -104,7 +105,18 @@ public class adslistrecyclerview : bprecyclerview
                 {
                     i.enabled = true;
                 }
+                // The picture is released once its row is destroyed as the list scrolls past it.
+                while (i != null)
+                {
+                    yield return null;
+                }
+                Destroy(mysprite);
+                Destroy(texs);
             }
+        }
+        else
+        {
+            www.Dispose();
         }
     }
     public override int getsize()

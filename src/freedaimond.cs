@@ -117,6 +117,7 @@ public class freedaimond : MonoBehaviour
         {
             Debug.Log("ERROR: " + www.error);
         }
+        www.Dispose();
     }
 
     void Start()

@@ -337,7 +337,7 @@ public class RQadmobclicked : RequestBase
 
 	public override string ConnectionName()
 	{
-		return "RQLoadAds";
+		return "RQadmobclicked";
 	}
 }
 

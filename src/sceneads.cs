@@ -63,6 +63,7 @@ public class sceneads : MonoBehaviour {
                 i.sprite = mysprite;
             }
         }
+        www.Dispose();
         // The play button is shown after the attempt whether or not the download succeeded.
         if (member_playbutton != null) member_playbutton.SetActive(true);
     }
@@ -248,7 +249,7 @@ public class sceneads : MonoBehaviour {
 				if (ads.ads_type == 2)
 				{
 					  advertisepage.adsID = ads.advertise_id;
-					  advertisepage.imageurl = ads.url_image;
+					  advertisepage.imageurl = displayimg;
 					 advertisepage.isimage = 1;
                      advertisepage.adsvertisement = ads;
 					 this.gameObject.GetComponent<SceneManage>().SetNextScene("SceneVDO");

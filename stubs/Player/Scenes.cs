@@ -157,7 +157,8 @@ public static class Scenes
 		Add("scenemission", typeof(recyclerformission));
 		// The hub's five buttons sit each in a panel with its counters (the code reads parent children 1 and 2).
 		Add("sceneselectads", () => { foreach (string b in new[] { "myads", "vdoads", "sharefb", "shareline", "followfb" }) GameObject.Find(b + "panel/" + b); }, typeof(sceneselectads));
-		Add("sceneadslist", typeof(adslistrecyclerview));
+		// The ads list's scroll view (on its root) moves the rows' contents.
+		Add("sceneadslist", () => { GameObject list = Player.Resolve("sceneadslist"); list.AddComponent<ScrollRect>().content = list.transform.Find("contents").gameObject.AddComponent<RectTransform>(); }, typeof(adslistrecyclerview));
 		Add("SceneADS", typeof(sceneads));
 		Add("SceneVDO", typeof(advertisepage));
 	}

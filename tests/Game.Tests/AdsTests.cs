@@ -86,5 +86,32 @@ public class AdsTests
 			Enumerable.Range(0, 3).Select(i => Text("sceneadslist/contents/" + i + "/1/2")));
 		Harness.Until(() => false, 1f);
 		Assert.Equal(3, Harness.Find("sceneadslist/contents").transform.childCount); // rows stay; the ad-network ad (type 0) is left out
+
+		// A row scrolled out of the list takes its picture with it.
+		Sprite picture = Harness.Find("sceneadslist/contents/0/0/1").GetComponent<UnityEngine.UI.Image>().sprite;
+		Texture2D pixels = picture.texture;
+		Harness.Input("drag sceneadslist/contents/1 0 200");
+		Assert.True(Harness.Until(() => picture == null && pixels == null, 5f));
+	}
+
+	// An image ad with only its list picture shows that picture when played from its page.
+	[Fact]
+	public void ImageAdWithoutItsOwnPictureShowsTheListPictureWhenPlayed()
+	{
+		GameServer.Server server = Harness.ServerWith(c => c["ads"][0]["url_image"] = "");
+		try {
+			Harness.Start("SceneTitle", server);
+			UserSaveGameData.Config.Token = Harness.NewPlayer("Ada", server: server);
+			Assert.True(Harness.Scene("SceneMenu"));
+			Harness.Until(() => false, 1f);
+			OpenList();
+			Harness.Input("click sceneadslist/contents/0/2");
+			Assert.True(Harness.Scene("SceneADS", 20f));
+			Harness.Until(() => false, 1f);
+			Harness.Input("click SceneADS/0/0/2");
+			Assert.True(Harness.Scene("SceneVDO", 20f));
+			Assert.True(Harness.Until(() => Harness.Find("SceneVDO/2").GetComponent<UnityEngine.UI.Image>().sprite != null, 5f));
+		}
+		finally { server.Stop(); }
 	}
 }

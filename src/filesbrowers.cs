@@ -32,7 +32,7 @@ public class filesbrowers : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
         {
             AndroidJavaClass jc = new AndroidJavaClass("android.os.Environment");
-            if (jc.CallStatic<String>("getExternalStorageState") != null)
+            if (jc.CallStatic<String>("getExternalStorageState") == "mounted")
             {
                 AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("getExternalStorageDirectory");
                 location = jo.Call<String>("getAbsolutePath") + "/DCIM/";
@@ -74,6 +74,13 @@ public class filesbrowers : MonoBehaviour
         {
             foreach (Transform child in content.transform)
             {
+                // A picture loaded for a row (not the loading sprite nor the prefab's own) goes with it.
+                Sprite loaded = child.GetComponent<Image>().sprite;
+                if (loaded != loading && loaded != itemprefab.GetComponent<Image>().sprite)
+                {
+                    Destroy(loaded.texture);
+                    Destroy(loaded);
+                }
                 GameObject.Destroy(child.gameObject);
             }
             foreach (DirectoryInfo subDI in dI.GetDirectories())
@@ -184,6 +191,10 @@ public class filesbrowers : MonoBehaviour
                 Debug.Log(ex.Message);
                 break;
             }
+            finally
+            {
+                www.Dispose();
+            }
 
         }
 
@@ -228,6 +239,7 @@ public class filesbrowers : MonoBehaviour
             Debug.Log("rentaza500 : " + www.error);
 
         }
+        www.Dispose();
 
     }
 
@@ -242,8 +254,8 @@ public class filesbrowers : MonoBehaviour
         // (settozero) to apply to the new list rather than the old children.
         if (isrefresh)
         {
-            refresh();
             isrefresh = false;
+            refresh();
             settozero = true;
         }
     }

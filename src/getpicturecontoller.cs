@@ -68,13 +68,13 @@ public class getpicturecontoller : MonoBehaviour
         Debug.Log("rentaza500: byte " + path);
         // The 200x200 size is replaced by the size of the file's image when LoadImage runs.
         Texture2D texture2D = new Texture2D(200, 200);
+        Destroy(cv);
         byte[] imageBytes = File.ReadAllBytes(path);
         texture2D.LoadImage(imageBytes);
         // 100 pixels per unit, or the width when narrower. A 64 px wide image gets 64, so it is
         // one unit wide, and a 500 px wide image is 5 units.
         Sprite mysprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), (100 > texture2D.width) ? texture2D.width : 100);
         mysprite.name = "fin_load";
-        Destroy(cv);
         if (transform.GetChild(0).gameObject.GetComponent<filesbrowers>().myDelegate != null)
         {
             transform.GetChild(0).gameObject.GetComponent<filesbrowers>().myDelegate(path, mysprite, texture2D);

@@ -81,11 +81,23 @@ public class MenuTests
 	{
 		string token = Login();
 		Directory.CreateDirectory(Path.Combine(Application.dataPath, "photos"));
+		Directory.CreateDirectory(Path.Combine(Application.dataPath, "gone"));
 		var tex = new Texture2D(200, 100);
 		File.WriteAllBytes(Path.Combine(Application.dataPath, "photos", "me.png"), tex.EncodeToPNG());
 		Harness.Input("click setting2_bot");
 		Harness.Input("click CanvasProfile/1/1/2");
 		Harness.Input("click getpicturecontoller/2/1");
+		Harness.Input("click getpicturecontoller/0/0/0/photos");
+		// Going up frees the pictures loaded for the folder; a folder removed since it was listed lists its parent.
+		var row = Harness.Find("getpicturecontoller/0/0/0/me.png").GetComponent<UnityEngine.UI.Image>();
+		Assert.True(Harness.Until(() => row.sprite.texture.width == 200, 5f));
+		Sprite shown = row.sprite;
+		Texture2D shownTex = shown.texture;
+		Harness.Input("click getpicturecontoller/0/1");
+		Assert.True(!shown && !shownTex);
+		Directory.Delete(Path.Combine(Application.dataPath, "gone"));
+		Harness.Input("click getpicturecontoller/0/0/0/gone");
+		Assert.True(Harness.Until(() => Harness.Find("getpicturecontoller/0/0/0").transform.Cast<Transform>().Any(t => t.name == "photos"), 2f));
 		Harness.Input("click getpicturecontoller/0/0/0/photos");
 		Harness.Input("click getpicturecontoller/0/0/0/me.png");
 		Assert.True(Harness.Until(() => User.sUser.fbimg.Contains("/uploads/"), 10f));

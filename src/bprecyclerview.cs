@@ -74,6 +74,9 @@ public abstract class bprecyclerview :MonoBehaviour {
 
 		Transform rgap = contents.transform;
 
+		if (minitemindex < 0) {
+			minitemindex = 0;
+		}
 		if (maxitemindex > getsize()-1) {
 			maxitemindex = getsize()-1;
 		}

@@ -154,7 +154,8 @@ public static class Scenes
 		Add("SceneShopping", () => { Rows("Canvas/0/1/0/0", 6); Rows("Canvas/1/1/0/0", 6, "myorder"); }, typeof(SceneShopping));
 		Add("SceneShopDiamond", () => Rows("Canvas/2", 4), typeof(SceneShopDiamond));
 		Add("SceneRewards", RewardRows, typeof(SceneRewards));
-		Add("scenemission", typeof(recyclerformission));
+		// The mission list is a scroll view: its ScrollRect moves the contents.
+		Add("scenemission", () => Player.Resolve("scenemission").AddComponent<ScrollRect>().content = Player.Resolve("scenemission/contents").AddComponent<RectTransform>(), typeof(recyclerformission));
 		// The hub's five buttons sit each in a panel with its counters (the code reads parent children 1 and 2).
 		Add("sceneselectads", () => { foreach (string b in new[] { "myads", "vdoads", "sharefb", "shareline", "followfb" }) GameObject.Find(b + "panel/" + b); }, typeof(sceneselectads));
 		Add("sceneadslist", typeof(adslistrecyclerview));

@@ -90,6 +90,8 @@ public class RankingTests
 		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents").transform.childCount == 3, 30f));
 		Assert.Equal(new[] { "x20 100%", "x3 0%", "x2 5%" }, Enumerable.Range(0, 3).Select(i => Harness.Find("scenemission/contents/" + i).transform)
 			.Select(r => r.GetChild(0).GetChild(1).GetComponent<Text>().text + " " + r.GetChild(5).GetComponent<Text>().text));
+		Harness.Input("drag scenemission/contents/0 0 -300"); // pulled down past the top by more than a row: no row before the first
+		Assert.Equal(3, Harness.Find("scenemission/contents").transform.childCount);
 
 		Harness.Input("click scenemission/contents/0/2/1");
 		Assert.True(Harness.Until(() => Harness.Find("scenemission/contents/0/2/2").activeSelf, 30f));

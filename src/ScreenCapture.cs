@@ -51,6 +51,7 @@ public class ScreenCapture : MonoBehaviour {
 	        // added to avoid errors
 	        Destroy(rt);
 	        byte[] bytes = screenShot.EncodeToPNG();
+	        Destroy(screenShot);
 	        string path = Application.persistentDataPath + "/PlayerCapture.png";
 	        Debug.Log(string.Format("Took screenshot to: {0}",path));
 	        ovCam.enabled = false;
@@ -71,6 +72,7 @@ public class ScreenCapture : MonoBehaviour {
 	        }
 
 	        Debug.Log(w.text);
+	        w.Dispose();
 	        // The camera is destroyed after one upload, whatever the result.
 	        Destroy(OVcamera);
     }

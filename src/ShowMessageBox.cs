@@ -35,6 +35,7 @@ public class ShowMessageBox : MonoBehaviour
 		return sSortOrder > 10000;
 	}
 	private string mforceshow;
+	private bool m_bClosed;
 
 	void InitVariableUIObject(GameObject root)
 	{
@@ -108,6 +109,9 @@ public class ShowMessageBox : MonoBehaviour
 
 	public void Close()
 	{
+		// A second Close of the same box (a tap during the out animation) lowers nothing.
+		if (m_bClosed) return;
+		m_bClosed = true;
 		sSortOrder--;
 		gameObject.GetComponent<Animator>().Play("message_box_out");
 		StartCoroutine(DelayDestroy());

@@ -128,7 +128,8 @@ public class SwipeMotion
 
             if (m_fCurrentVelocity == 0)
             {
-                if (iCatchedBlackHole < 0)
+                // A target past the end of a list replaced or cleared since is chosen again.
+                if (iCatchedBlackHole < 0 || iCatchedBlackHole >= m_fBlackHoleList.Count)
                 {
                     //find blackhole to catch to
                     if (m_fBlackHoleList.Count > 0)

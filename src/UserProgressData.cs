@@ -263,8 +263,9 @@ public class UserProgressData {
 		if (File.Exists( pathsaveprogresspath)) {
 			BinaryFormatter bf = new BinaryFormatter();
 			FileStream file = File.Open(pathsaveprogresspath, FileMode.Open);
-			UserProgressData locallastdata = (UserProgressData)bf.Deserialize(file);
-			file.Close();
+			UserProgressData locallastdata;
+			try { locallastdata = (UserProgressData)bf.Deserialize(file); }
+			finally { file.Close(); }
 			
 			ST<UserProgressData>.Reset(locallastdata);
 		}
@@ -426,10 +427,14 @@ public class UserProgressData {
 				bHaveShowMessage=true;//only one create;
 			}
 			bFirstShowOffline=true;
+			if (scallback.pSaveFailed!=null)
+			{
+				scallback.pSaveFailed();
+			}
 			return;
 		}
 
-		if (response.DataAsText != null && response.DataAsText.CompareTo("null")!=0 )
+		if (response.IsSuccess && response.DataAsText != null && response.DataAsText.CompareTo("null")!=0 )
 		{        
 			Debug.Log("Save Finished! Text Response received");      
 			bFirstShowOffline=false;
@@ -468,7 +473,7 @@ public class UserProgressData {
 	//-------------------
 	void OnLoadFromServerFinished(HTTPRequest request, HTTPResponse response)
 	{
-		if(response==null)
+		if(response==null || !response.IsSuccess)
 		{
 			UnityEngine.Object pPrefab = PrefabLoader.Load("system/CV_MSG",true);
 			GameObject  go_new=GameObject.Instantiate(pPrefab) as GameObject;

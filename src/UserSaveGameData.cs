@@ -73,7 +73,9 @@ public class UserSaveGameData : BaseSaveData
 		if (File.Exists(GetSaveFilename())) {
 			BinaryFormatter bf = new BinaryFormatter();
 			FileStream file = File.Open(GetSaveFilename(), FileMode.Open);
-			BaseSaveData.SaveDataSet st = (BaseSaveData.SaveDataSet)bf.Deserialize(file);
+			BaseSaveData.SaveDataSet st;
+			try { st = (BaseSaveData.SaveDataSet)bf.Deserialize(file); }
+			finally { file.Close(); }
 			
 			beModified						=st.beModified;
 			saveCount						=st.saveCount;
@@ -88,7 +90,6 @@ public class UserSaveGameData : BaseSaveData
 			fbID							=st.fbID;
 			
 			token							=st.token;			
-			file.Close();
 		}
 				
 		ST<UserSaveGameData>.obj.SettingDataToSystem();

@@ -23,7 +23,7 @@ public class flyingtrough : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        m_currentPosition = transform.position;
+        m_currentPosition = transform.localPosition;
 	}
 	
 	// Update is called once per frame

@@ -39,6 +39,10 @@ public class ComponentTests
 		left.offsetMax = new Vector2(-20f, 0f);
 		left.gameObject.AddComponent<movefromleft>();
 		Assert.Equal(-120f, left.offsetMax.x, 3);
+		GameObject sky = new GameObject("sky"), bird = new GameObject("bird"); // a flyer under a moved parent stays where it was placed
+		sky.transform.position = new Vector3(5f, 3f, 0f);
+		bird.transform.SetParent(sky.transform, false);
+		typeof(flyingtrough).GetField("m_SwingPeriod", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bird.AddComponent<flyingtrough>(), 2f);
 		EngineHost.Frame();
 		Assert.Equal(3000f, drop.GetComponent<RectTransform>().offsetMin.y);
 		drop.isdown = true; drop2.down(); up.isdown = true;
@@ -47,6 +51,7 @@ public class ComponentTests
 		Assert.True(drop.GetComponent<RectTransform>().offsetMax.y <= 1f && drop2.GetComponent<RectTransform>().offsetMin.y <= 1f);
 		Assert.Equal(0.5f, up.GetComponent<RectTransform>().pivot.y, 2);
 		Assert.Equal(-20f, left.offsetMax.x, 0);
+		Assert.Equal(new Vector3(5f, 3f, 0f), bird.transform.position);
 		new GameObject("buttons").AddComponent<onc>().go_up(drop.gameObject);
 		Assert.True(Harness.Until(() => !drop.isup, 2f));
 		Assert.True(drop.GetComponent<RectTransform>().offsetMax.y > 2999f);
@@ -99,6 +104,8 @@ public class ComponentTests
 		Assert.True(Harness.Until(() => Near(pages.GetCalculatedPosition(), 600f) && free.GetCalculatedForce() == 0f && free.BlackHoleList.Any(p => Near(p, free.GetCalculatedPosition())), 5f));
 		Assert.Equal(2, pages.GetCurrentPointIndex());
 		Assert.True(free.GetCalculatedPosition() > 0f);
+		free.BlackHoleList = new List<float> { 0f }; // a shorter list after the snap: its point is caught
+		Assert.True(Harness.Until(() => Near(free.GetCalculatedPosition(), 0f), 5f));
 	}
 
 	[Fact]
@@ -183,6 +190,21 @@ public class ComponentTests
 			UserSaveGameData.Game.LoadFromServer(() => loaded = true, () => notFound = true);
 			Assert.True(Harness.Until(() => loaded, 10f));
 			Assert.Equal((2, 7, 1), (UserSaveGameData.Game.save_count, UserSaveGameData.Game.summary_score, UserProgressData.GetPlayerEventLog("played")));
+
+			// A save the server answers with an error (404 "not found") or never answers (server gone) is
+			// reported failed; a load answered with an error shows the offline message.
+			int failed = 0;
+			saved = false;
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Harness.ServerUrl + "uploads/");
+			UserSaveGameData.Game.Save(() => saved = true, () => failed++);
+			Assert.True(Harness.Until(() => failed == 1, 10f) && !saved);
+			UserSaveGameData.Game.LoadFromServer();
+			Assert.True(Harness.Until(() => EngineHost.Roots.Any(r => r.name == "CV_MSG"), 10f));
+			GameServer.Server gone = GameServer.Server.Start(0);
+			gone.Stop();
+			Harness.UseServer(gone);
+			UserSaveGameData.Game.Save(() => saved = true, () => failed++);
+			Assert.True(Harness.Until(() => failed == 2, 10f) && !saved);
 		}
 		finally {
 			Environment.SetEnvironmentVariable("FB_USER_ID", null);

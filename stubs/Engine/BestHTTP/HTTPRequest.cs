@@ -19,12 +19,16 @@ namespace BestHTTP
     {
         private readonly byte[] data;
 
-        internal HTTPResponse(byte[] data)
+        internal HTTPResponse(byte[] data, bool isSuccess)
         {
             this.data = data;
+            IsSuccess = isSuccess;
         }
 
         public string DataAsText { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
+
+        // A 2xx status.
+        public bool IsSuccess { get; }
     }
 
     public class HTTPRequest
@@ -60,7 +64,7 @@ namespace BestHTTP
                     using (CancellationTokenSource cts = new CancellationTokenSource(timeout))
                     using (HttpResponseMessage reply = await client.SendAsync(message, cts.Token))
                     {
-                        response = new HTTPResponse(await reply.Content.ReadAsByteArrayAsync(cts.Token));
+                        response = new HTTPResponse(await reply.Content.ReadAsByteArrayAsync(cts.Token), reply.IsSuccessStatusCode);
                     }
                 }
                 catch (Exception e)

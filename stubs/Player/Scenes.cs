@@ -98,6 +98,9 @@ public static class Scenes
 		reward.SetActive(false);
 	}
 
+	// A recycler list's scroll view: a ScrollRect on the scene's root moves its contents.
+	static void ScrollList(string scene) { Player.Resolve(scene).AddComponent<ScrollRect>().content = Player.Resolve(scene + "/contents").AddComponent<RectTransform>(); }
+
 	// The profile's settings panel (CanvasProfile/1) plays its clips.
 	static void SettingsPanel() { Player.Resolve("CanvasProfile/1").AddComponent<SettingsPanelClips>(); }
 
@@ -154,12 +157,10 @@ public static class Scenes
 		Add("SceneShopping", () => { Rows("Canvas/0/1/0/0", 6); Rows("Canvas/1/1/0/0", 6, "myorder"); }, typeof(SceneShopping));
 		Add("SceneShopDiamond", () => Rows("Canvas/2", 4), typeof(SceneShopDiamond));
 		Add("SceneRewards", RewardRows, typeof(SceneRewards));
-		// The mission list is a scroll view: its ScrollRect moves the contents.
-		Add("scenemission", () => Player.Resolve("scenemission").AddComponent<ScrollRect>().content = Player.Resolve("scenemission/contents").AddComponent<RectTransform>(), typeof(recyclerformission));
+		Add("scenemission", () => ScrollList("scenemission"), typeof(recyclerformission));
 		// The hub's five buttons sit each in a panel with its counters (the code reads parent children 1 and 2).
 		Add("sceneselectads", () => { foreach (string b in new[] { "myads", "vdoads", "sharefb", "shareline", "followfb" }) GameObject.Find(b + "panel/" + b); }, typeof(sceneselectads));
-		// The ads list's scroll view (on its root) moves the rows' contents.
-		Add("sceneadslist", () => { GameObject list = Player.Resolve("sceneadslist"); list.AddComponent<ScrollRect>().content = list.transform.Find("contents").gameObject.AddComponent<RectTransform>(); }, typeof(adslistrecyclerview));
+		Add("sceneadslist", () => ScrollList("sceneadslist"), typeof(adslistrecyclerview));
 		Add("SceneADS", typeof(sceneads));
 		Add("SceneVDO", typeof(advertisepage));
 	}

@@ -79,11 +79,13 @@ public static class Scenes
 	}
 
 	// The rewards list: a pool of six rows, each at its list index (350 px apart, localPosition.z holds
-	// the index), in contents that hang from the top edge of the view (pivot at the top).
+	// the index), in contents that hang from the top edge of the view (pivot at the top); the scroll
+	// view (Canvas/0/1) moves the contents.
 	static void RewardRows()
 	{
 		RectTransform contents = Player.Resolve("Canvas/0/1/0/0").AddComponent<RectTransform>();
 		contents.pivot = new Vector2(0.5f, 1f);
+		Player.Resolve("Canvas/0/1").AddComponent<ScrollRect>().content = contents;
 		for (int i = 0; i < 6; i++) contents.GetChild(i).localPosition = new Vector3(0f, -350f * i, i);
 	}
 

@@ -374,6 +374,7 @@ public class M3Item : M3ItemBase
                 m_fPosX = nDesX;
                 m_fPosY = nDesY;
                 m_nState = 1;
+                m_fTimeBound = 0;
             }
         }
 
@@ -425,6 +426,7 @@ public class M3Item : M3ItemBase
 
         if (m_nState == 1) // Bouncy State 
         {
+            m_fTimeBound += fElapsedTime;
 
             // Landing squash lasts 0.3 s; after 0.125 s its amplitude is multiplied by (t - 0.125)
             // / 0.125.

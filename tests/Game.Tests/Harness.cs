@@ -156,11 +156,13 @@ public static class Harness
 	}
 
 	// A new player's game, played from the menu and ended by the game as its time runs out with the
-	// score on the table (no more time asked for); then SceneRanking. Returns the player's token.
+	// score on the table and no pieces counted (no bonus moves, no goal met; no more time asked for);
+	// then SceneRanking. Returns the player's token.
 	public static string PlayGame(string name, int score)
 	{
 		string token = LogInToMenu(name);
 		M3Table t = PlayStage();
+		for (int i = 0; i < t.m_arListCountType.Count; i++) t.m_arListCountType[i] = 0;
 		t.m_nScore = score;
 		t.m_fCountingPlay = t.m_nMaxTimePlay - 0.5f;
 		Answer(2);

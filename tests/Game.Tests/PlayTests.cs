@@ -55,6 +55,7 @@ public class PlayTests
 		Assert.Equal(score, t.m_nScore);
 		var guide = ((List<M3Index>)typeof(M3Table).GetField("m_Guide", Priv).GetValue(t)).Last();
 		Drag(t, guide.nX, guide.nY, guide.nDir);
+		Assert.True(Harness.Until(() => Enumerable.Range(0, 64).Select(i => t.GetItem(i % 8, i / 8)).Any(i => i?.GetState() == 1 && i.m_pGO.transform.localScale.y < 0.67f), 5f)); // a landing piece squashes
 		Assert.True(Harness.Until(() => t.m_nScore > score && Harness.Still(t), 10f));
 		Harness.Until(() => Text("Canvas/1/1/0") == "" + t.m_nScore, 3f); // the shown score eases up to it
 		Assert.Equal("" + t.m_nScore, Text("Canvas/1/1/0"));
@@ -66,6 +67,12 @@ public class PlayTests
 		string token = Login();
 		M3Table t = Harness.PlayStage();
 		void Settle() { Assert.True(Harness.Until(() => Harness.Still(t), 10f)); Harness.Until(() => false, 0.1f); } // item buttons work only while the table waits
+		int Stones() => Enumerable.Range(0, 64).Count(i => t.GetObs(i % 8, i / 8) != null);
+		int stones = Stones();
+		Harness.Input("click Canvas/2/2"); // item 4 breaks stones (first: the other items' matches break stones too)
+		Assert.Equal(1, global::User.Obj().item4);
+		Assert.True(Harness.Until(() => Stones() < stones, 5f));
+		Settle();
 		Harness.Input("click Canvas/2/0");
 		Assert.Equal(1, global::User.Obj().item2);
 		Assert.True(t.m_arListCountType.Sum() >= 40);
@@ -73,11 +80,6 @@ public class PlayTests
 		Harness.Input("click Canvas/2/1");
 		Assert.Equal(1, global::User.Obj().item3);
 		Settle();
-		int Stones() => Enumerable.Range(0, 64).Count(i => t.GetObs(i % 8, i / 8) != null);
-		int stones = Stones();
-		Harness.Input("click Canvas/2/2"); // item 4 breaks stones
-		Assert.Equal(1, global::User.Obj().item4);
-		Assert.True(Harness.Until(() => Stones() < stones, 5f));
 		Assert.True(Harness.Until(() => UnityEngine.Object.FindObjectsOfType<M3GameObjectMoveout>().Length == 0, 10f)); // cleared pieces still count till they leave
 		Settle();
 		int[] colours = Enumerable.Range(0, 6).Select(k => Enumerable.Range(0, 64).Count(i => t.GetItem(i % 8, i / 8)?.Type == k)).ToArray();

@@ -324,6 +324,8 @@ public class M3Table
 
         if (mTables != null)
         {
+            // Counted anew on each rebuild of the table.
+            num_caninstert = 0;
             for (int x = 0; x < width; ++x)
             {
                 for (int y = 0; y < height; ++y)
@@ -334,8 +336,6 @@ public class M3Table
                         ecoin_posits.Add(new Vector2((float)x, (float)y));
                     }
 
-                    // num_caninstert only increases and is never reset here, so each rebuild of
-                    // the table adds to it again.
                     if (mTables[pos]!='x' && mTables[pos] != 'v')
                     {
                         ++num_caninstert;
@@ -515,6 +515,9 @@ public class M3Table
         if ((float)Screen.width / Screen.height < 0.735f)
             fScaleUp = 1.325f;
         else    fScaleUp = 1.7375f;
+        // A reset replaces the board, with its blocks, pieces, stones and volcano.
+        if (m_pGO != null)
+            UnityEngine.Object.Destroy(m_pGO);
         m_pGO = new GameObject("Board");
 
         m_pGO.transform.localScale = new Vector3(fScaleUp, fScaleUp);

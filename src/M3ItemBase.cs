@@ -3,7 +3,7 @@ public class M3ItemBase
     protected int type;
 
     /// <summary>
-    /// Setting the same value does nothing; others are clamped to 0..9 and then OnTypeChange runs.
+    /// Values are clamped to 0..9; the same type again does nothing, others run OnTypeChange.
     /// </summary>
     public int Type
     {
@@ -14,14 +14,14 @@ public class M3ItemBase
 
         set
         {
-            if (type == value)
-                return;
-
             if (value < 0)
                 value = 0;
 
             if (value > 9)
                 value = 9;
+
+            if (type == value)
+                return;
 
             type = value;
             OnTypeChange(type);

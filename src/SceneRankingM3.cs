@@ -362,8 +362,12 @@ public class SceneRankingM3 : MonoBehaviour {
 					//error
 				}
 
-				// Runs even when ranking is null, in which case m_pRank keeps its earlier value.
-				DisaplayRankData(m_pRank.dialy);
+				// When ranking is null, m_pRank keeps its earlier value; with none yet there is
+				// nothing to show, and the screen goes back to the menu.
+				if (m_pRank != null)
+					DisaplayRankData(m_pRank.dialy);
+				else
+					gameObject.GetComponent<SceneManage>().SetNextScene("SceneMenu");
 				WaitForEndScore = false;
 			},
 			true,

@@ -33,6 +33,7 @@ public class SceneRewards : MonoBehaviour {
 	GameObject member_content_order;
 
 	GameObject member_back;
+	private List<Sprite> downloaded = new List<Sprite>(); // the pictures DownloadImage made, released when their row is refilled
 	public int temp_list_id = 0; //temp for checking lager size
 	public int temp_myorder_id = 0; //temp for checking lager size
 
@@ -112,11 +113,13 @@ public class SceneRewards : MonoBehaviour {
 	}
 		
 	/// <summary>
-	/// Clears the old sprite and shows the placeholder child until DownloadImage replaces them. The
-	/// id and imgs parameters are not read.
+	/// Clears the old sprite (releasing a downloaded one) and shows the placeholder child until
+	/// DownloadImage replaces them. The id and imgs parameters are not read.
 	/// </summary>
 	void UpdateItem(Transform item, RewardsList product, int id, string[] imgs = null)
 	{
+		Sprite old = item.GetChild (0).GetComponent<Image> ().sprite;
+		if (downloaded.Remove (old)) { Destroy (old.texture); Destroy (old); }
 		item.GetChild (0).GetComponent<Image> ().sprite = null;
 		item.GetChild (0).GetChild (0).gameObject.SetActive (true);
 		item.GetChild (1).gameObject.SetActive (true);
@@ -241,15 +244,22 @@ public class SceneRewards : MonoBehaviour {
 
 	IEnumerator DownloadImage(string url, Transform imageOBJ)
 	{
+		// The row's list index now; a row refilled with another reward meanwhile, or already given its
+		// picture by another download, drops this one.
+		float index = imageOBJ.parent.localPosition.z;
 		WWW www = new WWW(url);
 		yield return www;
 		// Delay grows with the parent's world z, which staggers image assignment across rows.
 		yield return new WaitForSeconds(imageOBJ.parent.position.z/5); // wait for delay
-		Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, true); // create a new (empty) texture
+		if (imageOBJ.parent.localPosition.z != index || imageOBJ.GetComponent<Image>().sprite != null) { www.Dispose(); yield break; }
+		Texture2D loaded = www.texture; // each read makes a new texture: read once, released below
+		Texture2D texture = new Texture2D(loaded.width, loaded.height, TextureFormat.RGB24, true); // create a new (empty) texture
+		Destroy(loaded);
 		www.LoadImageIntoTexture(texture); // load the image into the texture
 		texture.filterMode = FilterMode.Bilinear;
 		Rect rec = new Rect(0, 0, texture.width, texture.height); // create a sprite for the image
 		Sprite spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
+		downloaded.Add(spriteToUse);
 		imageOBJ.GetComponent<Image>().sprite = spriteToUse; // "give the sprite" to the GameObject's Object component so it acts like a sprite image
 		imageOBJ.GetChild (0).gameObject.SetActive (false);
 		www.Dispose();

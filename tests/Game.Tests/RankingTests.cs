@@ -60,6 +60,7 @@ public class RankingTests
 			cat["rewards"] = new JArray(Enumerable.Range(1, 9).Select(i => {
 				var r = (JObject)first.DeepClone();
 				r["reward_id"] = i; r["title_en"] = r["title_th"] = "Reward " + i; r["desc_en"] = r["desc_th"] = "Text " + i;
+				r["pic_url"] = "{server}img/reward_" + i + ".png";
 				return r;
 			}));
 		});
@@ -70,6 +71,19 @@ public class RankingTests
 			Assert.True(Harness.Until(() => !row0.GetChild(0).GetChild(0).gameObject.activeSelf, 30f)); // the picture came
 			Assert.Equal("Text 1", row0.GetChild(2).GetComponent<Text>().text);
 			Assert.NotNull(row0.GetChild(0).GetComponent<Image>().sprite); // the picture
+			Texture2D first = row0.GetChild(0).GetComponent<Image>().sprite.texture;
+			Color32 picture1 = first.GetPixels32()[0];
+
+			// A drag down refills row 0 with reward 7, whose picture comes 1.2 s after its download (the
+			// row's z / 5); back up before then, the row shows reward 1 with its own picture.
+			Harness.Input("drag Canvas/0/1/0/0/0 0 350");
+			Harness.Until(() => false, 0.3f);
+			Assert.Equal("Reward 7", row0.GetChild(1).GetComponent<Text>().text);
+			Assert.True(first == null); // the picture it had is released
+			Harness.Input("drag Canvas/0/1/0/0/0 0 -350");
+			Harness.Until(() => false, 2f);
+			Assert.Equal("Reward 1", row0.GetChild(1).GetComponent<Text>().text);
+			Assert.Equal(picture1, row0.GetChild(0).GetComponent<Image>().sprite.texture.GetPixels32()[0]);
 
 			// Scroll to the end as the scroll view moves its content: one row at a time.
 			RectTransform content = Harness.Find("Canvas/0/1/0/0").GetComponent<RectTransform>();

@@ -249,42 +249,7 @@ public class SceneMenuMatch3 : MonoBehaviour
             // The field is therefore empty whether or not the code is accepted.
             String xcode = sub_item_code1.GetComponent<Text>().text;
             sub_item_code1.GetComponent<InputField>().text = string.Empty;
-            new SConnect(new RQRedeemItemCode(UserSaveGameData.Config.Token, xcode), (ZSResponse pResponse) =>
-            {
-
-
-                if (pResponse.data != null)
-                {
-                    User.Obj(pResponse.data.user);
-                    // Only status 1 with a redeem result starts the reward display. Any other
-                    // answer, and a failed request, show "wrong code" and return to the input
-                    // view.
-                    if (pResponse.status == 1 && pResponse.data.redeem_result != null)
-                    {
-                        StartCoroutine(GetCodeItem(pResponse.data.redeem_result));
-                    }
-                    else
-                    {
-                        ShowMessageBox.ShowMessage("wrong code", (ShowMessageBox pMsg) =>
-                        {
-                            sub_wait.SetActive(false);
-                            sub_you_got.SetActive(false);
-                            sub_code_input.SetActive(true);
-                            pMsg.Close();
-                        });
-                    }
-                }
-                else
-                {
-                    ShowMessageBox.ShowMessage("wrong code", (ShowMessageBox pMsg) =>
-                    {
-                        sub_wait.SetActive(false);
-                        sub_you_got.SetActive(false);
-                        sub_code_input.SetActive(true);
-                        pMsg.Close();
-                    });
-                }
-            }, false, (ZSResponse fResponse) =>
+            OnConnectionFailedResult wrong_code = (ZSResponse fResponse) =>
             {
                 ShowMessageBox.ShowMessage("wrong code", (ShowMessageBox pMsg) =>
                 {
@@ -293,7 +258,31 @@ public class SceneMenuMatch3 : MonoBehaviour
                     sub_code_input.SetActive(true);
                     pMsg.Close();
                 });
-            });
+            };
+            new SConnect(new RQRedeemItemCode(UserSaveGameData.Config.Token, xcode), (ZSResponse pResponse) =>
+            {
+
+
+                if (pResponse.data != null)
+                {
+                    User.Obj(pResponse.data.user);
+                    // Only status 1 with a redeem result starts the reward display. Any other
+                    // answer, one without data, and a failed request show "wrong code" and return
+                    // to the input view.
+                    if (pResponse.status == 1 && pResponse.data.redeem_result != null)
+                    {
+                        StartCoroutine(GetCodeItem(pResponse.data.redeem_result));
+                    }
+                    else
+                    {
+                        wrong_code(pResponse);
+                    }
+                }
+                else
+                {
+                    wrong_code(pResponse);
+                }
+            }, false, wrong_code);
         });
         sub_continue.GetComponent<Button>().onClick.AddListener(() =>
         {

@@ -18,8 +18,7 @@ public class SelfDestroyInTime : MonoBehaviour
 	
 	void FixedUpdate()
 	{
-		float dt =Time.deltaTime;
-		m_fTime +=dt;
+		m_fTime +=Time.deltaTime;
 
         // A countdown of zero or less turns off the timed destroy.
         if(m_fCountDown > 0)

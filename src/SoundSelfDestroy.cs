@@ -25,8 +25,7 @@ public class SoundSelfDestroy : MonoBehaviour
 
 	void Update()
 	{
-		float time = Time.deltaTime;
-		m_fTime += time;
+		m_fTime += Time.deltaTime;
 
 		// Both conditions are needed: the clip time alone does not account for a delayed start.
 		if( m_fTime >= ac.clip.length && ac.isPlaying == false)

@@ -27,8 +27,7 @@ public class UserRotatation : MonoBehaviour
 
     void FixedUpdate()
     {
-        float delta = Time.deltaTime;
-        m_fTime += delta;
+        m_fTime += Time.deltaTime;
     }
 
     void Update()

@@ -28,12 +28,10 @@ public class flyingtrough : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        float delta = Time.deltaTime;
-
         // m_SwingPeriod is seconds per full cycle and must not be zero; 2 s gives 180 degrees per
         // second.
         float degreesPerSec = 360 / m_SwingPeriod;
-        m_degrees += delta * degreesPerSec;
+        m_degrees += Time.deltaTime * degreesPerSec;
         // Wrapping to 0..360 stops the angle from growing without bound.
         m_degrees = Mathf.Repeat(m_degrees, 360);
 

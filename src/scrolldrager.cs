@@ -25,10 +25,9 @@ public class scrolldrager : MonoBehaviour,IBeginDragHandler,IEndDragHandler {
 
 		public void OnEndDrag(PointerEventData data)
 		{
-				var finalWidth = Screen.width;
 				var distanceMoved = Vector2.Distance (startPos, data.position);
 				// The tap threshold is 1% of screen width, e.g. 10.8 pixels on a 1080-wide screen.
-				var dragDistance = 0.01f * finalWidth;
+				var dragDistance = 0.01f * Screen.width;
 				if (distanceMoved <= dragDistance){
 						var g1 = data.pointerPressRaycast.gameObject;
 						// Walks up from the pressed object to the nearest ancestor with a Button.

@@ -12,8 +12,8 @@ public class movefromleft : MonoBehaviour {
 	/// slides in.
 	/// </summary>
 	void Awake () {
-        goaloffsetMax = this.GetComponent<RectTransform>().offsetMax *1f;
-        goaloffsetMin = this.GetComponent<RectTransform>().offsetMin *1f;
+        goaloffsetMax = this.GetComponent<RectTransform>().offsetMax;
+        goaloffsetMin = this.GetComponent<RectTransform>().offsetMin;
         this.GetComponent<RectTransform>().offsetMax = new Vector2(goaloffsetMax.x - startdistance, goaloffsetMax.y);
 	 this.GetComponent<RectTransform>().offsetMin = new Vector2(goaloffsetMin.x - startdistance, goaloffsetMin.y);
 	}

@@ -103,14 +103,14 @@ public static class MusicManage
 				CurrentMusicGameObject = null;
 				return;
 			}
-			Object object1 = PrefabLoader.Load(musicname,false);
-			if (object1 == null)
+			Object prefab = PrefabLoader.Load(musicname,false);
+			if (prefab == null)
 			{
 				// The name "none" fails quietly without logging an error.
 				if(musicname.CompareTo("none")!=0) Debug.LogError("Play Music Not Found : " +musicname);
 				return ;
 			}
-			CurrentMusicGameObject = Object.Instantiate(object1)as GameObject;//播放object1
+			CurrentMusicGameObject = Object.Instantiate(prefab)as GameObject;//播放prefab
 			// The music object survives scene loads, so the track keeps playing across scenes.
 			Object.DontDestroyOnLoad(CurrentMusicGameObject);
 			AudioSource audiosource = CurrentMusicGameObject.GetComponent<AudioSource>();

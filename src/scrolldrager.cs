@@ -29,18 +29,18 @@ public class scrolldrager : MonoBehaviour,IBeginDragHandler,IEndDragHandler {
 				// The tap threshold is 1% of screen width, e.g. 10.8 pixels on a 1080-wide screen.
 				var dragDistance = 0.01f * Screen.width;
 				if (distanceMoved <= dragDistance){
-						var g1 = data.pointerPressRaycast.gameObject;
+						var target = data.pointerPressRaycast.gameObject;
 						// Walks up from the pressed object to the nearest ancestor with a Button.
-						while(g1 != null && g1.GetComponent<UnityEngine.UI.Button>() == null) {							
-								if(g1.transform.parent != null) {
-										g1 = g1.transform.parent.gameObject;
+						while(target != null && target.GetComponent<UnityEngine.UI.Button>() == null) {							
+								if(target.transform.parent != null) {
+										target = target.transform.parent.gameObject;
 								} else {
-										g1 = null;
+										target = null;
 								}
 						}
-						if(g1 != null && g1.GetComponent<UnityEngine.UI.Button>() != null){							
-								g1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-								Debug.Log("dota4:"+distanceMoved+","+dragDistance +" ::"+g1.name);
+						if(target != null && target.GetComponent<UnityEngine.UI.Button>() != null){							
+								target.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+								Debug.Log("dota4:"+distanceMoved+","+dragDistance +" ::"+target.name);
 								Debug.Log("dota4: invoke"+distanceMoved+","+dragDistance);
 						}
 				}

@@ -104,17 +104,17 @@ public class PagesSwipeMotion
     {
         if (m_fPointsOfInterest.Count > 0)
         {
-            float min = float.MaxValue;
+            float distance = float.MaxValue;
             float minAbs = float.MaxValue;
             int index = -1;
 
             for (int i = 0; i < m_fPointsOfInterest.Count; ++i)
             {
-                min = Mathf.Abs(m_fPointsOfInterest[i] - m_fCurrentPos);
+                distance = Mathf.Abs(m_fPointsOfInterest[i] - m_fCurrentPos);
 
-                if (min <= minAbs)
+                if (distance <= minAbs)
                 {
-                    minAbs = min;
+                    minAbs = distance;
                     index = i;
                 }
             }

@@ -134,14 +134,14 @@ public class SwipeMotion
                     //find blackhole to catch to
                     if (m_fBlackHoleList.Count > 0)
                     {
-                        float t = float.MaxValue;
+                        float offset = float.MaxValue;
                         float min = float.MaxValue;
 
                         for (int i = 0; i < m_fBlackHoleList.Count; ++i)
                         {
-                            t = m_fBlackHoleList[i] - m_fCurrentPos;
+                            offset = m_fBlackHoleList[i] - m_fCurrentPos;
 
-                            float abs = Mathf.Abs(t);
+                            float abs = Mathf.Abs(offset);
                             // <= makes ties go to the later point.
                             if (abs <= min)
                             {

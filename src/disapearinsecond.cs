@@ -32,25 +32,25 @@ public class disapearinsecond :MonoBehaviour {
 
 
 
-		float dt = Time.time -starttime;
+		float elapsed = Time.time -starttime;
 
-		float percent = 1-(dt/secondisapear);
+		float percent = 1-(elapsed/secondisapear);
 
 
 		if (percent<0) {
 			percent = 0;
 		}
 
-		Color ss = GetComponent<Image> ().color;
+		Color color = GetComponent<Image> ().color;
 		Debug.Log (percent);
-		GetComponent<Image> ().color = new Color (ss.r, ss.g, ss.b, percent*startalpha);
+		GetComponent<Image> ().color = new Color (color.r, color.g, color.b, percent*startalpha);
 
 
 
-		ss = transform.GetChild (0).GetComponent<Text> ().color;
-		transform.GetChild (0).GetComponent<Text> ().color = new Color (ss.r, ss.g, ss.b, percent*startalphatext);
+		color = transform.GetChild (0).GetComponent<Text> ().color;
+		transform.GetChild (0).GetComponent<Text> ().color = new Color (color.r, color.g, color.b, percent*startalphatext);
 
-		if (dt > secondisapear) {
+		if (elapsed > secondisapear) {
 			//reset
 
 			starttime = -1;

@@ -13,16 +13,16 @@ public class moveups : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(isdown){
-			float c=0.1f;
+			float rate=0.1f;
 
-			float p=GetComponent<RectTransform>().pivot.y;
+			float pivotY=GetComponent<RectTransform>().pivot.y;
 
 
 			// Moves the pivot 10% toward 0.5 each frame; isdown is never cleared.
-			p=p*(1-c)+0.5f*c;
+			pivotY=pivotY*(1-rate)+0.5f*rate;
 
 
-			GetComponent<RectTransform>().pivot=new Vector2(0.5f,p);
+			GetComponent<RectTransform>().pivot=new Vector2(0.5f,pivotY);
 
 		}
 	}

@@ -8,9 +8,9 @@ public class firstthsecconden : MonoBehaviour {
 
     private void Start()
     {
-        doit();
+        ShowForLanguage();
     }
-    void doit()
+    void ShowForLanguage()
     {
         if (I2.Loc.LocalizationManager.CurrentLanguage.Equals("English"))
         {
@@ -30,7 +30,7 @@ public class firstthsecconden : MonoBehaviour {
         // Rechecked every frame unless isnotdoonupdate is set, so a language change shows at once.
         if (!isnotdoonupdate)
         {
-            doit();
+            ShowForLanguage();
         }
 	}
 }

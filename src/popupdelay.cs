@@ -8,10 +8,10 @@ public class popupdelay : MonoBehaviour {
 	void Start () {
         // Hidden at start and shown after intime seconds.
         tohide.SetActive(false);
-        StartCoroutine(Example());
+        StartCoroutine(ShowAfterDelay());
 	}
 
-    IEnumerator Example()
+    IEnumerator ShowAfterDelay()
     {
         
         yield return new WaitForSeconds(intime);

@@ -38,8 +38,8 @@ public class flyingtrough : MonoBehaviour {
         float swingRadians = m_degrees * Mathf.Deg2Rad;
 
         // Vertical offset from -m_SwingAmplitude to +m_SwingAmplitude around the start position.
-        Vector3 stayPosition = new Vector3(0, (m_SwingAmplitude) * Mathf.Sin(swingRadians), 0);
+        Vector3 swingOffset = new Vector3(0, (m_SwingAmplitude) * Mathf.Sin(swingRadians), 0);
 
-        transform.localPosition = m_currentPosition + stayPosition;
+        transform.localPosition = m_currentPosition + swingOffset;
 	}
 }

@@ -12,14 +12,14 @@ public class onc : MonoBehaviour {
 	
 	}
 
-	public void gotohell(GameObject gg){
-		gg.SetActive (false);
+	public void gotohell(GameObject target){
+		target.SetActive (false);
 	}
 
 	/// <summary>
 	/// The target must have a movedown component.
 	/// </summary>
-	public void go_up(GameObject gg){
-		gg.GetComponent<movedown> ().isup = true;
+	public void go_up(GameObject target){
+		target.GetComponent<movedown> ().isup = true;
 	}
 }

@@ -213,8 +213,7 @@ public class ShowMessageBox : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		float fDelta = Time.deltaTime;
-		m_fTime += fDelta;
+		m_fTime += Time.deltaTime;
 	}
 
 

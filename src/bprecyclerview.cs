@@ -17,7 +17,7 @@ public abstract class bprecyclerview :MonoBehaviour {
 
 
 	void instanceachild(int i){
-		var prefab = Instantiate (childprefab) as GameObject;
+		var prefab = Instantiate (childprefab);
 		prefab.SetActive (true);
 		prefab.name = "" + i;
 		prefab.transform.SetParent (contents.transform,false);

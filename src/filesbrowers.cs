@@ -159,8 +159,8 @@ public class filesbrowers : MonoBehaviour
         int id = 0;
         for (; id < i_s.Count; id++)
         {
-            string img = (string)imgs[id];
-            Image i = (Image)i_s[id];
+            string img = imgs[id];
+            Image i = i_s[id];
 
             WWW www = new WWW("file://" + img);
             yield return www;

@@ -129,7 +129,7 @@ public class getpicturecontoller : MonoBehaviour
             for (int x = 0; x < originW; ++x)
             {
                 // With equal sizes and zero offsets this index reduces to x + width * y.
-                targetPixels[to.width / 2 - (originW / 2 + (int)offsetX) + x + to.width * (to.height / 2 - originH / 2 + (int)offsetY + y)] = rotPixels[x + y * originW];
+                targetPixels[to.width / 2 - (originW / 2 + offsetX) + x + to.width * (to.height / 2 - originH / 2 + offsetY + y)] = rotPixels[x + y * originW];
             }
         }
 

@@ -87,7 +87,7 @@ public class Dropdown : MonoBehaviour {
 		if(!m_bExpand) return fMaxY;
 
 		// The view is 10 rows tall below the box; content is 400 wide with one row per item.
-		scrollPosition = GUI.BeginScrollView(new Rect(m_rec.x, m_rec.y + m_rec.height  * 1, m_rec.width , m_rec.height  * 10), scrollPosition, new Rect (0, 0, 400, m_rec.height  * m_arListing.Count));
+		scrollPosition = GUI.BeginScrollView(new Rect(m_rec.x, m_rec.y + m_rec.height, m_rec.width , m_rec.height  * 10), scrollPosition, new Rect (0, 0, 400, m_rec.height  * m_arListing.Count));
 		
 		for (int nIndex = 0; nIndex < m_arListing.Count ; nIndex++) 
 		{
@@ -98,7 +98,7 @@ public class Dropdown : MonoBehaviour {
 			if(m_arListingDisplay!=null)
 				str = m_arListingDisplay[nIndex];
 
-			if (GUI.Button(new Rect(0, 0 + m_rec.height  * nIndex, m_rec.width  - 15, m_rec.height), str)) 
+			if (GUI.Button(new Rect(0, m_rec.height  * nIndex, m_rec.width  - 15, m_rec.height), str)) 
 			{
 				m_strCurrentSelect = m_arListing[nIndex];
 				m_bIsChange = true;

@@ -8,7 +8,7 @@ using UnityEngine;
 public class BaseButton : MonoBehaviour {
 
 
-	private int nNumUse;
+	private int m_nNum;
 
 
 	public int m_nNumUsePerStage = 1;
@@ -51,17 +51,17 @@ public class BaseButton : MonoBehaviour {
 
 	public int Num{
 		get{
-			return nNumUse;
+			return m_nNum;
 		}
 
 		set{
-			nNumUse=value;
+			m_nNum=value;
 
 			// Negative values clamp to 0.
-			if(nNumUse<0) 
-				nNumUse=0;
+			if(m_nNum<0) 
+				m_nNum=0;
 
-			if(nNumUse<=0||m_nNumCanUseNow <= 0)
+			if(m_nNum<=0||m_nNumCanUseNow <= 0)
 				this.GetComponent<SpriteRenderer>().color=new Color(0.5f,0.5f,0.5f);
 			else this.GetComponent<SpriteRenderer>().color=new Color(1.0f,1.0f,1.0f);
 		}

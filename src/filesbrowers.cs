@@ -151,16 +151,16 @@ public class filesbrowers : MonoBehaviour
 
 
     /// <summary>
-    /// Loads images one at a time, each after the previous finishes. i_s and imgs must match in
+    /// Loads images one at a time, each after the previous finishes. images and paths must match in
     /// length and order. An exception stops the remaining loads.
     /// </summary>
-    public static IEnumerator loadmorepic2(List<Image> i_s, List<string> imgs)
+    public static IEnumerator loadmorepic2(List<Image> images, List<string> paths)
     {
         int id = 0;
-        for (; id < i_s.Count; id++)
+        for (; id < images.Count; id++)
         {
-            string img = imgs[id];
-            Image i = i_s[id];
+            string img = paths[id];
+            Image i = images[id];
 
             WWW www = new WWW("file://" + img);
             yield return www;

@@ -17,16 +17,16 @@ public abstract class bprecyclerview :MonoBehaviour {
 
 
 	void instanceachild(int i){
-		var prefab = Instantiate (childprefab);
-		prefab.SetActive (true);
-		prefab.name = "" + i;
-		prefab.transform.SetParent (contents.transform,false);
+		var child = Instantiate (childprefab);
+		child.SetActive (true);
+		child.name = "" + i;
+		child.transform.SetParent (contents.transform,false);
 
-		RectTransform r2 = prefab.GetComponent<RectTransform> ();
-		r2.localPosition = new Vector2(r2.sizeDelta.x/2 , -childheight/2 - i * childheight); 
-		r2.sizeDelta = new Vector2 (r2.sizeDelta.x,childheight);
+		RectTransform rt = child.GetComponent<RectTransform> ();
+		rt.localPosition = new Vector2(rt.sizeDelta.x/2 , -childheight/2 - i * childheight); 
+		rt.sizeDelta = new Vector2 (rt.sizeDelta.x,childheight);
 
-		updatedata (i , prefab);
+		updatedata (i , child);
 	}
 
 
@@ -72,7 +72,7 @@ public abstract class bprecyclerview :MonoBehaviour {
 		int minitemindex = (int)(topy / childheight);
 		int maxitemindex = minitemindex + (int)((transform.GetChild(0).gameObject.GetComponent<RectTransform>().rect.height + (childheight*2)) / childheight);
 
-		Transform rgap = contents.transform;
+		Transform rows = contents.transform;
 
 		if (minitemindex < 0) {
 			minitemindex = 0;
@@ -81,9 +81,9 @@ public abstract class bprecyclerview :MonoBehaviour {
 			maxitemindex = getsize()-1;
 		}
 
-		for(int i=0 ; i < rgap.childCount ; i++)
+		for(int i=0 ; i < rows.childCount ; i++)
 		{
-			GameObject c = rgap.GetChild (i).gameObject;
+			GameObject c = rows.GetChild (i).gameObject;
 
 			int index = int.Parse (c.name);
 			if (index < minitemindex || index > maxitemindex) {
@@ -108,11 +108,11 @@ public abstract class bprecyclerview :MonoBehaviour {
 
 
 	int find(int index){
-		Transform rgap = contents.transform;
+		Transform rows = contents.transform;
 
-		for(int i=0 ; i < rgap.childCount ; i++)
+		for(int i=0 ; i < rows.childCount ; i++)
 		{
-			GameObject c = rgap.GetChild (i).gameObject;
+			GameObject c = rows.GetChild (i).gameObject;
 
 			int nindex = int.Parse (c.name);
 			if (nindex == index) {

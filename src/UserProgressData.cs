@@ -373,8 +373,7 @@ public class UserProgressData {
 		
 				
 		DateTime dt0 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		int new_lasttime=(int)(DateTime.UtcNow - dt0).TotalSeconds;
-		last_savetime=new_lasttime;
+		last_savetime=(int)(DateTime.UtcNow - dt0).TotalSeconds;
 
 		save_count++;
 		

@@ -720,7 +720,7 @@ public class SceneShopping : MonoBehaviour
             });
             for (int i = 0; i < imgs.Length - 1; i++)
             {
-                Transform img_new = Instantiate(img_t, img_t.position, img_t.rotation) as Transform;
+                Transform img_new = Instantiate(img_t, img_t.position, img_t.rotation);
                 img_new.name = "img_" + (i+1);
                 img_new.localScale = Vector3.one;
                 img_new.GetComponent<Button>().onClick.AddListener(delegate ()

@@ -61,7 +61,7 @@ public class sceneselectads : MonoBehaviour {
 		mSharefb.GetComponent<Button> ().onClick.AddListener (delegate {
 
 			var tmp_go = PrefabLoader.Load ("ui/ShowConnection") as GameObject;
-			GameObject go = Instantiate (tmp_go) as GameObject;
+			GameObject go = Instantiate (tmp_go);
 
 
 			Debug.Log ("dotashare urlx"+ server_config.SURL);

@@ -113,7 +113,7 @@ public class SceneShopHeart : MonoBehaviour
 			// Listeners are cleared first because a language change calls UpdatePackage again on
 			// the same buttons.
 			items.GetChild(i).GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
-			items.GetChild(i).GetChild(2).GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() =>
+			items.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
 			{
 				if (User.Obj().diamond >= heart_packs[pack_id].diamonds)
 				{

@@ -77,7 +77,7 @@ public class SceneShopItem : MonoBehaviour
 
             // The affordability check runs at click time against the current diamond balance, so
             // it reflects purchases made after the rows were built.
-            items.GetChild(i).GetChild(2).GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() =>
+            items.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
             {
             	if (User.Obj().diamond >= item_packs[pack_id].diamonds)
             	{

@@ -58,7 +58,7 @@ public class sceneselectads : MonoBehaviour {
 
 			mlist.onClick.AddListener(delegate() {gameObject.GetComponent<SceneManage>().SetNextScene("sceneadslist");});
 
-		mSharefb.GetComponent<Button> ().onClick.AddListener (delegate {
+		mSharefb.onClick.AddListener (delegate {
 
 			var tmp_go = PrefabLoader.Load ("ui/ShowConnection") as GameObject;
 			GameObject go = Instantiate (tmp_go);
@@ -96,7 +96,7 @@ public class sceneselectads : MonoBehaviour {
 
 
 		});
-		mShareline.GetComponent<Button> ().onClick.AddListener (delegate {
+		mShareline.onClick.AddListener (delegate {
 			Debug.Log ("dotashare urlx"+ server_config.SURL);
 			string sharetext = "http://line.me/R/msg/text/?" + WWW.EscapeURL (SceneMenuMatch3.share_url+"&source=line");
 			Application.OpenURL (sharetext);
@@ -106,7 +106,7 @@ public class sceneselectads : MonoBehaviour {
 		});
 
 
-		mFollowFB.GetComponent<Button> ().onClick.AddListener (delegate {
+		mFollowFB.onClick.AddListener (delegate {
 			Application.OpenURL (url_follow);
 			StartCoroutine(SceneMenuMatch3.getsomemoredaimond(2,delegate() {
 				updateleft();

@@ -171,8 +171,7 @@ public class SceneShopping : MonoBehaviour
             JSONObject jso = new JSONObject(upload.text);
             if( jso.GetField("data")!=null  && jso.GetField("data").GetField("user") != null)
             {
-                string ppath = jso.GetField("data").GetField("user").GetField("fbimg").str;
-                pptofile = ppath;
+                pptofile = jso.GetField("data").GetField("user").GetField("fbimg").str;
             }
             
         }

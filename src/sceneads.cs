@@ -235,8 +235,7 @@ public class sceneads : MonoBehaviour {
             });
             member_line.onClick.AddListener(() =>
             {
-                string ulr = "http://line.me/R/msg/text/?" + WWW.EscapeURL(shareurl);
-                Application.OpenURL(ulr);
+                Application.OpenURL("http://line.me/R/msg/text/?" + WWW.EscapeURL(shareurl));
                 StartCoroutine(shareincrement("line"));
 
             });

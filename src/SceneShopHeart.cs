@@ -88,12 +88,12 @@ public class SceneShopHeart : MonoBehaviour
 
 			// The breakdown label's current text is read to get the localized unit word, e.g. "100
 			// + 20 Heart" gives "Heart" after stripping the markers below.
-			string unit  = items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text.Clone() as string;
+			string label = items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text.Clone() as string;
 			if (this.unit == null)
 			{
-				this.unit = unit.Replace("/d", string.Empty);
-				this.unit = unit.Replace("+", string.Empty);
-				this.unit = unit.Replace("%", string.Empty);
+				this.unit = label.Replace("/d", string.Empty);
+				this.unit = label.Replace("+", string.Empty);
+				this.unit = label.Replace("%", string.Empty);
 			}
 			// Run on every row so a unit taken from an already filled label loses its "+", "%" and
 			// spaces again.
@@ -103,8 +103,8 @@ public class SceneShopHeart : MonoBehaviour
 			this.unit = this.unit.Replace(" ", string.Empty);
 
 
-			unit = heart_packs[i].energy + " + " + heart_packs[i].energy_bonus + " " + this.unit;
-			items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text = unit;
+			label = heart_packs[i].energy + " + " + heart_packs[i].energy_bonus + " " + this.unit;
+			items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text = label;
 
 
 			if (!heart_packs[i].enable)

@@ -264,8 +264,8 @@ public class SceneShopping : MonoBehaviour
                 if (asprite == null || asprite.name == "_loading_555")
                 {
                     UnityEngine.Debug.Log("dota40: + loading555");
-                    UnityEngine.Object prefab22 = PrefabLoader.Load("blackblock", false);
-                    GameObject cvb = Instantiate(prefab22) as GameObject;
+                    UnityEngine.Object blackblock_prefab = PrefabLoader.Load("blackblock", false);
+                    GameObject cvb = Instantiate(blackblock_prefab) as GameObject;
                     StartCoroutine(filesbrowers.loadmorepic(member_idimage.GetComponent<Image>(), apath, delegate (Texture2D atexture)
                     {
                         tobeupload = atexture;

@@ -147,9 +147,9 @@ public class sceneads : MonoBehaviour {
           rewardtext = GameObject.Find("rewardtext");
           // For example, 125 seconds shows as "02.05".
           int tmins = ads.lenghtsecond / 60;
-          int tsex = ads.lenghtsecond % 60;
+          int tsec = ads.lenghtsecond % 60;
           string smin = tmins > 9 ? "" + tmins : "0" + tmins;
-          string ssec = tsex > 9 ? "" + tsex : "0" + tsex;
+          string ssec = tsec > 9 ? "" + tsec : "0" + tsec;
           times.text = timemins.Replace("%d", smin + "." + ssec);
           bool isenergy=false;
           // Only one reward is shown: hearts when above zero, diamonds otherwise.

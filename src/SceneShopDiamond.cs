@@ -19,7 +19,7 @@ public class SceneShopDiamond : MonoBehaviour
 	Transform items;
 
 	GameObject member_canvas;
-	GameObject member_rankbar;
+	GameObject member_packages;
 	GameObject member_back;
 
 	/// <summary>
@@ -29,7 +29,7 @@ public class SceneShopDiamond : MonoBehaviour
 	void InitVariableUIObject(GameObject root)
 	{
 		member_canvas    = root;
-		member_rankbar   = root.transform.GetChild(2).gameObject;
+		member_packages  = root.transform.GetChild(2).gameObject;
 		member_back      = root.transform.GetChild(4).gameObject;
 	}
 
@@ -37,7 +37,7 @@ public class SceneShopDiamond : MonoBehaviour
 	void Start()
 	{
 		InitVariableUIObject(GameObject.Find("Canvas"));
-		items = member_rankbar.transform;
+		items = member_packages.transform;
 
 		new SConnect(
 			new RQLoadDiamondPackage(UserSaveGameData.Config.Token, IsIos() + ""),

@@ -18,7 +18,7 @@ public class SceneShopHeart : MonoBehaviour
 	Transform items;
 
 	GameObject member_canvas;
-	GameObject member_rankbar;
+	GameObject member_packages;
 	GameObject member_back;
 
 	string unit;
@@ -31,7 +31,7 @@ public class SceneShopHeart : MonoBehaviour
 	void InitVariableUIObject(GameObject root)
 	{
 		member_canvas    = root;
-		member_rankbar   = root.transform.GetChild(2).gameObject;
+		member_packages  = root.transform.GetChild(2).gameObject;
 		member_back      = root.transform.GetChild(4).gameObject;
 	}
 
@@ -39,7 +39,7 @@ public class SceneShopHeart : MonoBehaviour
 	void Start()
 	{
 		InitVariableUIObject(GameObject.Find("Canvas"));
-		items = member_rankbar.transform;
+		items = member_packages.transform;
 
 		new SConnect(
 			new RQLoadItemPackage(UserSaveGameData.Config.Token),

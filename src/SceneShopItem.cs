@@ -14,7 +14,7 @@ public class SceneShopItem : MonoBehaviour
     Transform items;
     
     GameObject member_canvas;
-	GameObject member_rankbar;
+	GameObject member_packages;
 	GameObject member_back;
 
     /// <summary>
@@ -24,7 +24,7 @@ public class SceneShopItem : MonoBehaviour
     void InitVariableUIObject(GameObject root)
     {
         member_canvas    = root;
-		member_rankbar   = root.transform.GetChild(2).gameObject;
+		member_packages  = root.transform.GetChild(2).gameObject;
 		member_back      = root.transform.GetChild(4).gameObject;
 	}
 
@@ -32,7 +32,7 @@ public class SceneShopItem : MonoBehaviour
     void Start()
 	{
 		InitVariableUIObject(GameObject.Find("Canvas"));
-        items = member_rankbar.transform;
+        items = member_packages.transform;
 
         new SConnect(
             new RQLoadItemPackage(UserSaveGameData.Config.Token),

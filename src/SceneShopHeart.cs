@@ -18,7 +18,7 @@ public class SceneShopHeart : MonoBehaviour
 	Transform items;
 
 	GameObject member_canvas;
-	GameObject member_rankbar;
+	GameObject member_packages;
 	GameObject member_back;
 
 	string unit;
@@ -31,7 +31,7 @@ public class SceneShopHeart : MonoBehaviour
 	void InitVariableUIObject(GameObject root)
 	{
 		member_canvas    = root;
-		member_rankbar   = root.transform.GetChild(2).gameObject;
+		member_packages  = root.transform.GetChild(2).gameObject;
 		member_back      = root.transform.GetChild(4).gameObject;
 	}
 
@@ -39,7 +39,7 @@ public class SceneShopHeart : MonoBehaviour
 	void Start()
 	{
 		InitVariableUIObject(GameObject.Find("Canvas"));
-		items = member_rankbar.transform;
+		items = member_packages.transform;
 
 		new SConnect(
 			new RQLoadItemPackage(UserSaveGameData.Config.Token),
@@ -88,12 +88,12 @@ public class SceneShopHeart : MonoBehaviour
 
 			// The breakdown label's current text is read to get the localized unit word, e.g. "100
 			// + 20 Heart" gives "Heart" after stripping the markers below.
-			string unit  = items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text.Clone() as string;
+			string label = items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text.Clone() as string;
 			if (this.unit == null)
 			{
-				this.unit = unit.Replace("/d", string.Empty);
-				this.unit = unit.Replace("+", string.Empty);
-				this.unit = unit.Replace("%", string.Empty);
+				this.unit = label.Replace("/d", string.Empty);
+				this.unit = label.Replace("+", string.Empty);
+				this.unit = label.Replace("%", string.Empty);
 			}
 			// Run on every row so a unit taken from an already filled label loses its "+", "%" and
 			// spaces again.
@@ -103,8 +103,8 @@ public class SceneShopHeart : MonoBehaviour
 			this.unit = this.unit.Replace(" ", string.Empty);
 
 
-			unit = heart_packs[i].energy + " + " + heart_packs[i].energy_bonus + " " + this.unit;
-			items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text = unit;
+			label = heart_packs[i].energy + " + " + heart_packs[i].energy_bonus + " " + this.unit;
+			items.GetChild(i).GetChild(1).GetChild(0).GetComponent<Text>().text = label;
 
 
 			if (!heart_packs[i].enable)
@@ -113,7 +113,7 @@ public class SceneShopHeart : MonoBehaviour
 			// Listeners are cleared first because a language change calls UpdatePackage again on
 			// the same buttons.
 			items.GetChild(i).GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
-			items.GetChild(i).GetChild(2).GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() =>
+			items.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
 			{
 				if (User.Obj().diamond >= heart_packs[pack_id].diamonds)
 				{

@@ -14,7 +14,7 @@ public class SceneShopItem : MonoBehaviour
     Transform items;
     
     GameObject member_canvas;
-	GameObject member_rankbar;
+	GameObject member_packages;
 	GameObject member_back;
 
     /// <summary>
@@ -24,7 +24,7 @@ public class SceneShopItem : MonoBehaviour
     void InitVariableUIObject(GameObject root)
     {
         member_canvas    = root;
-		member_rankbar   = root.transform.GetChild(2).gameObject;
+		member_packages  = root.transform.GetChild(2).gameObject;
 		member_back      = root.transform.GetChild(4).gameObject;
 	}
 
@@ -32,7 +32,7 @@ public class SceneShopItem : MonoBehaviour
     void Start()
 	{
 		InitVariableUIObject(GameObject.Find("Canvas"));
-        items = member_rankbar.transform;
+        items = member_packages.transform;
 
         new SConnect(
             new RQLoadItemPackage(UserSaveGameData.Config.Token),
@@ -77,7 +77,7 @@ public class SceneShopItem : MonoBehaviour
 
             // The affordability check runs at click time against the current diamond balance, so
             // it reflects purchases made after the rows were built.
-            items.GetChild(i).GetChild(2).GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() =>
+            items.GetChild(i).GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
             {
             	if (User.Obj().diamond >= item_packs[pack_id].diamonds)
             	{

@@ -171,8 +171,7 @@ public class SceneShopping : MonoBehaviour
             JSONObject jso = new JSONObject(upload.text);
             if( jso.GetField("data")!=null  && jso.GetField("data").GetField("user") != null)
             {
-                string ppath = jso.GetField("data").GetField("user").GetField("fbimg").str;
-                pptofile = ppath;
+                pptofile = jso.GetField("data").GetField("user").GetField("fbimg").str;
             }
             
         }
@@ -265,8 +264,8 @@ public class SceneShopping : MonoBehaviour
                 if (asprite == null || asprite.name == "_loading_555")
                 {
                     UnityEngine.Debug.Log("dota40: + loading555");
-                    UnityEngine.Object prefab22 = PrefabLoader.Load("blackblock", false);
-                    GameObject cvb = Instantiate(prefab22) as GameObject;
+                    UnityEngine.Object blackblock_prefab = PrefabLoader.Load("blackblock", false);
+                    GameObject cvb = Instantiate(blackblock_prefab) as GameObject;
                     StartCoroutine(filesbrowers.loadmorepic(member_idimage.GetComponent<Image>(), apath, delegate (Texture2D atexture)
                     {
                         tobeupload = atexture;
@@ -720,7 +719,7 @@ public class SceneShopping : MonoBehaviour
             });
             for (int i = 0; i < imgs.Length - 1; i++)
             {
-                Transform img_new = Instantiate(img_t, img_t.position, img_t.rotation) as Transform;
+                Transform img_new = Instantiate(img_t, img_t.position, img_t.rotation);
                 img_new.name = "img_" + (i+1);
                 img_new.localScale = Vector3.one;
                 img_new.GetComponent<Button>().onClick.AddListener(delegate ()

@@ -51,8 +51,7 @@ public class M3FadeBGBlockIn : MonoBehaviour
     }
 
     void FixedUpdate () {
-        float d = Time.deltaTime;
-        m_fTime += d;
+        m_fTime += Time.deltaTime;
     }
 
     void Update()

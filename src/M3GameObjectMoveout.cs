@@ -110,9 +110,7 @@ public class M3GameObjectMoveout : MonoBehaviour {
 
     void FixedUpdate()
     {
-        float fElapsedTime = M3Table.sfElapsedTime;
-
-        m_fTime += fElapsedTime;
+        m_fTime += M3Table.sfElapsedTime;
     }
 
     void Update()

@@ -414,8 +414,7 @@ public class SceneRankingM3 : MonoBehaviour {
 
 	void FixedUpdate()
 	{
-		float m_fDeltaTime = Time.deltaTime;
-		m_fTime += m_fDeltaTime;
+		m_fTime += Time.deltaTime;
 	}
 
 	void OnDestroy()

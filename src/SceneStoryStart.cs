@@ -179,10 +179,8 @@ public class SceneStoryStart : MonoBehaviour
 
     void FixedUpdate()
     {
-        float f_delta_time = Time.deltaTime;
-
         // Scene time since Start, read only by the auto-play cutoff.
-        m_fTime += f_delta_time;
+        m_fTime += Time.deltaTime;
     }
 
 }

@@ -190,8 +190,7 @@ public class scenemap : MonoBehaviour {
 
 		void FixedUpdate ()
 		{
-				float deltaTime = Time.deltaTime;
-				m_fTime += deltaTime;
+				m_fTime += Time.deltaTime;
 				// In auto-play, once more than 5 seconds have accumulated, the newest stage button's
 				// click runs exactly once; autoNext blocks repeats.
 				if (M3Table.sAutoPlay && m_fTime > 5 && !autoNext) {

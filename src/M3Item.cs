@@ -467,8 +467,7 @@ public class M3Item : M3ItemBase
             // m_fTurnScale.
             if (m_fTurn < 0.2f) 
             {
-                float fNewVal = m_fTurn;
-                float fCostSwing = Mathf.Sin(3.1415956f * (fNewVal / 0.2f)) * m_fTurnScale;
+                float fCostSwing = Mathf.Sin(3.1415956f * (m_fTurn / 0.2f)) * m_fTurnScale;
                 Vector3 v3Scale = m_pGO.transform.localScale;
                 v3Scale.y = (1 - fCostSwing) * m_fScaleAdjust;
 

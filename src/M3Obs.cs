@@ -95,11 +95,10 @@ public class M3Obs
         }
 
         m_nAttack ++;
-        int val = m_nAttack;
 
         if (nCommet == 0)
         {
-            m_pGO.GetComponent<Animator>().Play("DES_00"+val);
+            m_pGO.GetComponent<Animator>().Play("DES_00"+m_nAttack);
         }
         
         if (m_nAttack == 3)

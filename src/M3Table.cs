@@ -630,9 +630,7 @@ public class M3Table
         // find this item again.
         SetItem(nX, nY, null);
 
-        int score = rItem.ClearItem(strNDestroy, beDestroyObs);
-        
-        return score;
+        return rItem.ClearItem(strNDestroy, beDestroyObs);
     }
 
     protected bool IsColCanGen(int nCol)

@@ -34,8 +34,7 @@ public class SceneStoryStart : MonoBehaviour
         }
         else
         {
-            JSONObject gameMode = jsStageConfig.GetField("goal");
-            ntype = (int)gameMode.GetField("n_dino").n - 1;
+            ntype = (int)jsStageConfig.GetField("goal").GetField("n_dino").n - 1;
         }
         tDino = GameObject.Find("dino_board").transform;
         tDino_anim = tDino.GetComponent<Animator>();

@@ -120,8 +120,7 @@ public class loginbonus : MonoBehaviour
                                 {
                                     grid.GetChild(i).GetChild(3).gameObject.SetActive(false);
                                     grid.GetChild(i).GetChild(4).gameObject.SetActive(false);
-                                    int j = i;
-                                    StartCoroutine(delaydisplay(1.2f,.3f,grid.GetChild(j)));
+                                    StartCoroutine(delaydisplay(1.2f,.3f,grid.GetChild(i)));
                                     
                                 }
                             }

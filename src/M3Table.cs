@@ -41,7 +41,7 @@ public class M3Table
             int nTimeout = (int)jsonconfig.GetField("timeout").n;
             // A missing, zero or negative timeout keeps the 180 second default.
             if (nTimeout > 0)
-                m_nMaxTimePlay = (float)nTimeout;
+                m_nMaxTimePlay = nTimeout;
         }
         if (jsonconfig.HasField("volcanol2r"))
         {
@@ -175,7 +175,7 @@ public class M3Table
     public string GetTimeDisplayString()
     {
         int nSec = GetTimeDisplay();
-        int nMin = (int)(nSec / 60);
+        int nMin = nSec / 60;
         int nSecRemain = nSec % 60;
 
         // Pads the seconds to two digits. Example: 65 seconds gives "1 : 05".
@@ -333,7 +333,7 @@ public class M3Table
                     int pos = y * width + x;
                     if (mTables[pos] == 'e')
                     {
-                        ecoin_posits.Add(new Vector2((float)x, (float)y));
+                        ecoin_posits.Add(new Vector2(x, y));
                     }
 
                     if (mTables[pos]!='x' && mTables[pos] != 'v')
@@ -757,7 +757,7 @@ public class M3Table
         if (score > 0)
         {
             m_nScore += score;
-            average /= (float)numbesr;
+            average /= numbesr;
 
             Object pPrefabFX = PrefabLoader.Load("ui/text/score");
             GameObject particle = (GameObject)GameObject.Instantiate(pPrefabFX);
@@ -842,7 +842,7 @@ public class M3Table
         if (score > 0)
         {
             m_nScore += score;
-            average /= (float)numbesr;
+            average /= numbesr;
 
             Object pPrefabFX = PrefabLoader.Load("ui/text/score");
             GameObject particle = (GameObject)GameObject.Instantiate(pPrefabFX);

@@ -93,7 +93,7 @@ public class SceneStoryStart : MonoBehaviour
         // Number of steps the fast loop still needs so that the slow phase, which always advances
         // ntype steps, lands on m_nTypeHeroes. Example: ntype 5 and hero 2 give -3, wrapped to 3;
         // five more steps from 3 reach 2.
-        int breakIndex = (int)ScenePlayMatch3.m_nTypeHeroes - ntype;
+        int breakIndex = ScenePlayMatch3.m_nTypeHeroes - ntype;
         if (breakIndex < 0)
             breakIndex = (ntype + 1) + breakIndex;
 
@@ -152,7 +152,7 @@ public class SceneStoryStart : MonoBehaviour
             yield return new WaitForFixedUpdate();
         }
         // Re-asserts the final slot, which the slow phase should already have reached.
-        setShowing((int)ScenePlayMatch3.m_nTypeHeroes);
+        setShowing(ScenePlayMatch3.m_nTypeHeroes);
         yield return new WaitForSeconds(0.15f);
         GameObject pChar = null;
 

@@ -23,8 +23,8 @@ public class M3Bounce : MonoBehaviour {
 		// 6.283191 is about 2π, so one squash cycle lasts fMax seconds: 0.3 when moving, 1 when
 		// idle. X and y scale swing oppositely between 1.35 and 1.65.
 		float fSin = Mathf.Sin(6.283191f*(m_fTime/fMax))*.1f;
-		float fDirection = (1f+fSin)*1f;
-		float fSizeY = (1f-fSin)*1f;
+		float fDirection = 1f+fSin;
+		float fSizeY = 1f-fSin;
 		if(bMove) {
 			fDirection = -fDirection;
 			m_fPosX += fSpeed * fElapsed;

@@ -63,7 +63,7 @@ public class M3GameObjectMoveout : MonoBehaviour {
         fVX = Random.value * 1.9999f + 2.5f;
         if (!m_bTurnLeft)
         {
-            if (Random.value * 1.00f < 0.9f)
+            if (Random.value < 0.9f)
             {
                 m_bTurnLeft = true;
             }

@@ -386,12 +386,12 @@ public class M3Table
             {
                 // The exclusive upper bounds mean the last column and the top and bottom rows are
                 // never picked.
-                int x = 0 + UnityEngine.Random.Range(0,this.width - 1);
+                int x = UnityEngine.Random.Range(0,this.width - 1);
                 int y = UnityEngine.Random.Range(1,this.height - 1);
 
                 while (this.GetObs(x,y) != null || this.getobjintable(x,y) != 'o')
                 {
-                    x = 0 + UnityEngine.Random.Range(0, this.width - 1);
+                    x = UnityEngine.Random.Range(0, this.width - 1);
                     y = UnityEngine.Random.Range(1, this.height - 1);
                 }
                 Debug.Log("-->Gen Coin at " + x + ", " + y);
@@ -404,12 +404,12 @@ public class M3Table
             {
                 // Rock placement uses a fixed 0..6 range, not the board size, so on boards smaller
                 // than 7 it can keep drawing out-of-range cells.
-                int x = 0 + UnityEngine.Random.Range(0, 7);
+                int x = UnityEngine.Random.Range(0, 7);
                 int y = UnityEngine.Random.Range(1, 7);
 
                 while (this.GetObs(x, y) != null || this.getobjintable(x, y) != 'o')
                 {
-                    x = 0 + UnityEngine.Random.Range(0, 7);
+                    x = UnityEngine.Random.Range(0, 7);
                     y = UnityEngine.Random.Range(1, 7);
                 }
 
@@ -613,7 +613,7 @@ public class M3Table
 				// The delay grows diagonally from the top-left. Example: cell (3,5) waits 8 / 20 =
 				// 0.4 s before fading in.
 				a.GetComponent<M3FadeBGBlockIn>().fWaitTime = (x + y)/20.0F;
-				a.GetComponent<M3FadeBGBlockIn>().fScaleTarget = 1F * m_fScaleAdjust * 0.9F;
+				a.GetComponent<M3FadeBGBlockIn>().fScaleTarget = m_fScaleAdjust * 0.9F;
 			}
 		}
 	}
@@ -1431,11 +1431,11 @@ public class M3Table
         {
             for (int bors = 0; bors < boss_commet;++bors)
             {
-                int randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
+                int randx = UnityEngine.Random.Range(0, this.width - 1);
                 int randy = UnityEngine.Random.Range(1, this.height - 1);
                 while (getobjintable(randx, randy) == 'v' || getobjintable(randx, randy) == 'x')
                 {
-                    randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
+                    randx = UnityEngine.Random.Range(0, this.width - 1);
                     randy = UnityEngine.Random.Range(1, this.height - 1);
                 }
 
@@ -1451,8 +1451,8 @@ public class M3Table
         {
             for (int bors = 0; bors < n_commet; ++bors)
             {
-                int randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
-                int randy = 0 + UnityEngine.Random.Range(0, this.height - 1);
+                int randx = UnityEngine.Random.Range(0, this.width - 1);
+                int randy = UnityEngine.Random.Range(0, this.height - 1);
                 if (volcanol2r > 0)
                 {
                     // When volcanol2r is positive, targets walk through the cell indices in order
@@ -1478,8 +1478,8 @@ public class M3Table
                 {
                     while (getobjintable(randx, randy) == 'v' || getobjintable(randx, randy) == 'x')
                     {
-                        randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
-                        randy = 0 + UnityEngine.Random.Range(0, this.height - 1);
+                        randx = UnityEngine.Random.Range(0, this.width - 1);
+                        randy = UnityEngine.Random.Range(0, this.height - 1);
                     }
                 }
 

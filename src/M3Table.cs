@@ -602,18 +602,18 @@ public class M3Table
 					continue;
 				}	
 
-				GameObject a = (GameObject)GameObject.Instantiate (prefab);
-				m_BGBlockList.Add( a );
-				a.transform.parent = this.m_pGO.transform;
-				a.transform.localScale = new Vector3(0,0,0);
-				a.transform.localPosition = new Vector3(x + 0.5f,-(y + 0.5f), 0.5f );
+				GameObject goBlock = (GameObject)GameObject.Instantiate (prefab);
+				m_BGBlockList.Add( goBlock );
+				goBlock.transform.parent = this.m_pGO.transform;
+				goBlock.transform.localScale = new Vector3(0,0,0);
+				goBlock.transform.localPosition = new Vector3(x + 0.5f,-(y + 0.5f), 0.5f );
 				
-				a.AddComponent<M3FadeBGBlockIn>();
-				a.GetComponent<M3FadeBGBlockIn>().fFadeTime = 0.3F;
+				goBlock.AddComponent<M3FadeBGBlockIn>();
+				goBlock.GetComponent<M3FadeBGBlockIn>().fFadeTime = 0.3F;
 				// The delay grows diagonally from the top-left. Example: cell (3,5) waits 8 / 20 =
 				// 0.4 s before fading in.
-				a.GetComponent<M3FadeBGBlockIn>().fWaitTime = (x + y)/20.0F;
-				a.GetComponent<M3FadeBGBlockIn>().fScaleTarget = m_fScaleAdjust * 0.9F;
+				goBlock.GetComponent<M3FadeBGBlockIn>().fWaitTime = (x + y)/20.0F;
+				goBlock.GetComponent<M3FadeBGBlockIn>().fScaleTarget = m_fScaleAdjust * 0.9F;
 			}
 		}
 	}
@@ -732,7 +732,7 @@ public class M3Table
         average = new Vector3();
         int score = 0;
         int multiplier = 1;
-        int numbesr = 0;
+        int nCleared = 0;
 
         for (int x = 0; x < width; ++x)
         {
@@ -749,7 +749,7 @@ public class M3Table
                 if (GetItem(x, y) != null)
                 {
                     score += ((m_nTypeHeroes != GetItem(x, y).Type) ? m_nNormalScore : m_nExtraScore) * multiplier;
-                    numbesr++;
+                    nCleared++;
                     DestroyItem(x, y);
                 }
             }
@@ -757,7 +757,7 @@ public class M3Table
         if (score > 0)
         {
             m_nScore += score;
-            average /= numbesr;
+            average /= nCleared;
 
             Object pPrefabFX = PrefabLoader.Load("ui/text/score");
             GameObject particle = (GameObject)GameObject.Instantiate(pPrefabFX);
@@ -765,7 +765,7 @@ public class M3Table
             particle.transform.position = average;
         }
 
-        return numbesr;
+        return nCleared;
     }
 
     public void ClearRocks()
@@ -816,7 +816,7 @@ public class M3Table
         average = new Vector3();
         int score = 0;
         int multiplier = 1;
-        int numbesr = 0;
+        int nCleared = 0;
 
         for (int x = 0; x < width; ++x)
         {
@@ -834,7 +834,7 @@ public class M3Table
                 {
                                        
                     score += ((m_nTypeHeroes != GetItem(x, y).Type) ? m_nNormalScore : m_nExtraScore) * multiplier;
-                    numbesr++;
+                    nCleared++;
                     DestroyItem(x, y);
                 }
             }
@@ -842,7 +842,7 @@ public class M3Table
         if (score > 0)
         {
             m_nScore += score;
-            average /= numbesr;
+            average /= nCleared;
 
             Object pPrefabFX = PrefabLoader.Load("ui/text/score");
             GameObject particle = (GameObject)GameObject.Instantiate(pPrefabFX);
@@ -908,17 +908,17 @@ public class M3Table
                     }
 
                 }
-                bool tc = PassThrough(nCol, y);
+                bool bPassThrough = PassThrough(nCol, y);
                 // Diagonal slides happen only when nothing can reach this cell from straight
                 // above, so falling items keep priority over sideways slides.
-                if (!tc && !bXUpPass && IsBlockFromUpleft(nCol, y) && GetItem(nCol - 1, y - 1) != null)
+                if (!bPassThrough && !bXUpPass && IsBlockFromUpleft(nCol, y) && GetItem(nCol - 1, y - 1) != null)
                 {
                     GetItem(nCol - 1, y - 1).m_nPriority = sCountPriority++;
                     SetItem(nCol, y, GetItem(nCol - 1, y - 1));
                     SetItem(nCol - 1, y - 1, null);
                     bXUpPass = true;
                 }
-                if (!tc && !bXUpPass && IsBlockFromUpRight(nCol, y) && GetItem(nCol + 1, y - 1) != null)
+                if (!bPassThrough && !bXUpPass && IsBlockFromUpRight(nCol, y) && GetItem(nCol + 1, y - 1) != null)
                 {
                     GetItem(nCol + 1, y - 1).m_nPriority = sCountPriority++;
                     SetItem(nCol, y, GetItem(nCol + 1, y - 1));
@@ -999,10 +999,10 @@ public class M3Table
             for (int y = 0; y < Height; ++y)
             {
                 if (!IsCanStay(x, y)) continue;
-                M3Item a =GetItem(x, y);
+                M3Item pItem =GetItem(x, y);
                 // States below 2 mean an item is still moving or animating, so the board is not
                 // settled.
-                if (a != null && a.GetState() < 2) return false;
+                if (pItem != null && pItem.GetState() < 2) return false;
             }
         }
         return true;
@@ -1036,7 +1036,7 @@ public class M3Table
             m_fScoreDisplay += (m_nScore - m_fScoreDisplay) * fElapsedTime * 3.0f;
         }
 
-        bool a_temp_booled = false;
+        bool bInputAllowed = false;
         for (int i = 0;i< m_commits.Count;++i)
         {
             m_commits[i].Process(fElapsedTime);
@@ -1094,7 +1094,7 @@ public class M3Table
                 m_fCountingPlay = m_nMaxTimePlay;
 
             // Input is accepted only while time remains and no comet is flying.
-            a_temp_booled = (m_fCountingPlay < m_nMaxTimePlay && m_commits.Count == 0);
+            bInputAllowed = (m_fCountingPlay < m_nMaxTimePlay && m_commits.Count == 0);
         }
 
         if (m_nState != 2)
@@ -1103,7 +1103,7 @@ public class M3Table
         }
         // draging
 
-        if (!m_bDraging && m_nState >= 0 && m_nState <= 2 && a_temp_booled)   // check start drag
+        if (!m_bDraging && m_nState >= 0 && m_nState <= 2 && bInputAllowed)   // check start drag
         {
             if (Input.GetMouseButton(0))
             {
@@ -1122,9 +1122,9 @@ public class M3Table
             }
         }
         else  {   // if user draged an item
-            if (m_bDraging && m_nState == 2 && a_temp_booled)
+            if (m_bDraging && m_nState == 2 && bInputAllowed)
             {
-                if (Input.GetMouseButton(0) && a_temp_booled)
+                if (Input.GetMouseButton(0) && bInputAllowed)
                 {
                     Ray mray = Camera.main.ScreenPointToRay (Input.mousePosition); 
                     m_vLastPos = m_pGO.transform.InverseTransformPoint(mray.GetPoint(1000));
@@ -1386,7 +1386,7 @@ public class M3Table
                         }
                         m_nCombo = 0;
                         // Autoplay plays the hint move until it reaches the target score.
-                        if ( sAutoPlay && a_temp_booled && m_nScore < nTargetScoreAutoPlay )
+                        if ( sAutoPlay && bInputAllowed && m_nScore < nTargetScoreAutoPlay )
                         {
                             M3Index guide = m_Guide[m_Guide.Count - 1];
                             UserMove(guide.nX, guide.nY, guide.nDir);
@@ -1399,7 +1399,7 @@ public class M3Table
         {
             fCountTimeShowHint += fElapsedTime;
 
-            if (sAutoPlay && a_temp_booled && m_nScore < nTargetScoreAutoPlay)
+            if (sAutoPlay && bInputAllowed && m_nScore < nTargetScoreAutoPlay)
             {
                 M3Index guide = m_Guide[m_Guide.Count - 1];
                 UserMove(guide.nX, guide.nY, guide.nDir);
@@ -1442,7 +1442,7 @@ public class M3Table
                 M3Obs c = new M3Obs(this, ((int)mVolcanocenter.x), (int)mVolcanocenter.y, 0,0, 1, randx, randy);
                 m_commits.Add(c);
                 Debug.Log("devlog01: boss a volcano");
-                a_temp_booled = false;
+                bInputAllowed = false;
             }
             ScenePlayMatch3.bossshoot = false;
         }
@@ -1486,7 +1486,7 @@ public class M3Table
                 M3Obs c = new M3Obs(this, ((int)mVolcanocenter.x), (int)mVolcanocenter.y, 0, 0, 1, randx, randy);
                 m_commits.Add(c);
 
-               a_temp_booled = false;
+               bInputAllowed = false;
             }
             Debug.Log("devlog01: shoot a volcano");
             volcanotime = 0;

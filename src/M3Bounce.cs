@@ -23,13 +23,13 @@ public class M3Bounce : MonoBehaviour {
 		// 6.283191 is about 2π, so one squash cycle lasts fMax seconds: 0.3 when moving, 1 when
 		// idle. X and y scale swing oppositely between 1.35 and 1.65.
 		float fSin = Mathf.Sin(6.283191f*(m_fTime/fMax))*.1f;
-		float fDirection = 1f+fSin;
+		float fSizeX = 1f+fSin;
 		float fSizeY = 1f-fSin;
 		if(bMove) {
-			fDirection = -fDirection;
+			fSizeX = -fSizeX;
 			m_fPosX += fSpeed * fElapsed;
 		}
-		gameObject.transform.localScale = new Vector3(fDirection*1.5f, fSizeY*1.5f);
+		gameObject.transform.localScale = new Vector3(fSizeX*1.5f, fSizeY*1.5f);
 		gameObject.transform.localPosition = new Vector3(m_fPosX + 0.5f, -m_fPosY - 1f, adjustZ);
 	}
 	

@@ -289,10 +289,10 @@ public class M3Item : M3ItemBase
             }
             
             Object o = PrefabLoader.Load("GameTable/EFFECT/" + strNDestroy + "GET_00" + type);
-            GameObject win = Object.Instantiate(o) as GameObject;
-            win.transform.parent = Eff_NGet;
-            win.transform.position = m_pGO.transform.position;
-            win = null;
+            GameObject goEffect = Object.Instantiate(o) as GameObject;
+            goEffect.transform.parent = Eff_NGet;
+            goEffect.transform.position = m_pGO.transform.position;
+            goEffect = null;
             m_pGO = null;
 
             // Pieces of the hero type score m_nExtraScore, all others m_nNormalScore.
@@ -349,14 +349,14 @@ public class M3Item : M3ItemBase
             float fY = m_fPosY - 1;
             if (fY < 0) fY = 0;
         
-            int nFriom = (int)(fY);
-            int nTo = nFriom + 1;
+            int nFrom = (int)(fY);
+            int nTo = nFrom + 1;
 
-            if (nFriom < 0)
-                nFriom = 0;
+            if (nFrom < 0)
+                nFrom = 0;
 
-            if (nFriom >= m_arDesOnX.Count)
-                nFriom = m_arDesOnX.Count - 1;
+            if (nFrom >= m_arDesOnX.Count)
+                nFrom = m_arDesOnX.Count - 1;
 
             if (nTo < 0)
                 nTo = 0;
@@ -366,7 +366,7 @@ public class M3Item : M3ItemBase
 
             // Linear blend between the two rows' columns, e.g. y 2.4 between column 3 and 4 gives
             // x 3.4.
-            m_fPosX = m_arDesOnX[nFriom] + (m_arDesOnX[nTo] - m_arDesOnX[nFriom]) * (fY - nFriom);
+            m_fPosX = m_arDesOnX[nFrom] + (m_arDesOnX[nTo] - m_arDesOnX[nFrom]) * (fY - nFrom);
             
             // Snaps to the target once reached, so overshoot never shows.
             if (m_fPosY >= nDesY)
@@ -457,7 +457,7 @@ public class M3Item : M3ItemBase
         if (m_nState == 2)      // Breathe Air 
         {
             // Previous timer value, used to flip facing exactly once when the timer crosses 0.1.
-            float haVal = m_fTurn;
+            float fOldTurn = m_fTurn;
             m_fTurn -= fElapsedTime;
             m_fV = 0;
 
@@ -471,7 +471,7 @@ public class M3Item : M3ItemBase
                 Vector3 v3Scale = m_pGO.transform.localScale;
                 v3Scale.y = (1 - fCostSwing) * m_fScaleAdjust;
 
-                if (m_bWantTurn == 1 && haVal >= 0.1f && m_fTurn < 0.1f)
+                if (m_bWantTurn == 1 && fOldTurn >= 0.1f && m_fTurn < 0.1f)
                 {
                     m_bTurnLeft = !m_bTurnLeft;
                 }

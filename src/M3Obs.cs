@@ -116,11 +116,11 @@ public class M3Obs
     
     public void Process(float fElapsedTime)
     {
-        float fV = m_fTime;
+        float fOldTime = m_fTime;
         m_fTime += fElapsedTime;
 
         // Object is created on the first frame with elapsed time, not in the constructor.
-        if (fV == 0 && m_fTime > 0)
+        if (fOldTime == 0 && m_fTime > 0)
         {
             if (m_pGO == null)
             {
@@ -165,10 +165,10 @@ public class M3Obs
         {
             m_pGO.transform.localPosition = Vector2.Lerp(m_pGO.transform.localPosition, target_location, fElapsedTime * 10);
 
-            Vector2 m_fPosition = new Vector2(m_pGO.transform.localPosition.x, m_pGO.transform.localPosition.y);
+            Vector2 v2Position = new Vector2(m_pGO.transform.localPosition.x, m_pGO.transform.localPosition.y);
             // Within 0.05 units the comet snaps to its cell, removes any piece or stone there, and
             // registers itself there.
-            if ((m_fPosition - target_location).magnitude < 0.05)
+            if ((v2Position - target_location).magnitude < 0.05)
             {
                 m_pGO.transform.localPosition = new Vector2(tdesx + 0.5f, -tdesy - 0.5f);
                 nCommet = 2;

@@ -429,9 +429,9 @@ public class ScenePlayMatch3 : MonoBehaviour
         int bosshpdamage = 0;// total damage on boss
         for (int i = 0; i < m_pTable.NumType; i++)
         {
-            int cg = m_pTable.mgoalD[i] - m_pTable.m_arListCountType[i];
-            goals[i].GetComponent<TextMeshProUGUI>().text = "" + cg;
-            if (cg <= 0 && m_pTable.mgoalD[i] > 0)
+            int nGoalLeft = m_pTable.mgoalD[i] - m_pTable.m_arListCountType[i];
+            goals[i].GetComponent<TextMeshProUGUI>().text = "" + nGoalLeft;
+            if (nGoalLeft <= 0 && m_pTable.mgoalD[i] > 0)
             {
                 goals[i].SetActive(false);
                 if (m_pTable.mboss == 0)
@@ -449,10 +449,10 @@ public class ScenePlayMatch3 : MonoBehaviour
 
         if (m_pTable.mboss > 0)
         {
-            int tbpr = m_pTable.mbosshp - bosshpdamage;
-            tbpr = tbpr > 0 ? tbpr : 0;
-            member_boss_hp_n.GetComponent<TextMeshProUGUI>().text = (tbpr + "/" + m_pTable.mbosshp);
-            float hp = (1f * tbpr) / m_pTable.mbosshp;
+            int nBossHpLeft = m_pTable.mbosshp - bosshpdamage;
+            nBossHpLeft = nBossHpLeft > 0 ? nBossHpLeft : 0;
+            member_boss_hp_n.GetComponent<TextMeshProUGUI>().text = (nBossHpLeft + "/" + m_pTable.mbosshp);
+            float hp = (1f * nBossHpLeft) / m_pTable.mbosshp;
             RectTransform rect = member_boss_hp.GetComponent<RectTransform>();
             hpw = Mathf.Abs(member_boss_hp_n.transform.parent.gameObject.GetComponent<RectTransform>().sizeDelta.x);
             rect.offsetMax = new Vector2(-hpw * (1 - hp), rect.offsetMax.y);

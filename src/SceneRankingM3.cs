@@ -163,11 +163,11 @@ public class SceneRankingM3 : MonoBehaviour {
 
 
 		member_back.GetComponent<Button>().onClick.AddListener(() => {
-			bool bPrevGOOD = isgotomenu;
+			bool bWasGoToMenu = isgotomenu;
 			isgotomenu = true;
 			// The menu is chosen when the previous flag was true or SceneMenuMatch3.is_phase1 is
 			// set. Otherwise the map is chosen.
-			gameObject.GetComponent<SceneManage>().SetNextScene( (bPrevGOOD || SceneMenuMatch3.is_phase1) ? "SceneMenu" : "SceneMap");
+			gameObject.GetComponent<SceneManage>().SetNextScene( (bWasGoToMenu || SceneMenuMatch3.is_phase1) ? "SceneMenu" : "SceneMap");
 
 		});
 	

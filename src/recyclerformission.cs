@@ -5,16 +5,16 @@ using Newtonsoft.Json;
 using I2.Loc;
 using System;
 /// <summary>
-/// Binds one Mission from data2 to a recycled row.
+/// Binds one Mission from missions to a recycled row.
 /// </summary>
 public class recyclerformission : bprecyclerview {
-    private Mission[] data2;
+    private Mission[] missions;
     private List<Sprite> listsp = null;
     public Sprite sp_item1, sp_item2, sp_item3, sp_item4, sp_item5, sp_coin, sp_diamond, sp_energy;
     public override void updatedata(int index, GameObject instance)
     {
 
-        Mission adata = data2[index];
+        Mission adata = missions[index];
         // An accepted or cleared mission shows a full bar. Otherwise progress is a percent, so 45
         // becomes 0.45.
         float percentvalue = adata.cleared > 0 || adata.accepted > 0 ? 1 : .01f * adata.progress;
@@ -120,10 +120,10 @@ public class recyclerformission : bprecyclerview {
     }
     public override int getsize()
     {
-        // The list is empty until the missions arrive. init() then builds the rows from data2.
-        if (data2 == null)
+        // The list is empty until the missions arrive. init() then builds the rows from missions.
+        if (missions == null)
             return 0;
-        return data2.Length;
+        return missions.Length;
     }
     void Start()
     {
@@ -142,7 +142,7 @@ public class recyclerformission : bprecyclerview {
             if (pResponse.status == 1)
             {
                 User.Obj(pResponse.data.user);
-                data2 = pResponse.data.clr_missions;
+                missions = pResponse.data.clr_missions;
                 init();
             }
 

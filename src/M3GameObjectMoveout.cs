@@ -26,9 +26,9 @@ public class M3GameObjectMoveout : MonoBehaviour {
         float fYDestination = -9.15f + Random.value * 0.30f;
         // Positions are kept in grid space (x offset 0.5, y flipped and offset 1) so the same
         // formula as M3Item.Process maps them back to local space.
-        float m_fPosX = gameObject.transform.localPosition.x - 0.5f;
-        float m_fPosY = -gameObject.transform.localPosition.y - 1f;
-        float m_fPosZ = -5;
+        float fPosX = gameObject.transform.localPosition.x - 0.5f;
+        float fPosY = -gameObject.transform.localPosition.y - 1f;
+        float fPosZ = -5;
         // Sideways speed is 0.5 to about 1.5, negated when facing left.
         float fVX = Random.value * 0.9999f + 0.5f;
         if (m_bTurnLeft == true)
@@ -42,21 +42,21 @@ public class M3GameObjectMoveout : MonoBehaviour {
         // Compares world y, not local y, with the floor.
         while (gameObject.transform.position.y > fYDestination)
         {
-            m_fPosY = m_fPosY + m_fV * M3Table.sfElapsedTime + m_fA * M3Table.sfElapsedTime * M3Table.sfElapsedTime / 2;
-            m_fPosX = m_fPosX + fVX * M3Table.sfElapsedTime;
+            fPosY = fPosY + m_fV * M3Table.sfElapsedTime + m_fA * M3Table.sfElapsedTime * M3Table.sfElapsedTime / 2;
+            fPosX = fPosX + fVX * M3Table.sfElapsedTime;
 
             m_fV = m_fV + m_fA * M3Table.sfElapsedTime;
-            gameObject.transform.localPosition = new Vector3(m_fPosX + 0.5f, -m_fPosY - 1.0f, m_fPosZ);
+            gameObject.transform.localPosition = new Vector3(fPosX + 0.5f, -fPosY - 1.0f, fPosZ);
 
             yield return new WaitForFixedUpdate();
         }
 
         (gameObject.GetComponent<SpriteRenderer>()).sortingOrder = (int)(gameObject.transform.position.y * -50);
-        gameObject.transform.localPosition = new Vector3(m_fPosX + 0.5f, -m_fPosY - 1.0f, m_fPosZ);
+        gameObject.transform.localPosition = new Vector3(fPosX + 0.5f, -fPosY - 1.0f, fPosZ);
         yield return new WaitForFixedUpdate();
         
-        float m_fMaxBound = 0.1f, m_fBound = 0.1f;
-        float m_fTimeBound = 0;
+        float fMaxBound = 0.1f, fBound = 0.1f;
+        float fTimeBound = 0;
         
         // Walk speed is 2.5 to about 4.5; a right-facing piece turns left 90% of the time,
         // otherwise keeps walking right slowly.
@@ -76,13 +76,13 @@ public class M3GameObjectMoveout : MonoBehaviour {
         // Stops once x passes -10 or 10 world units, then the object is destroyed.
         while ((m_bTurnLeft == true && gameObject.transform.position.x > -10) || (m_bTurnLeft == false && gameObject.transform.position.x < 10))
         {
-            m_fTimeBound += M3Table.sfElapsedTime;
-            // Squash cycle of 0.3 s with amplitude m_fBound; scale x and y move in opposite
+            fTimeBound += M3Table.sfElapsedTime;
+            // Squash cycle of 0.3 s with amplitude fBound; scale x and y move in opposite
             // directions.
-            float fCostSwing = Mathf.Sin(6.283191f * (m_fTimeBound / 0.3f)) * (m_fBound);
+            float fCostSwing = Mathf.Sin(6.283191f * (fTimeBound / 0.3f)) * (fBound);
             // After 2.5 s a piece still walking right turns left, so every piece eventually leaves
             // by the left edge.
-            if (m_fTimeBound > 2.5f && m_bTurnLeft == false)
+            if (fTimeBound > 2.5f && m_bTurnLeft == false)
             {
                 m_bTurnLeft = true;
 
@@ -94,14 +94,14 @@ public class M3GameObjectMoveout : MonoBehaviour {
             if (m_bTurnLeft == false)
             {
                 fScaleX = -fScaleX;
-                m_fPosX = m_fPosX + fVX * M3Table.sfElapsedTime;
+                fPosX = fPosX + fVX * M3Table.sfElapsedTime;
             }
             else
             {
-                m_fPosX = m_fPosX - fVX * M3Table.sfElapsedTime;
+                fPosX = fPosX - fVX * M3Table.sfElapsedTime;
             }
             gameObject.transform.localScale = new Vector3(fScaleX, fScaleY);
-            gameObject.transform.localPosition = new Vector3(m_fPosX + 0.5f, -m_fPosY - 1.0f, m_fPosZ);
+            gameObject.transform.localPosition = new Vector3(fPosX + 0.5f, -fPosY - 1.0f, fPosZ);
 
             yield return new WaitForFixedUpdate();
         }

@@ -41,7 +41,7 @@ public class M3Table
             int nTimeout = (int)jsonconfig.GetField("timeout").n;
             // A missing, zero or negative timeout keeps the 180 second default.
             if (nTimeout > 0)
-                m_nMaxTimePlay = (float)nTimeout;
+                m_nMaxTimePlay = nTimeout;
         }
         if (jsonconfig.HasField("volcanol2r"))
         {
@@ -175,7 +175,7 @@ public class M3Table
     public string GetTimeDisplayString()
     {
         int nSec = GetTimeDisplay();
-        int nMin = (int)(nSec / 60);
+        int nMin = nSec / 60;
         int nSecRemain = nSec % 60;
 
         // Pads the seconds to two digits. Example: 65 seconds gives "1 : 05".
@@ -333,7 +333,7 @@ public class M3Table
                     int pos = y * width + x;
                     if (mTables[pos] == 'e')
                     {
-                        ecoin_posits.Add(new Vector2((float)x, (float)y));
+                        ecoin_posits.Add(new Vector2(x, y));
                     }
 
                     if (mTables[pos]!='x' && mTables[pos] != 'v')
@@ -386,12 +386,12 @@ public class M3Table
             {
                 // The exclusive upper bounds mean the last column and the top and bottom rows are
                 // never picked.
-                int x = 0 + UnityEngine.Random.Range(0,this.width - 1);
+                int x = UnityEngine.Random.Range(0,this.width - 1);
                 int y = UnityEngine.Random.Range(1,this.height - 1);
 
                 while (this.GetObs(x,y) != null || this.getobjintable(x,y) != 'o')
                 {
-                    x = 0 + UnityEngine.Random.Range(0, this.width - 1);
+                    x = UnityEngine.Random.Range(0, this.width - 1);
                     y = UnityEngine.Random.Range(1, this.height - 1);
                 }
                 Debug.Log("-->Gen Coin at " + x + ", " + y);
@@ -404,12 +404,12 @@ public class M3Table
             {
                 // Rock placement uses a fixed 0..6 range, not the board size, so on boards smaller
                 // than 7 it can keep drawing out-of-range cells.
-                int x = 0 + UnityEngine.Random.Range(0, 7);
+                int x = UnityEngine.Random.Range(0, 7);
                 int y = UnityEngine.Random.Range(1, 7);
 
                 while (this.GetObs(x, y) != null || this.getobjintable(x, y) != 'o')
                 {
-                    x = 0 + UnityEngine.Random.Range(0, 7);
+                    x = UnityEngine.Random.Range(0, 7);
                     y = UnityEngine.Random.Range(1, 7);
                 }
 
@@ -602,18 +602,18 @@ public class M3Table
 					continue;
 				}	
 
-				GameObject a = (GameObject)GameObject.Instantiate (prefab);
-				m_BGBlockList.Add( a );
-				a.transform.parent = this.m_pGO.transform;
-				a.transform.localScale = new Vector3(0,0,0);
-				a.transform.localPosition = new Vector3(x + 0.5f,-(y + 0.5f), 0.5f );
+				GameObject goBlock = (GameObject)GameObject.Instantiate (prefab);
+				m_BGBlockList.Add( goBlock );
+				goBlock.transform.parent = this.m_pGO.transform;
+				goBlock.transform.localScale = new Vector3(0,0,0);
+				goBlock.transform.localPosition = new Vector3(x + 0.5f,-(y + 0.5f), 0.5f );
 				
-				a.AddComponent<M3FadeBGBlockIn>();
-				a.GetComponent<M3FadeBGBlockIn>().fFadeTime = 0.3F;
+				goBlock.AddComponent<M3FadeBGBlockIn>();
+				goBlock.GetComponent<M3FadeBGBlockIn>().fFadeTime = 0.3F;
 				// The delay grows diagonally from the top-left. Example: cell (3,5) waits 8 / 20 =
 				// 0.4 s before fading in.
-				a.GetComponent<M3FadeBGBlockIn>().fWaitTime = (x + y)/20.0F;
-				a.GetComponent<M3FadeBGBlockIn>().fScaleTarget = 1F * m_fScaleAdjust * 0.9F;
+				goBlock.GetComponent<M3FadeBGBlockIn>().fWaitTime = (x + y)/20.0F;
+				goBlock.GetComponent<M3FadeBGBlockIn>().fScaleTarget = m_fScaleAdjust * 0.9F;
 			}
 		}
 	}
@@ -630,9 +630,7 @@ public class M3Table
         // find this item again.
         SetItem(nX, nY, null);
 
-        int score = rItem.ClearItem(strNDestroy, beDestroyObs);
-        
-        return score;
+        return rItem.ClearItem(strNDestroy, beDestroyObs);
     }
 
     protected bool IsColCanGen(int nCol)
@@ -734,7 +732,7 @@ public class M3Table
         average = new Vector3();
         int score = 0;
         int multiplier = 1;
-        int numbesr = 0;
+        int nCleared = 0;
 
         for (int x = 0; x < width; ++x)
         {
@@ -751,7 +749,7 @@ public class M3Table
                 if (GetItem(x, y) != null)
                 {
                     score += ((m_nTypeHeroes != GetItem(x, y).Type) ? m_nNormalScore : m_nExtraScore) * multiplier;
-                    numbesr++;
+                    nCleared++;
                     DestroyItem(x, y);
                 }
             }
@@ -759,7 +757,7 @@ public class M3Table
         if (score > 0)
         {
             m_nScore += score;
-            average /= (float)numbesr;
+            average /= nCleared;
 
             Object pPrefabFX = PrefabLoader.Load("ui/text/score");
             GameObject particle = (GameObject)GameObject.Instantiate(pPrefabFX);
@@ -767,7 +765,7 @@ public class M3Table
             particle.transform.position = average;
         }
 
-        return numbesr;
+        return nCleared;
     }
 
     public void ClearRocks()
@@ -818,7 +816,7 @@ public class M3Table
         average = new Vector3();
         int score = 0;
         int multiplier = 1;
-        int numbesr = 0;
+        int nCleared = 0;
 
         for (int x = 0; x < width; ++x)
         {
@@ -836,7 +834,7 @@ public class M3Table
                 {
                                        
                     score += ((m_nTypeHeroes != GetItem(x, y).Type) ? m_nNormalScore : m_nExtraScore) * multiplier;
-                    numbesr++;
+                    nCleared++;
                     DestroyItem(x, y);
                 }
             }
@@ -844,7 +842,7 @@ public class M3Table
         if (score > 0)
         {
             m_nScore += score;
-            average /= (float)numbesr;
+            average /= nCleared;
 
             Object pPrefabFX = PrefabLoader.Load("ui/text/score");
             GameObject particle = (GameObject)GameObject.Instantiate(pPrefabFX);
@@ -910,17 +908,17 @@ public class M3Table
                     }
 
                 }
-                bool tc = PassThrough(nCol, y);
+                bool bPassThrough = PassThrough(nCol, y);
                 // Diagonal slides happen only when nothing can reach this cell from straight
                 // above, so falling items keep priority over sideways slides.
-                if (!tc && !bXUpPass && IsBlockFromUpleft(nCol, y) && GetItem(nCol - 1, y - 1) != null)
+                if (!bPassThrough && !bXUpPass && IsBlockFromUpleft(nCol, y) && GetItem(nCol - 1, y - 1) != null)
                 {
                     GetItem(nCol - 1, y - 1).m_nPriority = sCountPriority++;
                     SetItem(nCol, y, GetItem(nCol - 1, y - 1));
                     SetItem(nCol - 1, y - 1, null);
                     bXUpPass = true;
                 }
-                if (!tc && !bXUpPass && IsBlockFromUpRight(nCol, y) && GetItem(nCol + 1, y - 1) != null)
+                if (!bPassThrough && !bXUpPass && IsBlockFromUpRight(nCol, y) && GetItem(nCol + 1, y - 1) != null)
                 {
                     GetItem(nCol + 1, y - 1).m_nPriority = sCountPriority++;
                     SetItem(nCol, y, GetItem(nCol + 1, y - 1));
@@ -1001,10 +999,10 @@ public class M3Table
             for (int y = 0; y < Height; ++y)
             {
                 if (!IsCanStay(x, y)) continue;
-                M3Item a =GetItem(x, y);
+                M3Item pItem =GetItem(x, y);
                 // States below 2 mean an item is still moving or animating, so the board is not
                 // settled.
-                if (a != null && a.GetState() < 2) return false;
+                if (pItem != null && pItem.GetState() < 2) return false;
             }
         }
         return true;
@@ -1038,7 +1036,7 @@ public class M3Table
             m_fScoreDisplay += (m_nScore - m_fScoreDisplay) * fElapsedTime * 3.0f;
         }
 
-        bool a_temp_booled = false;
+        bool bInputAllowed = false;
         for (int i = 0;i< m_commits.Count;++i)
         {
             m_commits[i].Process(fElapsedTime);
@@ -1096,7 +1094,7 @@ public class M3Table
                 m_fCountingPlay = m_nMaxTimePlay;
 
             // Input is accepted only while time remains and no comet is flying.
-            a_temp_booled = (m_fCountingPlay < m_nMaxTimePlay && m_commits.Count == 0);
+            bInputAllowed = (m_fCountingPlay < m_nMaxTimePlay && m_commits.Count == 0);
         }
 
         if (m_nState != 2)
@@ -1105,7 +1103,7 @@ public class M3Table
         }
         // draging
 
-        if (!m_bDraging && m_nState >= 0 && m_nState <= 2 && a_temp_booled)   // check start drag
+        if (!m_bDraging && m_nState >= 0 && m_nState <= 2 && bInputAllowed)   // check start drag
         {
             if (Input.GetMouseButton(0))
             {
@@ -1124,9 +1122,9 @@ public class M3Table
             }
         }
         else  {   // if user draged an item
-            if (m_bDraging && m_nState == 2 && a_temp_booled)
+            if (m_bDraging && m_nState == 2 && bInputAllowed)
             {
-                if (Input.GetMouseButton(0) && a_temp_booled)
+                if (Input.GetMouseButton(0) && bInputAllowed)
                 {
                     Ray mray = Camera.main.ScreenPointToRay (Input.mousePosition); 
                     m_vLastPos = m_pGO.transform.InverseTransformPoint(mray.GetPoint(1000));
@@ -1388,7 +1386,7 @@ public class M3Table
                         }
                         m_nCombo = 0;
                         // Autoplay plays the hint move until it reaches the target score.
-                        if ( sAutoPlay && a_temp_booled && m_nScore < nTargetScoreAutoPlay )
+                        if ( sAutoPlay && bInputAllowed && m_nScore < nTargetScoreAutoPlay )
                         {
                             M3Index guide = m_Guide[m_Guide.Count - 1];
                             UserMove(guide.nX, guide.nY, guide.nDir);
@@ -1401,7 +1399,7 @@ public class M3Table
         {
             fCountTimeShowHint += fElapsedTime;
 
-            if (sAutoPlay && a_temp_booled && m_nScore < nTargetScoreAutoPlay)
+            if (sAutoPlay && bInputAllowed && m_nScore < nTargetScoreAutoPlay)
             {
                 M3Index guide = m_Guide[m_Guide.Count - 1];
                 UserMove(guide.nX, guide.nY, guide.nDir);
@@ -1433,18 +1431,18 @@ public class M3Table
         {
             for (int bors = 0; bors < boss_commet;++bors)
             {
-                int randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
+                int randx = UnityEngine.Random.Range(0, this.width - 1);
                 int randy = UnityEngine.Random.Range(1, this.height - 1);
                 while (getobjintable(randx, randy) == 'v' || getobjintable(randx, randy) == 'x')
                 {
-                    randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
+                    randx = UnityEngine.Random.Range(0, this.width - 1);
                     randy = UnityEngine.Random.Range(1, this.height - 1);
                 }
 
                 M3Obs c = new M3Obs(this, ((int)mVolcanocenter.x), (int)mVolcanocenter.y, 0,0, 1, randx, randy);
                 m_commits.Add(c);
                 Debug.Log("devlog01: boss a volcano");
-                a_temp_booled = false;
+                bInputAllowed = false;
             }
             ScenePlayMatch3.bossshoot = false;
         }
@@ -1453,8 +1451,8 @@ public class M3Table
         {
             for (int bors = 0; bors < n_commet; ++bors)
             {
-                int randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
-                int randy = 0 + UnityEngine.Random.Range(0, this.height - 1);
+                int randx = UnityEngine.Random.Range(0, this.width - 1);
+                int randy = UnityEngine.Random.Range(0, this.height - 1);
                 if (volcanol2r > 0)
                 {
                     // When volcanol2r is positive, targets walk through the cell indices in order
@@ -1480,15 +1478,15 @@ public class M3Table
                 {
                     while (getobjintable(randx, randy) == 'v' || getobjintable(randx, randy) == 'x')
                     {
-                        randx = 0 + UnityEngine.Random.Range(0, this.width - 1);
-                        randy = 0 + UnityEngine.Random.Range(0, this.height - 1);
+                        randx = UnityEngine.Random.Range(0, this.width - 1);
+                        randy = UnityEngine.Random.Range(0, this.height - 1);
                     }
                 }
 
                 M3Obs c = new M3Obs(this, ((int)mVolcanocenter.x), (int)mVolcanocenter.y, 0, 0, 1, randx, randy);
                 m_commits.Add(c);
 
-               a_temp_booled = false;
+               bInputAllowed = false;
             }
             Debug.Log("devlog01: shoot a volcano");
             volcanotime = 0;

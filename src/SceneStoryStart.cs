@@ -34,8 +34,7 @@ public class SceneStoryStart : MonoBehaviour
         }
         else
         {
-            JSONObject gameMode = jsStageConfig.GetField("goal");
-            ntype = (int)gameMode.GetField("n_dino").n - 1;
+            ntype = (int)jsStageConfig.GetField("goal").GetField("n_dino").n - 1;
         }
         tDino = GameObject.Find("dino_board").transform;
         tDino_anim = tDino.GetComponent<Animator>();
@@ -94,7 +93,7 @@ public class SceneStoryStart : MonoBehaviour
         // Number of steps the fast loop still needs so that the slow phase, which always advances
         // ntype steps, lands on m_nTypeHeroes. Example: ntype 5 and hero 2 give -3, wrapped to 3;
         // five more steps from 3 reach 2.
-        int breakIndex = (int)ScenePlayMatch3.m_nTypeHeroes - ntype;
+        int breakIndex = ScenePlayMatch3.m_nTypeHeroes - ntype;
         if (breakIndex < 0)
             breakIndex = (ntype + 1) + breakIndex;
 
@@ -153,7 +152,7 @@ public class SceneStoryStart : MonoBehaviour
             yield return new WaitForFixedUpdate();
         }
         // Re-asserts the final slot, which the slow phase should already have reached.
-        setShowing((int)ScenePlayMatch3.m_nTypeHeroes);
+        setShowing(ScenePlayMatch3.m_nTypeHeroes);
         yield return new WaitForSeconds(0.15f);
         GameObject pChar = null;
 
@@ -179,10 +178,8 @@ public class SceneStoryStart : MonoBehaviour
 
     void FixedUpdate()
     {
-        float f_delta_time = Time.deltaTime;
-
         // Scene time since Start, read only by the auto-play cutoff.
-        m_fTime += f_delta_time;
+        m_fTime += Time.deltaTime;
     }
 
 }

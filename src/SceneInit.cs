@@ -6,7 +6,7 @@ using I2.Loc;
 using Newtonsoft.Json;
 using System.Collections;
 
-public partial class SceneInit : MonoBehaviour
+public class SceneInit : MonoBehaviour
 {
     public static bool isshowversiononmenu = false;
     public static salingway mywaytosale;

@@ -259,8 +259,7 @@ public class FBManager : MonoBehaviour
     {
         // Inside FixedUpdate, Time.deltaTime returns the fixed step, so m_fTime adds up fixed-step
         // time.
-        float x = Time.deltaTime;
-        m_fTime = m_fTime + x;
+        m_fTime = m_fTime + Time.deltaTime;
     }
     
     private void Update()

@@ -10,9 +10,8 @@ public class ReadAndCodePrepare : MonoBehaviour
 		
 	void FixedUpdate ()
 	{
-		float deltaTime = Time.deltaTime;
 		// FixedUpdate runs at the fixed step, so deltaTime here reads as the fixed step.
-		m_fTime += deltaTime;
+		m_fTime += Time.deltaTime;
 	}
 		
 	

@@ -455,8 +455,7 @@ public class SceneMenuMatch3 : MonoBehaviour
         }
         // Inside FixedUpdate, Time.deltaTime returns the fixed step, so m_fTime counts seconds of
         // game time.
-        float dt = Time.deltaTime;
-        m_fTime += dt;
+        m_fTime += Time.deltaTime;
         // With M3Table.sAutoPlay on, the menu moves on to SceneMap once more than 5 seconds have
         // passed.
         if (M3Table.sAutoPlay)

@@ -717,9 +717,7 @@ public class SceneTitleMatch3 : MonoBehaviour
 
     void FixedUpdate()
     {
-        float fTimeElapse = Time.deltaTime;
-
-        m_fTime += fTimeElapse;
+        m_fTime += Time.deltaTime;
         if (member_login_panel.activeSelf && !member_register_dialog.activeSelf && !member_registerfb_dialog.activeSelf)
         {
             showguest();

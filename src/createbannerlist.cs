@@ -310,10 +310,7 @@ public class createbannerlist : MonoBehaviour {
 		// With 5 pages size is 0.25, so position 0.6 gives 2.4 and rounds to page 2.
 		float size = 1.0f / num;
 
-		float d = currents; 
-
-
-		thisin = (int)Math.Round (1.0 * d / size);
+		thisin = (int)Math.Round (1.0 * currents / size);
 
 
 

@@ -868,8 +868,7 @@ public class ZSResponse
 	/// </summary>
 	public static ZSResponse Decode(string strJSon)
 	{
-		ZSResponse item = JsonConvert.DeserializeObject<ZSResponse>(strJSon);
-		return item;
+		return JsonConvert.DeserializeObject<ZSResponse>(strJSon);
 	}
 	
 	public int status { get; set; }

@@ -163,8 +163,7 @@ public class SConnectObj : MonoBehaviour
 	
 	void FixedUpdate ()
 	{
-		float dt = Time.deltaTime;
-		m_fTime += dt;     
+		m_fTime += Time.deltaTime;
 	}
 	
 	public void ConnectToServer()

@@ -348,7 +348,7 @@ public class SceneManage : MonoBehaviour
 		if(m_TimeForFPS >= 1.0f)
 		{
 			// Averaged over at least one second, e.g. 61 frames in 1.02 s gives 59.
-			m_FPS = (int) ((float) m_FrameCount/ m_TimeForFPS);
+			m_FPS = (int) (m_FrameCount/ m_TimeForFPS);
 			m_FrameCount =0;
 			m_TimeForFPS = 0;
 		}

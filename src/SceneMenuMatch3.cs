@@ -319,7 +319,7 @@ public class SceneMenuMatch3 : MonoBehaviour
                     numads = pResponse.data.ads_list.Length;
                     for (int i = 0; i < pResponse.data.ads_list.Length; i++)
                     {
-                        Transform ads_btn = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation) as Transform;
+                        Transform ads_btn = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation);
                         ads_btn.gameObject.SetActive(true);
                         ads_btn.name = pResponse.data.ads_list[i].name;
                         slider.AddChild(ads_btn.gameObject);
@@ -329,7 +329,7 @@ public class SceneMenuMatch3 : MonoBehaviour
                     // A second copy of the first ad is added after the loop, so n ads give n+1
                     // slider pages (3 ads give 4). This reads ads_list[0]; an empty list, like a
                     // missing one, is passed over above.
-                    Transform ads_btn2 = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation) as Transform;
+                    Transform ads_btn2 = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation);
                     ads_btn2.gameObject.SetActive(true);
                     ads_btn2.name = pResponse.data.ads_list[0].name;
                     CreateAds(ads_btn2.GetChild(0), pResponse.data.ads_list[0]);

@@ -228,7 +228,7 @@ public class ProfilePanel : MonoBehaviour
 		{
 			for (int j = 0; j < result.width; j++)
 			{
-				Color pixelBilinear = source.GetPixelBilinear(stepX * (float)j, stepY * (float)i);
+				Color pixelBilinear = source.GetPixelBilinear(stepX * j, stepY * i);
 				result.SetPixel(j, i, pixelBilinear);
 			}
 		}

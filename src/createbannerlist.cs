@@ -88,7 +88,7 @@ public class createbannerlist : MonoBehaviour {
 		yield return www;
 		if(string.IsNullOrEmpty(www.error)){
 
-			Texture2D texs = www.texture as Texture2D;
+			Texture2D texs = www.texture;
 
 			if(texs!=null){
 				i.color=new Color(255.0f, 255.0f, 255.0f, 255.0f);
@@ -110,7 +110,7 @@ public class createbannerlist : MonoBehaviour {
 
 	void dosomething(GameObject go,JSONObject anews){
 
-		string l = (string)anews.GetField ("link").str;
+		string l = anews.GetField ("link").str;
 		l=cleanurl(l);
 
 		// Only items with is_link "1" get a click handler; other pages do nothing when tapped.
@@ -189,7 +189,7 @@ public class createbannerlist : MonoBehaviour {
 				JSONObject anews = nl [i];
 				string img = anews.GetField ("img").str;
 				
-				GameObject go = Instantiate (to_gen) as GameObject;
+				GameObject go = Instantiate (to_gen);
 				go.transform.SetParent (this.gameObject.transform, false);
 
 				oh.Add(new Tuple<GameObject, JSONObject>(go, anews));
@@ -220,7 +220,7 @@ public class createbannerlist : MonoBehaviour {
 
 			for(int i = 0;i < numb; i++){
 
-				GameObject g = Instantiate (asolidone) as GameObject;
+				GameObject g = Instantiate (asolidone);
 				g.transform.SetParent (circlep.transform,false);
 
 				g.GetComponent<Image>().sprite=circle;

@@ -58,7 +58,7 @@ public class SceneInit : MonoBehaviour
 
         bool ret = notificationsManager.NotificationsEnabled();
         Debug.Log("UTNotifications: InitializeNoti :): " + ret);
-        // Set after Initialize so the wait loop in xx can see it; SendRegistrationId clears it
+        // Set after Initialize so the wait loop in ContinueStartup can see it; SendRegistrationId clears it
         // when a token comes back.
         waitintnoti = true;
 
@@ -109,7 +109,7 @@ public class SceneInit : MonoBehaviour
         waitintnoti = false;
     }
 
-    public IEnumerator xx()
+    public IEnumerator ContinueStartup()
     {
 
 
@@ -129,16 +129,16 @@ public class SceneInit : MonoBehaviour
         {
             // int.Parse throws on a non-numeric reply, which ends this coroutine before
             // notifications or the scene change.
-            int xx = int.Parse(www.text);
-            Debug.Log("dota shop enable!! " + xx);
-            if (xx > 0)
+            int shopReply = int.Parse(www.text);
+            Debug.Log("dota shop enable!! " + shopReply);
+            if (shopReply > 0)
             {
             }
 
             // A reply of 2 stops startup: the stop-support text is fetched and, once the box is
             // confirmed, the app quits. If that request fails, the box shows the localization key
             // "sorry_update_v" as is.
-            if (xx == 2)
+            if (shopReply == 2)
             {
                 string msg = "sorry_update_v";
                 WWW www2 = new WWW(server_config.SURL + "?cmd=stopsupport&data={\"notuse\":\"gg\"}");
@@ -146,16 +146,16 @@ public class SceneInit : MonoBehaviour
                 if (string.IsNullOrEmpty(www2.error))
                 {
                     Debug.Log(www2.text);
-                    ZSResponse xxx = JsonConvert.DeserializeObject<ZSResponse>(www2.text);
+                    ZSResponse stopSupport = JsonConvert.DeserializeObject<ZSResponse>(www2.text);
                     // CurrentLanguage is null-checked here but not in Start, where Equals is
                     // called on it directly.
                     if (I2.Loc.LocalizationManager.CurrentLanguage != null && LocalizationManager.CurrentLanguage.Equals("English"))
                     {
-                        msg = xxx.data.en;
+                        msg = stopSupport.data.en;
                     }
                     else
                     {
-                        msg = xxx.data.th;
+                        msg = stopSupport.data.th;
                     }
                 }
                 ShowMessageBox.ShowMessage(msg, (ShowMessageBox pMsg) =>
@@ -212,11 +212,11 @@ public class SceneInit : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass yAJC = new AndroidJavaClass("android.os.Build");
-            string Fingerprint = yAJC.GetStatic<string>("FINGERPRINT") + "," + SystemInfo.deviceName;
-            string Device = yAJC.GetStatic<string>("DEVICE");
-            string Model = yAJC.GetStatic<string>("MODEL");
-            string Manufacturer = yAJC.GetStatic<string>("MANUFACTURER");
+            AndroidJavaClass build = new AndroidJavaClass("android.os.Build");
+            string Fingerprint = build.GetStatic<string>("FINGERPRINT") + "," + SystemInfo.deviceName;
+            string Device = build.GetStatic<string>("DEVICE");
+            string Model = build.GetStatic<string>("MODEL");
+            string Manufacturer = build.GetStatic<string>("MANUFACTURER");
             AndroidJavaClass GLES20 = new AndroidJavaClass("android.opengl.GLES20");
             int GL_RENDERER = GLES20.GetStatic<int>("GL_RENDERER");
             name = GLES20.CallStatic<string>("glGetString", GL_RENDERER)?.ToLower();
@@ -318,7 +318,7 @@ public class SceneInit : MonoBehaviour
 
                     if (msg == null)
                     {
-                        StartCoroutine(xx());
+                        StartCoroutine(ContinueStartup());
                     }
                     else
                     {
@@ -336,16 +336,16 @@ public class SceneInit : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(xx());
+                    StartCoroutine(ContinueStartup());
                 }
             }), true, new OnConnectionFailedResult((ZSResponse pResponse) =>
              {
-                 StartCoroutine(xx());
+                 StartCoroutine(ContinueStartup());
                  guestmode = true;
 
              }), new OnConnectionError((string perror) =>
               {
-                  StartCoroutine(xx());
+                  StartCoroutine(ContinueStartup());
                   guestmode = true;
               }), 1);
     }

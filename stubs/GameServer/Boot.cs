@@ -11,9 +11,9 @@ namespace GameServer
         {
             // SceneInit: ZSResponse with status, showversion, android/ios {open, vc[], update}.
             paths["/services_v1/forceupdate2.php"] = r => Json(cat["version"].DeepClone());
-            // SceneInit.xx: a plain integer (2 = stop support).
+            // SceneInit.ContinueStartup: a plain integer (2 = stop support).
             paths["/services_v1/disableshop.php"] = r => Text(N(cat, "disableshop").ToString());
-            // SceneInit.xx when disableshop is 2: data.en / data.th.
+            // SceneInit.ContinueStartup when disableshop is 2: data.en / data.th.
             cmds["stopsupport"] = r => Ok(new JObject { ["en"] = Str(cat["stop_support"], "en"), ["th"] = Str(cat["stop_support"], "th") });
             paths["/services/push_set.php"] = PushSet;
             // ScreenCapture.cs (all_config.player_char_upload): multipart field "file".

@@ -128,7 +128,7 @@ public class FBManager : MonoBehaviour
         FB.Mobile.AppInvite(new System.Uri(url), new Uri(img_url), null);
     }
     
-    public void FeedShare(string link, string link_name, string link_caption, string link_desc, string img_link = "", FacebookDelegate<IShareResult> isresul = null)
+    public void FeedShare(string link, string link_name, string link_caption, string link_desc, string img_link = "", FacebookDelegate<IShareResult> callback = null)
     {
         // An empty image link shares without a picture.
         var image = img_link.Equals(string.Empty) ? null : new System.Uri(img_link);
@@ -140,7 +140,7 @@ public class FBManager : MonoBehaviour
             link_caption,
             link_desc,
             image,
-            string.Empty, isresul);
+            string.Empty, callback);
     }
     
     void AuthCallBack(IResult result)

@@ -72,10 +72,10 @@ public class SceneMenuMatch3 : MonoBehaviour
         if (!isenableshop)
         {
             member_shop.SetActive(false);
-            Vector3 postmpx;
-            postmpx = member_item.GetComponent<RectTransform>().localPosition;
-            postmpx.x = 0;
-            member_item.GetComponent<RectTransform>().localPosition = postmpx;
+            Vector3 itemPosition;
+            itemPosition = member_item.GetComponent<RectTransform>().localPosition;
+            itemPosition.x = 0;
+            member_item.GetComponent<RectTransform>().localPosition = itemPosition;
         }
         else
         {
@@ -247,7 +247,7 @@ public class SceneMenuMatch3 : MonoBehaviour
             sub_wait.SetActive(true);
             // The code is read from the Text child, and the InputField is cleared before sending.
             // The field is therefore empty whether or not the code is accepted.
-            String xcode = sub_item_code1.GetComponent<Text>().text;
+            String code = sub_item_code1.GetComponent<Text>().text;
             sub_item_code1.GetComponent<InputField>().text = string.Empty;
             OnConnectionFailedResult wrong_code = (ZSResponse fResponse) =>
             {
@@ -259,7 +259,7 @@ public class SceneMenuMatch3 : MonoBehaviour
                     pMsg.Close();
                 });
             };
-            new SConnect(new RQRedeemItemCode(UserSaveGameData.Config.Token, xcode), (ZSResponse pResponse) =>
+            new SConnect(new RQRedeemItemCode(UserSaveGameData.Config.Token, code), (ZSResponse pResponse) =>
             {
 
 

@@ -319,13 +319,13 @@ public class SceneTitleMatch3 : MonoBehaviour
         //login_with_fb
         member_login_fb.GetComponent<Button>().onClick.AddListener(() =>
         {
-            Object objx = PrefabLoader.Load("blackblock");
-            GameObject bxgg = Instantiate(objx) as GameObject;
+            Object prefab = PrefabLoader.Load("blackblock");
+            GameObject blocker = Instantiate(prefab) as GameObject;
 
             FBManager.Obj.FBLogin(new OnProcessFinish(() =>
             {
                 Debug.Log("dota3 xxx ");
-                Destroy(bxgg);
+                Destroy(blocker);
 
                 new SConnect(new RQFBIDInSystem(FBManager.strFBID), (ZSResponse pResponse) =>
                 {
@@ -399,12 +399,12 @@ public class SceneTitleMatch3 : MonoBehaviour
         }), new OnProcessFinish(() =>
                 {
                     Debug.Log("dota3 loginfail ");
-                    Destroy(bxgg);
+                    Destroy(blocker);
 
                 }), new OnProcessFinish(() =>
                 {
                     Debug.Log("dota3 cancel ");
-                    Destroy(bxgg);
+                    Destroy(blocker);
                 }));
         });
 
@@ -473,16 +473,16 @@ public class SceneTitleMatch3 : MonoBehaviour
             else
             {
                 string day = (member_date.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1).ToString();
-                string mouth = (member_month.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1).ToString();
+                string month = (member_month.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1).ToString();
                 string year = (member_year.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1970).ToString();
 
                 if (day.Equals(string.Empty)) day = "01";
 
-                if (mouth.Equals(string.Empty)) mouth = "01";
+                if (month.Equals(string.Empty)) month = "01";
 
                 if (year.Equals(string.Empty)) year = "1970";
 
-                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(mouth), Mathf.Min(int.Parse(day), System.DateTime.DaysInMonth(int.Parse(year), int.Parse(mouth)))) - new System.DateTime(1970, 1, 1);
+                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(month), Mathf.Min(int.Parse(day), System.DateTime.DaysInMonth(int.Parse(year), int.Parse(month)))) - new System.DateTime(1970, 1, 1);
 
                 birthdate = (int)t.TotalSeconds;
             }
@@ -568,16 +568,16 @@ public class SceneTitleMatch3 : MonoBehaviour
             else
             {
                 string day = (member_date1.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1).ToString();
-                string mouth = (member_month1.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1).ToString();
+                string month = (member_month1.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1).ToString();
                 string year = (member_year1.GetComponent<VerticalScrollSnap>().CurrentScreen() + 1970).ToString();
 
                 if (day.Equals(string.Empty)) day = "01";
 
-                if (mouth.Equals(string.Empty)) mouth = "01";
+                if (month.Equals(string.Empty)) month = "01";
 
                 if (year.Equals(string.Empty)) year = "1970";
 
-                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(mouth), Mathf.Min(int.Parse(day), System.DateTime.DaysInMonth(int.Parse(year), int.Parse(mouth)))) - new System.DateTime(1970,1,1);
+                System.TimeSpan t = new System.DateTime(int.Parse(year), int.Parse(month), Mathf.Min(int.Parse(day), System.DateTime.DaysInMonth(int.Parse(year), int.Parse(month)))) - new System.DateTime(1970,1,1);
 
                  birthdate = (int)t.TotalSeconds;
             }

@@ -510,8 +510,8 @@ public class ProfilePanel : MonoBehaviour
 		member_line?.GetComponent<Button>().onClick.AddListener(delegate
 		{
 			Debug.Log("dotashare urlx" + server_config.SURL);
-			string text = "http://line.me/R/msg/text/?" + WWW.EscapeURL(SceneMenuMatch3.share_url + "&source=line");
-			Application.OpenURL(text);
+			string url = "http://line.me/R/msg/text/?" + WWW.EscapeURL(SceneMenuMatch3.share_url + "&source=line");
+			Application.OpenURL(url);
 			StartCoroutine(SceneMenuMatch3.getsomemoredaimond(0, null));
 		});
 	}

@@ -44,7 +44,7 @@ public class createbannerlist : MonoBehaviour {
 
 	private Sprite circle,circle_l;
 
-	int x=0;
+	int loadedCount=0;
 	private bool isloadfin=false;
 
 
@@ -99,8 +99,8 @@ public class createbannerlist : MonoBehaviour {
 		
 		// Counts every finished download, failed or not, so isloadfin turns true once all numb
 		// requests have ended.
-		x++;
-		if(x==numb){
+		loadedCount++;
+		if(loadedCount==numb){
 			isloadfin=true;
 		}
 	}
@@ -108,15 +108,15 @@ public class createbannerlist : MonoBehaviour {
 		Application.OpenURL(link);
 	}
 
-	void dosomething(GameObject go,JSONObject anews){
+	void setuplink(GameObject go,JSONObject anews){
 
-		string l = anews.GetField ("link").str;
-		l=cleanurl(l);
+		string link = anews.GetField ("link").str;
+		link=cleanurl(link);
 
 		// Only items with is_link "1" get a click handler; other pages do nothing when tapped.
-		string is_l=anews.GetField ("is_link").str;
-		if(is_l=="1"){
-			string locallink=l;
+		string isLink=anews.GetField ("is_link").str;
+		if(isLink=="1"){
+			string locallink=link;
 			print ("LOCALLINKSS: "+locallink);
 			go.GetComponent<Button>().onClick.AddListener(() => {
 
@@ -126,7 +126,7 @@ public class createbannerlist : MonoBehaviour {
 			); 
 
 		}else{
-			print("LOCALLINKSS: xx "+is_l);
+			print("LOCALLINKSS: xx "+isLink);
 		}
 
 	}
@@ -181,7 +181,7 @@ public class createbannerlist : MonoBehaviour {
 
 			circles = new GameObject[numb];
 
-			List< Tuple<GameObject,JSONObject> > oh = new List< Tuple<GameObject,JSONObject> > ();
+			List< Tuple<GameObject,JSONObject> > pages = new List< Tuple<GameObject,JSONObject> > ();
 
 
 			for(int i = 0;i < numb; i++){
@@ -192,29 +192,29 @@ public class createbannerlist : MonoBehaviour {
 				GameObject go = Instantiate (to_gen);
 				go.transform.SetParent (this.gameObject.transform, false);
 
-				oh.Add(new Tuple<GameObject, JSONObject>(go, anews));
+				pages.Add(new Tuple<GameObject, JSONObject>(go, anews));
 
 				// The prefab's second child must hold the banner Image.
-				Image goi = go.gameObject.transform.GetChild (1).gameObject.GetComponent<Image> ();
+				Image bannerImage = go.gameObject.transform.GetChild (1).gameObject.GetComponent<Image> ();
 
 
-				StartCoroutine (loadmorepic (goi, img));
+				StartCoroutine (loadmorepic (bannerImage, img));
 
 				// Each page is sized to the viewport measured in Awake, so one page fills the
 				// view.
-				LayoutElement gow = go.GetComponent<LayoutElement> ();
-				gow.minWidth = width;
-				gow.minHeight = height;
-				gow.preferredWidth = width;
-				gow.preferredHeight = height;
+				LayoutElement layout = go.GetComponent<LayoutElement> ();
+				layout.minWidth = width;
+				layout.minHeight = height;
+				layout.preferredWidth = width;
+				layout.preferredHeight = height;
 
 			}
 
-			for (int i = 0; i < oh.Count; i++) {
-				JSONObject s = oh [i].second;
-				GameObject x = oh [i].first;
+			for (int i = 0; i < pages.Count; i++) {
+				JSONObject news = pages [i].second;
+				GameObject page = pages [i].first;
 
-				dosomething (x, s);
+				setuplink (page, news);
 
 			}
 
@@ -306,9 +306,9 @@ public class createbannerlist : MonoBehaviour {
 
 		float velocity = Mathf.Abs (currents -currentsx);
 
-		int num = numb - 1;
+		int lastPage = numb - 1;
 		// With 5 pages size is 0.25, so position 0.6 gives 2.4 and rounds to page 2.
-		float size = 1.0f / num;
+		float size = 1.0f / lastPage;
 
 		thisin = (int)Math.Round (1.0 * currents / size);
 
@@ -317,7 +317,7 @@ public class createbannerlist : MonoBehaviour {
 		// Snapping starts only once the swipe slows below 0.01 per frame and no finger is down.
 		if (velocity<0.01 && Input.touchCount==0 && numb>1 && !start) {
 
-			togo=1.0f*thisin/(num);
+			togo=1.0f*thisin/(lastPage);
 
 			start=true;
 
@@ -367,14 +367,14 @@ public class createbannerlist : MonoBehaviour {
 			
 				int newx=thisin+increment;
 				// After the last page it jumps straight back to page 0 instead of scrolling back.
-				if(newx>num){
+				if(newx>lastPage){
 					newx=0;
 					increment=1;
 					mySc.horizontalNormalizedPosition=0.0f;
 				}
 				if(newx<0){
 				}
-				togo=1.0f*newx/(num);
+				togo=1.0f*newx/(lastPage);
 				
 				start=true;
 			}

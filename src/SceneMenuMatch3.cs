@@ -72,10 +72,10 @@ public class SceneMenuMatch3 : MonoBehaviour
         if (!isenableshop)
         {
             member_shop.SetActive(false);
-            Vector3 postmpx;
-            postmpx = member_item.GetComponent<RectTransform>().localPosition;
-            postmpx.x = 0;
-            member_item.GetComponent<RectTransform>().localPosition = postmpx;
+            Vector3 itemPosition;
+            itemPosition = member_item.GetComponent<RectTransform>().localPosition;
+            itemPosition.x = 0;
+            member_item.GetComponent<RectTransform>().localPosition = itemPosition;
         }
         else
         {
@@ -247,7 +247,7 @@ public class SceneMenuMatch3 : MonoBehaviour
             sub_wait.SetActive(true);
             // The code is read from the Text child, and the InputField is cleared before sending.
             // The field is therefore empty whether or not the code is accepted.
-            String xcode = sub_item_code1.GetComponent<Text>().text;
+            String code = sub_item_code1.GetComponent<Text>().text;
             sub_item_code1.GetComponent<InputField>().text = string.Empty;
             OnConnectionFailedResult wrong_code = (ZSResponse fResponse) =>
             {
@@ -259,7 +259,7 @@ public class SceneMenuMatch3 : MonoBehaviour
                     pMsg.Close();
                 });
             };
-            new SConnect(new RQRedeemItemCode(UserSaveGameData.Config.Token, xcode), (ZSResponse pResponse) =>
+            new SConnect(new RQRedeemItemCode(UserSaveGameData.Config.Token, code), (ZSResponse pResponse) =>
             {
 
 
@@ -319,7 +319,7 @@ public class SceneMenuMatch3 : MonoBehaviour
                     numads = pResponse.data.ads_list.Length;
                     for (int i = 0; i < pResponse.data.ads_list.Length; i++)
                     {
-                        Transform ads_btn = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation) as Transform;
+                        Transform ads_btn = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation);
                         ads_btn.gameObject.SetActive(true);
                         ads_btn.name = pResponse.data.ads_list[i].name;
                         slider.AddChild(ads_btn.gameObject);
@@ -329,7 +329,7 @@ public class SceneMenuMatch3 : MonoBehaviour
                     // A second copy of the first ad is added after the loop, so n ads give n+1
                     // slider pages (3 ads give 4). This reads ads_list[0]; an empty list, like a
                     // missing one, is passed over above.
-                    Transform ads_btn2 = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation) as Transform;
+                    Transform ads_btn2 = Instantiate(member_img_0.transform, member_img_0.transform.position, member_img_0.transform.rotation);
                     ads_btn2.gameObject.SetActive(true);
                     ads_btn2.name = pResponse.data.ads_list[0].name;
                     CreateAds(ads_btn2.GetChild(0), pResponse.data.ads_list[0]);
@@ -455,8 +455,7 @@ public class SceneMenuMatch3 : MonoBehaviour
         }
         // Inside FixedUpdate, Time.deltaTime returns the fixed step, so m_fTime counts seconds of
         // game time.
-        float dt = Time.deltaTime;
-        m_fTime += dt;
+        m_fTime += Time.deltaTime;
         // With M3Table.sAutoPlay on, the menu moves on to SceneMap once more than 5 seconds have
         // passed.
         if (M3Table.sAutoPlay)

@@ -228,7 +228,7 @@ public class ProfilePanel : MonoBehaviour
 		{
 			for (int j = 0; j < result.width; j++)
 			{
-				Color pixelBilinear = source.GetPixelBilinear(stepX * (float)j, stepY * (float)i);
+				Color pixelBilinear = source.GetPixelBilinear(stepX * j, stepY * i);
 				result.SetPixel(j, i, pixelBilinear);
 			}
 		}
@@ -510,8 +510,8 @@ public class ProfilePanel : MonoBehaviour
 		member_line?.GetComponent<Button>().onClick.AddListener(delegate
 		{
 			Debug.Log("dotashare urlx" + server_config.SURL);
-			string text = "http://line.me/R/msg/text/?" + WWW.EscapeURL(SceneMenuMatch3.share_url + "&source=line");
-			Application.OpenURL(text);
+			string url = "http://line.me/R/msg/text/?" + WWW.EscapeURL(SceneMenuMatch3.share_url + "&source=line");
+			Application.OpenURL(url);
 			StartCoroutine(SceneMenuMatch3.getsomemoredaimond(0, null));
 		});
 	}

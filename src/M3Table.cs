@@ -189,7 +189,7 @@ public class M3Table
     private GameObject m_pBG = null;
     public List<int> m_arListCountType = null;
 
-    List<M3Obs> m_commits = null;
+    List<M3Obs> m_commets = null;
     private List<M3Obs> m_pListObs = null;
 
     public int BGIndex
@@ -293,7 +293,7 @@ public class M3Table
         // init table
         m_pListObs = new List<M3Obs>();
         m_pListItem = new List<M3Item>();
-        m_commits = new List<M3Obs>();
+        m_commets = new List<M3Obs>();
         for (int i = 0; i < this.Height; ++i)
         {
             for (int j = 0; j < this.Width; ++j)
@@ -1037,21 +1037,21 @@ public class M3Table
         }
 
         bool bInputAllowed = false;
-        for (int i = 0;i< m_commits.Count;++i)
+        for (int i = 0;i< m_commets.Count;++i)
         {
-            m_commits[i].Process(fElapsedTime);
-            if (m_commits[i].nCommet == 2)
+            m_commets[i].Process(fElapsedTime);
+            if (m_commets[i].nCommet == 2)
             {
                 // Comets are removed after nCommet reaches 2. Stepping i back keeps the next entry
                 // from being skipped.
-                m_commits.RemoveAt(i);
+                m_commets.RemoveAt(i);
                 i--;
             }
         }
         
         // While any comet is in flight the rest of the frame is skipped, which pauses the timer,
         // the input and the board logic.
-        if (m_commits.Count > 0)
+        if (m_commets.Count > 0)
         {
             return;
         }
@@ -1094,7 +1094,7 @@ public class M3Table
                 m_fCountingPlay = m_nMaxTimePlay;
 
             // Input is accepted only while time remains and no comet is flying.
-            bInputAllowed = (m_fCountingPlay < m_nMaxTimePlay && m_commits.Count == 0);
+            bInputAllowed = (m_fCountingPlay < m_nMaxTimePlay && m_commets.Count == 0);
         }
 
         if (m_nState != 2)
@@ -1440,7 +1440,7 @@ public class M3Table
                 }
 
                 M3Obs c = new M3Obs(this, ((int)mVolcanocenter.x), (int)mVolcanocenter.y, 0,0, 1, randx, randy);
-                m_commits.Add(c);
+                m_commets.Add(c);
                 Debug.Log("devlog01: boss a volcano");
                 bInputAllowed = false;
             }
@@ -1484,7 +1484,7 @@ public class M3Table
                 }
 
                 M3Obs c = new M3Obs(this, ((int)mVolcanocenter.x), (int)mVolcanocenter.y, 0, 0, 1, randx, randy);
-                m_commits.Add(c);
+                m_commets.Add(c);
 
                bInputAllowed = false;
             }

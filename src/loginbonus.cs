@@ -18,7 +18,7 @@ public class loginbonus : MonoBehaviour
     private List<Sprite> listsp = null;
 	// Use this for initialization
 	void Start () {
-        // The order here must match the maybeidx values below: 0 coin, 1 diamond, 2 energy, 3 to 7
+        // The order here must match the maxidx values below: 0 coin, 1 diamond, 2 energy, 3 to 7
         // item1 to item5.
         listsp = new List<Sprite>();
         listsp.Add(coin);
@@ -62,54 +62,54 @@ public class loginbonus : MonoBehaviour
                             // because the test is strict, so coin 50 and diamond 50 shows the coin
                             // icon with "x50". If every field is zero, the cell shows the coin
                             // sprite with "x0".
-                            int maybe = 0;
-                            int maybeidx = 0;
-                            if (r[i].coin > maybe)
+                            int max = 0;
+                            int maxidx = 0;
+                            if (r[i].coin > max)
                             {
-                                maybe = r[i].coin;
-                                maybeidx = 0;
+                                max = r[i].coin;
+                                maxidx = 0;
                             }
-                            if (r[i].diamond > maybe)
+                            if (r[i].diamond > max)
                             {
-                                maybe = r[i].diamond;
-                                maybeidx = 1;
+                                max = r[i].diamond;
+                                maxidx = 1;
                             }
-                            if (r[i].energy > maybe)
+                            if (r[i].energy > max)
                             {
-                                maybe = r[i].energy;
-                                maybeidx = 2;
+                                max = r[i].energy;
+                                maxidx = 2;
                             }
-                            if (r[i].item1 > maybe)
+                            if (r[i].item1 > max)
                             {
-                                maybe = r[i].item1;
-                                maybeidx = 3;
+                                max = r[i].item1;
+                                maxidx = 3;
                             }
-                            if (r[i].item2 > maybe)
+                            if (r[i].item2 > max)
                             {
-                                maybe = r[i].item2;
-                                maybeidx = 4;
+                                max = r[i].item2;
+                                maxidx = 4;
                             }
-                            if (r[i].item3 > maybe)
+                            if (r[i].item3 > max)
                             {
-                                maybe = r[i].item3;
-                                maybeidx = 5;
+                                max = r[i].item3;
+                                maxidx = 5;
                             }
-                            if (r[i].item4 > maybe)
+                            if (r[i].item4 > max)
                             {
-                                maybe = r[i].item4;
-                                maybeidx = 6;
+                                max = r[i].item4;
+                                maxidx = 6;
                             }
-                            if (r[i].item5 > maybe)
+                            if (r[i].item5 > max)
                             {
-                                maybe = r[i].item5;
-                                maybeidx = 7;
+                                max = r[i].item5;
+                                maxidx = 7;
                             }
 
 
-                            thisimg.sprite = listsp[maybeidx];
+                            thisimg.sprite = listsp[maxidx];
 
                            
-                            grid.GetChild(i).GetChild(2).GetComponent<Text>().text = ("x" + maybe);
+                            grid.GetChild(i).GetChild(2).GetComponent<Text>().text = ("x" + max);
 
 
                             // The cell at c - 1 is today. Its markers are hidden and then revealed

@@ -20,49 +20,49 @@ public class recyclerformission : bprecyclerview {
         float percentvalue = adata.cleared > 0 || adata.accepted > 0 ? 1 : .01f * adata.progress;
 
         /////////////////////////// display reward
-        int maybe = 0;
-        int maybeidx = 0;
-        if (adata.coin > maybe)
+        int max = 0;
+        int maxidx = 0;
+        if (adata.coin > max)
         {
-            maybe = adata.coin;
-            maybeidx = 0;
+            max = adata.coin;
+            maxidx = 0;
         }
-        if (adata.diamonds > maybe)
+        if (adata.diamonds > max)
         {
-            maybe = adata.diamonds;
-            maybeidx = 1;
+            max = adata.diamonds;
+            maxidx = 1;
         }
-        if (adata.energy > maybe)
+        if (adata.energy > max)
         {
-            maybe = adata.energy;
-            maybeidx = 2;
+            max = adata.energy;
+            maxidx = 2;
         }
-        if (adata.item01 > maybe)
+        if (adata.item01 > max)
         {
-            maybe = adata.item01;
-            maybeidx = 3;
+            max = adata.item01;
+            maxidx = 3;
         }
-        if (adata.item02 > maybe)
+        if (adata.item02 > max)
         {
-            maybe = adata.item02;
-            maybeidx = 4;
+            max = adata.item02;
+            maxidx = 4;
         }
-        if (adata.item03 > maybe)
+        if (adata.item03 > max)
         {
-            maybe = adata.item03;
-            maybeidx = 5;
+            max = adata.item03;
+            maxidx = 5;
         }
-        if (adata.item04 > maybe)
+        if (adata.item04 > max)
         {
-            maybe = adata.item04;
-            maybeidx = 6;
+            max = adata.item04;
+            maxidx = 6;
         }
-        if (adata.item05 > maybe)
+        if (adata.item05 > max)
         {
-            maybe = adata.item05;
-            maybeidx = 7;
+            max = adata.item05;
+            maxidx = 7;
         }
-         instance.transform.GetChild(0).GetChild(1).gameObject.GetComponent<UnityEngine.UI.Text>().text = "x" + maybe;
+         instance.transform.GetChild(0).GetChild(1).gameObject.GetComponent<UnityEngine.UI.Text>().text = "x" + max;
          // The English name is used only when the language is exactly "English". Every other
          // language gets the Thai name.
          instance.transform.GetChild(2).GetChild(0).gameObject.GetComponent<UnityEngine.UI.Text>().text = I2.Loc.LocalizationManager.CurrentLanguage.Equals("English") ? adata.mission_name_en : adata.mission_name_th;
@@ -77,7 +77,7 @@ public class recyclerformission : bprecyclerview {
         // first.
         accept.onClick.RemoveAllListeners();
         UnityEngine.UI.Image img = instance.transform.GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Image>();
-        img.sprite = listsp[maybeidx];
+        img.sprite = listsp[maxidx];
         GameObject cleared = instance.transform.GetChild(2).GetChild(2).gameObject;
         if (adata.accepted > 0)
         {
